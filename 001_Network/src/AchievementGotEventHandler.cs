@@ -1,0 +1,4 @@
+/// <summary>
+/// Raised when an achievement is received.
+/// </summary>
+public delegate void AchievementGotEventHandler(AchievementGotEventArgs _Args);

@@ -1,0 +1,4 @@
+/// <summary>
+/// Ante event for the table.
+/// </summary>
+public delegate void AnteEventHandler(AnteEventArgs _Args);

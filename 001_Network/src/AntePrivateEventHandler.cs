@@ -1,0 +1,4 @@
+/// <summary>
+/// Private ante event variant.
+/// </summary>
+public delegate void AntePrivateEventHandler(AnteEventArgsPrivate _Args);

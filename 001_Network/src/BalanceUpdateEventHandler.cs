@@ -1,0 +1,4 @@
+/// <summary>
+/// Balance update event.
+/// </summary>
+public delegate void BalanceUpdateEventHandler(BalanceUpdateEventsArgs _Args);

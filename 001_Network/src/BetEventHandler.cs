@@ -1,0 +1,4 @@
+/// <summary>
+/// Bet event.
+/// </summary>
+public delegate void BetEventHandler(BetEventArgs _Args);

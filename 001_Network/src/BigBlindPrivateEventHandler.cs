@@ -1,0 +1,4 @@
+/// <summary>
+/// Private big blind event variant.
+/// </summary>
+public delegate void BigBlindPrivateEventHandler(BigBlindEventArgsPrivate _Args);

@@ -1,0 +1,4 @@
+/// <summary>
+/// Broadcast message event.
+/// </summary>
+public delegate void BroadcastEventHandler(BroadcastEventArgs _Args);

@@ -1,0 +1,4 @@
+/// <summary>
+/// Call action event.
+/// </summary>
+public delegate void CallEventHandler(CallEventArgs _Args);

@@ -1,0 +1,4 @@
+/// <summary>
+/// Private cards-ready variant.
+/// </summary>
+public delegate void CardsReadyPrivateEventHandler(CardsReadyEventArgsPrivate _Args);

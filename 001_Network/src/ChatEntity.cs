@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Common base so text messages and actions can share one chat list.
+/// </summary>
+public abstract class ChatEntity
+{
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Chat message event.
+/// </summary>
+public delegate void ChatMessageEventHandler(ChatMessageEventArgs _Args);

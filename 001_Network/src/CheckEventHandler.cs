@@ -1,0 +1,4 @@
+/// <summary>
+/// Check action event.
+/// </summary>
+public delegate void CheckEventHandler(CheckEventArgs _Args);

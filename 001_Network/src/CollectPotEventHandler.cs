@@ -1,0 +1,4 @@
+/// <summary>
+/// Pot collection event.
+/// </summary>
+public delegate void CollectPotEventHandler(CollectPotEventArgs _Args);

@@ -1,0 +1,4 @@
+/// <summary>
+/// Connection state change event.
+/// </summary>
+public delegate void ConnectionStateEventHandler(ConnectionStateEventArgs _Args);

@@ -1,0 +1,4 @@
+/// <summary>
+/// Raised with no arguments on disconnect.
+/// </summary>
+public delegate void DisconnectedFromServerEventHandler();

@@ -1,0 +1,4 @@
+/// <summary>
+/// Raised when chips are earned.
+/// </summary>
+public delegate void EarnedChipsEventHandler(EarnedChipsEventArgs _Args);

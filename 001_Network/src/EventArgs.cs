@@ -1,0 +1,5 @@
+/// <summary>
+/// Базовый класс для данных событий
+/// </summary>
+public class EventArgs {
+}

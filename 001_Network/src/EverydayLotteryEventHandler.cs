@@ -1,0 +1,4 @@
+/// <summary>
+/// Daily lottery event.
+/// </summary>
+public delegate void EverydayLotteryEventHandler(EverydayLotteryEventArgs _Args);

@@ -1,0 +1,4 @@
+/// <summary>
+/// Fold action event.
+/// </summary>
+public delegate void FoldEventHandler(FoldEventArgs _Args);

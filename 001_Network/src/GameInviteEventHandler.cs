@@ -1,0 +1,4 @@
+/// <summary>
+/// Game invite event.
+/// </summary>
+public delegate void GameInviteEventHandler(GameInviteEventArgs _Args);

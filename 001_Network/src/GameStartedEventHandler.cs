@@ -1,0 +1,4 @@
+/// <summary>
+/// Raised when a game starts.
+/// </summary>
+public delegate void GameStartedEventHandler(GameStartedEventArgs _Args);

@@ -1,0 +1,4 @@
+/// <summary>
+/// Gift offer event.
+/// </summary>
+public delegate void GiftOfferEventHandler(GiftOfferEventArgs _Args);

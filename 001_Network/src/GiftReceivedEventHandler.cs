@@ -1,0 +1,4 @@
+/// <summary>
+/// Raised when a gift is received.
+/// </summary>
+public delegate void GiftReceivedEventHandler(GiftReceivedEventArgs _Args);

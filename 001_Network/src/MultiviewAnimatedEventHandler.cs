@@ -1,0 +1,4 @@
+/// <summary>
+/// Takes no arguments; callers pass no state.
+/// </summary>
+public delegate void MultiviewAnimatedEventHandler();

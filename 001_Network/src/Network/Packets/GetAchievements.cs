@@ -1,0 +1,45 @@
+using System;
+using System.Xml.Linq;
+
+namespace Network.Packets
+{
+    public class GetAchievements : Packet
+    {
+        private Achievement[] m_Achieves = null;
+
+        /// <summary>
+        /// On OK, achievements are read from the ACHIEVEMENT nodes. Success is set only after the
+        /// parse completes.
+        /// </summary>
+        public override void ResponseParser(XContainer _Packet)
+        {
+            try
+            {
+                XElement rElement = _Packet.SelectSingleElement("/R/R");
+                if (rElement != null)
+                {
+                    XAttribute code = rElement.Attribute("CODE");
+                    if (code != null)
+                    {
+                        if (code.Value == "ERROR")
+                        {
+                            ErrorMSG = rElement.GetStrAttr("MSG");
+                        }
+                        else if (code.Value == "OK")
+                        {
+                            m_Achieves = NetUtils.ParseAllAchives(_Packet.SelectElements("/R/P/ACHIEVEMENTS/ACHIEVEMENT"));
+                            IsOK = true;
+                        }
+                    }
+                    else
+                        throw new Exception("Error in GETACHIEVEMENTS response format: Cant find 'CODE' attribute in R node");
+                }
+            }
+            catch (Exception e)
+            {
+                Print.LogException(e);
+                ErrorMSG = Language.Get("ERROR_INVALID_RESPONSE_FORMAT");
+            }
+        }
+    }
+}

@@ -1,0 +1,44 @@
+using System;
+using System.Xml.Linq;
+
+namespace Network.Packets
+{
+    public class GetBuddyList : Packet
+    {
+        PlayerInfo[] m_BuddyList = null;
+
+        /// <summary>
+        /// Buddies are read from /R/P/BLST/BDY with GameID.INVALID, the same layout FindUsers uses.
+        /// </summary>
+        public override void ResponseParser(XContainer _Packet)
+        {
+            try
+            {
+                XElement rElement = _Packet.SelectSingleElement("/R/R");
+                if (rElement != null)
+                {
+                    XAttribute code = rElement.Attribute("CODE");
+                    if (code != null)
+                    {
+                        if (code.Value == "ERROR")
+                        {
+                            ErrorMSG = rElement.GetStrAttr("MSG");
+                        }
+                        else if (code.Value == "OK")
+                        {
+                            m_BuddyList = NetUtils.ParseAllPlayers(_Packet.SelectElements("/R/P/BLST/BDY"), GameID.INVALID);
+                            IsOK = true;
+                        }
+                    }
+                    else
+                        throw new Exception("Error in GETBUDDYLIST response format: Cant find 'CODE' attribute in R node");
+                }
+            }
+            catch (Exception e)
+            {
+                Print.LogException(e);
+                ErrorMSG = Language.Get("ERROR_INVALID_RESPONSE_FORMAT");
+            }
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+
+namespace Network.Packets
+{
+    /// <summary>
+    /// Sends an amount to the player id.
+    /// </summary>
+    public class Transfer : Packet
+    {
+        public Transfer(int _PlayerID, int _Amount, Action _Success, Action<string> _Failed)
+            : base(PacketType.TRANSFER, _Success, delegate {
+                if (_Failed != null)
+                    _Failed(ErrorMSG);
+            })
+        {
+            this.packet.Add("id", _PlayerID);
+            this.packet.Add("amount", _Amount);
+        }
+    }
+}

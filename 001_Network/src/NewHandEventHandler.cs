@@ -1,0 +1,5 @@
+/// <summary>
+/// Represents the method that will handle the <see cref="NewHandEventArgs"/> of P31Server.
+/// </summary>
+/// <param name="_Args">The data for the event.</param>
+public delegate void NewHandEventHandler( NewHandEventArgs _Args );

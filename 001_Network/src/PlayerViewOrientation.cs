@@ -1,0 +1,8 @@
+/// <summary>
+/// Left is the default value of this enum.
+/// </summary>
+public enum PlayerViewOrientation
+{
+	Left,
+	Right
+}

@@ -1,0 +1,74 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Loads the table scene into the top-left slot and reports progress from 0 to 1.
+/// </summary>
+public abstract class SceneTableLoader : TableLoader
+{
+    protected const float LOAD_TABLE_PROGRESS_MIN = 0f;
+    /// <summary>
+    /// Scene loading covers the first 70% of the progress bar and the table's own Init the
+    /// remaining 30%.
+    /// </summary>
+    protected const float LOAD_TABLE_PROGRESS_LIMIT = 0.7f;
+
+    protected void LoadTable(Session _Info)
+    {
+        UpdateProgress(LOAD_TABLE_PROGRESS_MIN);
+        MultiviewManager.instance.DetachViewFromSlot(MultiviewSlot.TopLeft);
+        // The slot is emptied and resources freed before the new scene starts loading.
+        FreeResources();
+        StartCoroutine(LoadAsync(MultiviewSlot.TopLeft, _Info));
+    }
+
+    protected IEnumerator LoadAsync(MultiviewSlot _Slot, Session _Info)
+    {
+        UpdateProgress(LOAD_TABLE_PROGRESS_MIN);
+        Print.Log("Start loading roulette scene");
+
+        yield return StartCoroutine(AssetBundleManager.instance.CheckBundleCoroutine("Table.unity"));
+        AssetBundle tableBundle = AssetBundleManager.instance.GetLocalBundle("Table.unity");
+        // A null bundle means the scene is loaded from the build itself.
+        if (tableBundle != null)
+        {
+            Print.Log("Downloaded bundle, loading it");
+            tableBundle.LoadAll();
+            Print.Log("Loaded bundle, loading scene");
+        }
+        else
+        {
+            Print.Log("Not using asset bundles for scene");
+        }
+
+        AsyncOperation asyncLoad = Application.LoadLevelAdditiveAsync("Table");
+        while (!asyncLoad.isDone)
+        {
+            // For example, a load progress of 0.5 gives 0 + 0.7 * 0.5 = 0.35.
+            UpdateProgress(LOAD_TABLE_PROGRESS_MIN + LOAD_TABLE_PROGRESS_LIMIT * asyncLoad.progress);
+            yield return new WaitForEndOfFrame();
+        }
+
+        // Assumes the loaded scene contains a SceneTable; the cast throws on a different type and
+        // a missing one causes a null reference.
+        SceneTable scene = (SceneTable)FindObjectOfType(typeof(SceneTable));
+        scene.name = MenuUtils.CreateViewName(_Slot, scene.GetType());
+        MultiviewManager.instance.AttachViewToSlot(_Slot, scene, false);
+        MultiviewManager.instance.SwitchToView(_Slot);
+
+        yield return StartCoroutine(scene.Init(_Info, (float _Progress) =>
+        {
+            // For example, an Init progress of 0.5 gives 0.7 + 0.3 * 0.5 = 0.85.
+            UpdateProgress(LOAD_TABLE_PROGRESS_LIMIT + 0.3f * _Progress);
+        }));
+
+        UIDialogShop.Instantiate(null, ShopClassType.Gift, null, true);
+        StatisticManager.LogTableJoined(_Info.Spectate);
+        UpdateProgress(1f);
+        UIBlurredLoader.DestroyInstance(null);
+    }
+
+    private void UpdateProgress(float _Progress)
+    {
+    }
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Horizontal is the default value of this enum.
+/// </summary>
+public enum SliderLayout
+{
+	Horizontal,
+	Vertical
+}

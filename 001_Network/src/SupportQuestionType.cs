@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Frequently is the default value of this enum.
+/// </summary>
+public enum SupportQuestionType
+{
+	Frequently,
+	WithDescription,
+	SendbuttonOnly
+}

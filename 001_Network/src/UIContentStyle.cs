@@ -1,0 +1,8 @@
+/// <summary>
+/// Modal is the default value of this enum.
+/// </summary>
+public enum UIContentStyle
+{
+	Modal,
+	List,
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// None is 0, meaning no reflection.
+/// </summary>
+public enum UIReflectType
+{
+	None,
+	Horizontal,
+	Vertical
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Blend is the default value of this enum.
+/// </summary>
+public enum UIShaderType
+{
+	Blend,
+	Opaque,
+	Font
+}

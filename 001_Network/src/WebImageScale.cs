@@ -1,0 +1,9 @@
+/// <summary>
+/// HALF is 0, so it is the default, not NORMAL.
+/// </summary>
+public enum WebImageScale
+{
+	HALF,
+	NORMAL,
+	DOUBLE
+}
