@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Network.Packets.Login;
+using static Network.Packets.Login;
 using Promises;
 
 [AddComponentMenu("Scripts/Menu/Login")]

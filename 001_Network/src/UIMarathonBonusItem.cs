@@ -4,7 +4,6 @@ using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 
-using P31RestKit.TinyJSON;
 
 /// <summary>
 /// One card of the daily marathon streak. Create builds every child, keeps the badge, flag and

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Network;
-using P31RestKit;
 using UnityEngine;
 
 public partial class UIStoreVip : UINode

@@ -5,7 +5,7 @@ using System.Xml;
 using System.Text;
 using System.Linq;
 using System.IO;
-using UIStyle;
+using static UIStyle;
 
 public class UIString : IEnumerable, IEnumerable<CharHunk>
 {

@@ -5,7 +5,7 @@ using System.IO;
 using System.Xml;
 using System.Xml.Linq;
 using print = Print;
-using Mono.Security.Cryptography;
+using System.Security.Cryptography;
 
 namespace Network
 {

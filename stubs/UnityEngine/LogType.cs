@@ -1,0 +1,8 @@
+// Stand-in for the Unity engine's LogType enum (values as in Unity).
+namespace UnityEngine
+{
+    public enum LogType
+    {
+        Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4,
+    }
+}
