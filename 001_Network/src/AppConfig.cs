@@ -260,7 +260,7 @@ public class AppConfig
    {
 	   get
 	   {
-		   return m_Instance.MULTIVIEW_LEVEL_RESTRICTION;
+		   return Instance.MULTIVIEW_LEVEL_RESTRICTION;
 	   }
    }
 
@@ -268,7 +268,7 @@ public class AppConfig
    {
 	   get
 	   {
-		   return m_Instance.MULTIVIEW_DEFAULT_STATE;
+		   return Instance.MULTIVIEW_DEFAULT_STATE;
 	   }
    }
 

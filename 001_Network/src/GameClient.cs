@@ -434,6 +434,7 @@ public class GameClient : MonoBehaviour
                 while (m_EventBuffer.Count != 0)
                 {
                     m_EventBuffer.Dequeue()();
+                    EventBuffer.Process();
 
                     if (Application.isLoadingLevel)
                     {

@@ -487,7 +487,7 @@ internal class UIMessages : UINode
 
 		t_R.x += t_ButtonSquareWidth;
 
-		if (RemoteConfig.SendChipsMode != SendChipsMode.None)
+		if (RemoteConfig.SendChipsMode != Project.SendChipsMode.None)
 		{
 			CreateToolbarButton("add_chips", UIRender.GetStyle("messages_toolbar_addchips"), t_R, t_Contact != null,
 				() => { UIDialogChipsSend.Instantiate(t_Contact); });

@@ -337,7 +337,7 @@ public class UIPlayerProfile : UINode
                 CloseAfterClick = true
             });
         }
-        else if (!_Player.IsAccount && RemoteConfig.SendChipsMode != RemoteConfig.SendChipsSupportMode.No)
+        else if (!_Player.IsAccount && RemoteConfig.SendChipsMode != Project.SendChipsMode.No)
         {
             result.Add(new Action()
             {

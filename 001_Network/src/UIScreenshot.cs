@@ -3,7 +3,6 @@ using System.IO;
 using System.Runtime.InteropServices;
 using Promises;
 using UnityEngine;
-using Print = Pelneria.Print;
 
 public class UIScreenshot : UINode
 {

@@ -14,7 +14,7 @@ public class UrlProcessor
 			// original address.
 			UriBuilder  _uriBuilder = new UriBuilder(_BaseUrl);
 			NameValueCollection _NameValueCollection = new UrlTools.HttpValueCollection();
-			UrlTools.HttpUtility.ParseQueryString(_uriBuilder.Query, Encoding.Unicode, _NameValueCollection);
+			UrlTools.HttpUtility.ParseQueryString(_uriBuilder.Query, Encoding.UTF8, _NameValueCollection);
 			_NameValueCollection.Add(_Key, _Value);
 			_uriBuilder.Query = _NameValueCollection.ToString();
 			return _uriBuilder.ToString();

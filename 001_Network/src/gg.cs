@@ -349,14 +349,14 @@ public class UIPlayerProfileCompact : UILinkedList
             if (!Account.instance.EnableGifts)
                 widthActions -= sizeAction.x + widthInterval;
 
-            if (RemoteConfig.SendChipsMode == SendChipsMode.Disable)
+            if (RemoteConfig.SendChipsMode == Project.SendChipsMode.Disable)
                 widthActions -= sizeAction.x + widthInterval;
 
             // Centres the remaining buttons. posX then steps by 69 (64 + 5) for each button
             // actually created, so these subtractions must stay in step with the conditions below.
             float posX = (RectInLCS.width - widthActions) * 0.5f;
 
-            if (RemoteConfig.SendChipsMode != SendChipsMode.Disable)
+            if (RemoteConfig.SendChipsMode != Project.SendChipsMode.Disable)
             {
                 UIButton.Create(m_ActionsGroup, "button_addchips", new Rect(posX, (heightAction - sizeAction.y) * 0.5f, sizeAction.x, sizeAction.y), string.Empty, styleSendChips, () =>
                 {
@@ -654,7 +654,7 @@ public class UIPlayerProfileFull : UILinkedList
         // actions, gift, complain. Nothing is centred here.
         float posX = 195f;
 
-        if (RemoteConfig.SendChipsMode != SendChipsMode.Disable)
+        if (RemoteConfig.SendChipsMode != Project.SendChipsMode.Disable)
         {
             UIButton.Create(m_ActionsGroup, "add_chips", new Rect(posX, 0f, 64f, 64f), string.Empty, UIRender.GetStyle("profile_game_send_chips"),
             () =>
