@@ -1,73 +1,63 @@
 using System.Xml.Linq;
+using Network;
 using Network.Packets;
 using Xunit;
 
-// Replies parsed by the first commit's packets, through the XML helpers, Print and the string tables.
+// Replies read by the packets as GameClient hands them on: parse, mark resolved, run the handler.
 public class PacketReplyTests
 {
-    class AddBuddyProbe : AddBuddy
+    static void Reply(Packet _Packet, string _Xml)
     {
-        public bool OK { get { return IsOK; } }
-        public string Error { get { return ErrorMSG; } }
+        _Packet.ResponseParser(XDocument.Parse(_Xml));
+        _Packet.Resolved = true;
+        _Packet.ResponseHandler();
     }
 
-    class TransferLimitProbe : GetTransferLimit
+    static string AddBuddyReply(string _Xml)
     {
-        public bool OK { get { return IsOK; } }
-        public string Error { get { return ErrorMSG; } }
-    }
-
-    static AddBuddyProbe AddBuddyReply(string _Xml)
-    {
-        var packet = new AddBuddyProbe();
-        packet.ResponseParser(XDocument.Parse(_Xml));
-        return packet;
+        string result = null;
+        Reply(new AddBuddy(7, () => result = "ok", error => result = "failed: " + error, null), _Xml);
+        return result;
     }
 
     [Fact]
     public void AddBuddySucceedsOnlyWhenTheReplyCodeIsOne()
     {
-        Assert.True(AddBuddyReply("<R><R CODE=\"OK\"/><P><CODE VALUE=\"1\"/></P></R>").OK);
-        Assert.False(AddBuddyReply("<R><R CODE=\"OK\"/><P><CODE VALUE=\"2\"/></P></R>").OK);
+        Assert.Equal("ok", AddBuddyReply("<R><R CODE=\"OK\"/><P><CODE VALUE=\"1\"/></P></R>"));
+        Assert.StartsWith("failed", AddBuddyReply("<R><R CODE=\"OK\"/><P><CODE VALUE=\"2\"/></P></R>"));
     }
 
     [Fact]
     public void AddBuddyErrorShowsTheTextOfItsErrorId()
     {
-        var withId = AddBuddyReply("<R><R CODE=\"ERROR\" ERROR_ID=\"5\"/></R>");
-        Assert.False(withId.OK);
-        Assert.Equal("A friend request to this player is already waiting for an answer.", withId.Error);
-
-        Assert.Equal("The friend could not be added.", AddBuddyReply("<R><R CODE=\"ERROR\"/></R>").Error);
+        Assert.Equal("failed: A friend request to this player is already waiting for an answer.",
+            AddBuddyReply("<R><R CODE=\"ERROR\" ERROR_ID=\"5\"/></R>"));
+        Assert.Equal("failed: The friend could not be added.", AddBuddyReply("<R><R CODE=\"ERROR\"/></R>"));
     }
 
     [Fact]
     public void AddBuddyReplyWithoutItsCodeNodeIsTheGenericError()
     {
-        var packet = AddBuddyReply("<R><R CODE=\"OK\"/><P/></R>");
-        Assert.False(packet.OK);
-        Assert.Equal("The friend could not be added.", packet.Error);
+        Assert.Equal("failed: The friend could not be added.", AddBuddyReply("<R><R CODE=\"OK\"/><P/></R>"));
     }
 
     [Fact]
-    public void TransferLimitReplyWithoutLimitIsAnInvalidAnswer()
+    public void TransferLimitIsReadFromTheReplyAndAMissingLimitIsAnInvalidAnswer()
     {
-        var packet = new TransferLimitProbe();
-        packet.ResponseParser(XDocument.Parse("<R><R CODE=\"OK\"/><P/></R>"));
-        Assert.False(packet.OK);
-        Assert.Equal("The server sent an unexpected answer.", packet.Error);
+        long? limit = null;
+        string error = null;
+        Reply(new GetTransferLimit(l => limit = l, e => error = e), "<R><R CODE=\"OK\"/><P><LIMIT VALUE=\"5000\"/></P></R>");
+        Assert.Equal(5000, limit);
 
-        var good = new TransferLimitProbe();
-        good.ResponseParser(XDocument.Parse("<R><R CODE=\"OK\"/><P><LIMIT VALUE=\"-5\"/></P></R>"));
-        Assert.True(good.OK);
+        Reply(new GetTransferLimit(l => limit = l, e => error = e), "<R><R CODE=\"OK\"/><P/></R>");
+        Assert.Equal("The server sent an unexpected answer.", error);
     }
 
     [Fact]
     public void ReplyWithoutACodeAttributeIsAnInvalidAnswer()
     {
-        var packet = new TransferLimitProbe();
-        packet.ResponseParser(XDocument.Parse("<R><R/></R>"));
-        Assert.False(packet.OK);
-        Assert.Equal("The server sent an unexpected answer.", packet.Error);
+        string error = null;
+        Reply(new GetTransferLimit(l => { }, e => error = e), "<R><R/></R>");
+        Assert.Equal("The server sent an unexpected answer.", error);
     }
 }

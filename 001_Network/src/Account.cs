@@ -17,6 +17,8 @@ public class Account
 {
 	#region Static
 
+	public const int SECONDS_IN_DAY = 86400;
+
 	private static Account m_instance;
 
 	private static readonly string BLACKJACK_TUTORIAL_PASSED = "BlackjackTutorialPassed";
@@ -703,7 +705,7 @@ public class Account
 
 	private bool m_BlackjackTutorialPassed = false;
 
-	private UILobbyController.GameMode m_MultiPlayToggle = UILobbyController.GameMode.Low;
+	private UILobbyController.GameMode m_MultiPlayToggle = UILobbyController.GameMode.MultiPlay;
 
 	private RouletteType m_RouletteTypeChoose = RouletteType.European;
 

@@ -17,6 +17,22 @@ public static class Coroutines
 		return Animate(_Transform, _From, _To, _Time, EaseOutElastic);
 	}
 
+	// Blends the node's colour (alpha included) from _From to _To.
+	public static IEnumerator ColorLerp(UINode _Node, Color _From, Color _To, float _Time)
+	{
+		float elapsed = 0f;
+		while (elapsed < _Time)
+		{
+			if (_Node == null)
+				yield break;
+			_Node.Color = Color.Lerp(_From, _To, elapsed / _Time);
+			yield return null;
+			elapsed += Time.deltaTime;
+		}
+		if (_Node != null)
+			_Node.Color = _To;
+	}
+
 	private static IEnumerator Animate(Transform _Transform, Vector3 _From, Vector3 _To, float _Time, Func<float, float> _Curve)
 	{
 		float elapsed = 0f;

@@ -39,9 +39,11 @@ public static class EventSink
     #region play now
     public static event PlayNowEventHandler PlayNow;
     public static event PlayNowFailedEventHandler PlayNowFailed;
+    public static event PlayNowTournamentEventHandler PlayNowTournament;
 
     public static void InvokePlayNow(PlayNowEventArgs _Args) { PlayNow?.Invoke(_Args); }
     public static void InvokePlayNowFailed(EventArgs _Args) { PlayNowFailed?.Invoke(_Args); }
+    public static void InvokePlayNowTournament(PlayNowTournamentEventArgs _Args) { PlayNowTournament?.Invoke(_Args); }
     #endregion
 
     #region server feed
@@ -57,6 +59,14 @@ public static class EventSink
     public static event AcceptedAsBuddyEventHandler AcceptedAsBuddy;
     public static event FriendshipRequestEventHandler FriendshipRequest;
     public static event NewTableCategoryAvailableEventHandler NewTableCategoryAvaialbe;
+    public static event BoughtVipEventHandler BoughtVip;
+    public static event PlayerHelpEventHandler PlayerHelp;
+    public static event LossbonusEventHandler Lossbonus;
+    public static event EarnedChipsEventHandler EarnedChips;
+    public static event InviteBonusEventHandler InviteBonus;
+    public static event ChipsGiftedEventHandler ChipsGifted;
+    public static event EverydayLotteryEventHandler EverydayLottery;
+    public static event TournamentWinEventHandler TournamentWin;
 
     public static void InvokeBroadcast(BroadcastEventArgs _Args) { Broadcast?.Invoke(_Args); }
     public static void InvokeServerMessage(ServerMessageEventArgs _Args) { ServerMessage?.Invoke(_Args); }
@@ -71,6 +81,14 @@ public static class EventSink
     public static void InvokeFriendshipRequest(FriendshipRequestEventArgs _Args) { FriendshipRequest?.Invoke(_Args); }
     // The event and its invoker are spelled differently by their callers (EventManager.cs).
     public static void InvokeNewTableCategoryAvailabe(NewTableCategoryAvailableEventArgs _Args) { NewTableCategoryAvaialbe?.Invoke(_Args); }
+    public static void InvokeBoughtVip(BoughtVipEventArgs _Args) { BoughtVip?.Invoke(_Args); }
+    public static void InvokePlayerHelp(PlayerHelpEventArgs _Args) { PlayerHelp?.Invoke(_Args); }
+    public static void InvokeLossbonus(LossbonusEventArgs _Args) { Lossbonus?.Invoke(_Args); }
+    public static void InvokeEarnedChips(EarnedChipsEventArgs _Args) { EarnedChips?.Invoke(_Args); }
+    public static void InvokeInviteBonus(InviteBonusEventArgs _Args) { InviteBonus?.Invoke(_Args); }
+    public static void InvokeChipsGifted(ChipsGiftedEventArgs _Args) { ChipsGifted?.Invoke(_Args); }
+    public static void InvokeEverydayLottery(EverydayLotteryEventArgs _Args) { EverydayLottery?.Invoke(_Args); }
+    public static void InvokeTournamentWin(TournamentWinEventArgs _Args) { TournamentWin?.Invoke(_Args); }
     #endregion
 
     #region friends
@@ -87,5 +105,69 @@ public static class EventSink
 
     public static void InvokeChatMessage(ChatMessageEventArgs _Args) { ChatMessage?.Invoke(_Args); }
     public static void InvokeGameGiftReceived(GameGiftReceivedEventArgs _Args) { GameGiftReceived?.Invoke(_Args); }
+    #endregion
+
+    #region poker table
+    public static event GameStartedEventHandler GameStarted;
+    public static event NewHandEventHandler NewHand;
+    public static event SmallBlindEventHandler SmallBlind;
+    public static event BigBlindEventHandler BigBlind;
+    public static event AnteEventHandler Ante;
+    public static event AmountChangedEventHandler AmountChanged;
+    public static event CardsReadyEventHandler CardsReady;
+    public static event PokerStageEventHandler Flop;
+    public static event PokerStageEventHandler Turn;
+    public static event PokerStageEventHandler River;
+    public static event PlayerEnterGameEventHandler PlayerEnterGame;
+    public static event PlayerLeaveGameEventHandler PlayerLeaveGame;
+    public static event PlayerSitOutHandler PlayerSitOut;
+    public static event PlayerReturnedEventHandler PlayerReturned;
+    public static event PlayerStakeEventHandler PlayerStake;
+    public static event CallEventHandler Call;
+    public static event RaiseEventHandler Raise;
+    public static event BetEventHandler Bet;
+    public static event CheckEventHandler Check;
+    public static event FoldEventHandler Fold;
+    public static event TimeOutEventHandler TimeOut;
+    public static event CollectPotEventHandler CollectPot;
+    public static event GameEndedEventHandler GameEnded;
+    public static event SmallBlindPrivateEventHandler SmallBlindPrivate;
+    public static event BigBlindPrivateEventHandler BigBlindPrivate;
+    public static event AntePrivateEventHandler AntePrivate;
+    public static event CardsReadyPrivateEventHandler CardsReadyPrivate;
+    public static event PlayerStakePrivateEventHandler PlayerStakePrivate;
+    public static event PlayerCardsEventHandler PlayerCards;
+    public static event PokerPlayerPhaseChangedEventHandler PlayerPhaseChanged;
+
+    public static void InvokeGameStarted(GameStartedEventArgs _Args) { GameStarted?.Invoke(_Args); }
+    public static void InvokeNewHand(NewHandEventArgs _Args) { NewHand?.Invoke(_Args); }
+    public static void InvokeSmallBlind(SmallBlindEventArgs _Args) { SmallBlind?.Invoke(_Args); }
+    public static void InvokeBigBlind(BigBlindEventArgs _Args) { BigBlind?.Invoke(_Args); }
+    public static void InvokeAnte(AnteEventArgs _Args) { Ante?.Invoke(_Args); }
+    public static void InvokeAmountChanged(AmountChangedEventArgs _Args) { AmountChanged?.Invoke(_Args); }
+    public static void InvokeCardsReady(CardsReadyEventArgs _Args) { CardsReady?.Invoke(_Args); }
+    public static void InvokeFlop(PokerStageEventArgs _Args) { Flop?.Invoke(_Args); }
+    public static void InvokeTurn(PokerStageEventArgs _Args) { Turn?.Invoke(_Args); }
+    public static void InvokeRiver(PokerStageEventArgs _Args) { River?.Invoke(_Args); }
+    public static void InvokePlayerEnterGame(PlayerEnterGameEventArgs _Args) { PlayerEnterGame?.Invoke(_Args); }
+    public static void InvokePlayerLeaveGame(PlayerLeaveGameEventArgs _Args) { PlayerLeaveGame?.Invoke(_Args); }
+    public static void InvokePlayerSitOut(PlayerSitOutEventArgs _Args) { PlayerSitOut?.Invoke(_Args); }
+    public static void InvokePlayerReturned(PlayerReturnedEventArgs _Args) { PlayerReturned?.Invoke(_Args); }
+    public static void InvokePlayerStake(PlayerStakeEventArgs _Args) { PlayerStake?.Invoke(_Args); }
+    public static void InvokeCall(CallEventArgs _Args) { Call?.Invoke(_Args); }
+    public static void InvokeRaise(RaiseEventArgs _Args) { Raise?.Invoke(_Args); }
+    public static void InvokeBet(BetEventArgs _Args) { Bet?.Invoke(_Args); }
+    public static void InvokeCheck(CheckEventArgs _Args) { Check?.Invoke(_Args); }
+    public static void InvokeFold(FoldEventArgs _Args) { Fold?.Invoke(_Args); }
+    public static void InvokeTimeOut(TimeOutEventArgs _Args) { TimeOut?.Invoke(_Args); }
+    public static void InvokeCollectPot(CollectPotEventArgs _Args) { CollectPot?.Invoke(_Args); }
+    public static void InvokeGameEnded(GameEndedEventArgs _Args) { GameEnded?.Invoke(_Args); }
+    public static void InvokeSmallBlindPrivate(SmallBlindEventArgsPrivate _Args) { SmallBlindPrivate?.Invoke(_Args); }
+    public static void InvokeBigBlindPrivate(BigBlindEventArgsPrivate _Args) { BigBlindPrivate?.Invoke(_Args); }
+    public static void InvokeAntePrivate(AnteEventArgsPrivate _Args) { AntePrivate?.Invoke(_Args); }
+    public static void InvokeCardsReadyPrivate(CardsReadyEventArgsPrivate _Args) { CardsReadyPrivate?.Invoke(_Args); }
+    public static void InvokePlayerStakePrivate(PlayerStakeEventArgsPrivate _Args) { PlayerStakePrivate?.Invoke(_Args); }
+    public static void InvokePlayerCards(CardsCombinationEventArgs _Args) { PlayerCards?.Invoke(_Args); }
+    public static void InvokePlayerPhaseChanged(PlayerPhaseChangedEventArgs _Args) { PlayerPhaseChanged?.Invoke(_Args); }
     #endregion
 }

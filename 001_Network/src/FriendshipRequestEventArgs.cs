@@ -212,7 +212,7 @@ public class FriendshipRequestEventArgs : ServerEventArgs
         bool isFriend = false;
         if (FriendManager.instance != null)
         {
-            PlayerInfo friend = FriendManager.instance.GetFriend(ID);
+            PlayerInfo friend = FriendManager.instance.GetFriend(Player.ID);
             if (friend != null)
                 isFriend = friend.IsFriend;
         }

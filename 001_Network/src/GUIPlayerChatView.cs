@@ -77,7 +77,7 @@ public class GUIPlayerChatView : GUIChatView
 		base.Update();
 		if (ExtensionUINode.IsNotNULL(m_Table) && Active) {
 			Rect viewRect = new Rect();
-			if (ExtensionUINode.IsNotNULL(m_Table) && m_Table.GetRectForPlayer(m_Player, out viewRect)) {
+			if (ExtensionUINode.IsNotNULL(m_Table) && m_Table.GetRectForPlayer(m_Player, ref viewRect)) {
                 float ls = transform.lossyScale.x;
 				Vector3 newPos = transform.position;
                 // Centres the m_MaxWidth-wide balloon over the seat rect, then shifts by the

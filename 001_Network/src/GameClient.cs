@@ -322,7 +322,8 @@ public class GameClient : MonoBehaviour
 
         if (_packet.IsRequest)
         {
-            m_Requests[_packet.ID] = _packet;
+            lock (m_Requests)
+                m_Requests[_packet.ID] = _packet;
         }
 
         return _packet.ID;
@@ -368,7 +369,8 @@ public class GameClient : MonoBehaviour
         {
             if (!_IncludeResended && pendingRequest.Resend) continue;
 
-            m_Requests.Remove(pendingRequest.ID);
+            lock (m_Requests)
+                m_Requests.Remove(pendingRequest.ID);
 
             if (pendingRequest.Cancel != null)
             {
@@ -482,8 +484,12 @@ public class GameClient : MonoBehaviour
                 int id = int.Parse(id_attr.Value);
 
                 Packet packet;
+                bool known;
+                // Runs on the socket thread while the main thread adds and removes requests.
+                lock (m_Requests)
+                    known = m_Requests.TryGetValue(id, out packet);
 
-                if (m_Requests.TryGetValue(id, out packet))
+                if (known)
                 {
                     packet.ResponseParser(_Packet);
                     packet.Resolved = true;

@@ -187,7 +187,7 @@ public class GameManager : MonoBehaviour
 		float waitTime = 300f;
 		yield return new WaitForSeconds(waitTime);
 		string url = $"https://ads.{AppConfig.AUTOMATION_DOMAIN_NAME}/stub/poker_fps_counter.php?count={Time.frameCount}&{Utility.GetRequestParams(false)}";
-		HttpManager.GET("Frame count", url);
+		HttpManager.GET("Frame count", url, null);
 	}
 
 	private void InitPaymentManager()
@@ -489,7 +489,7 @@ public class GameManager : MonoBehaviour
 			{
 				UpdateAvatar(www.texture.EncodeToPNG());
 			}
-		}, escapeURL: true);
+		});
 	}
 
 	public void UpdateAvatar(byte[] _Avatar)
@@ -587,7 +587,7 @@ public class GameManager : MonoBehaviour
 	{
 		// Atlases are defragmented with force before the login menu reopens to restart the
 		// session.
-		AtlasManager.Instance.Defragmentation(forced: true);
+		AtlasManager.Instance.Defragmentation(_Force: true);
 		MenuLogin.Instantiate();
 	}
 
@@ -867,12 +867,12 @@ public class GameManager : MonoBehaviour
 		{
 			StartCoroutine(Utility.DelayOneFrame(delegate
 			{
-				MenuLogin.Instantiate(restart: true, switchToLobby: true);
+				MenuLogin.Instantiate(_AutoLogin: true, _Quit: false);
 			}));
 		}
 		if (LaunchServerInfo != null)
 		{
-			GameClient.instance.ChangeServer(string.Empty, _forceConnect: true, _switchToLobby: false);
+			GameClient.instance.ChangeServer(string.Empty, _ResendPackets: false, _CheckPreviousConnection: false);
 		}
 	}
 
@@ -1032,7 +1032,7 @@ public class GameManager : MonoBehaviour
 					text = text + "&" + item2.Key + "=" + item2.Value;
 				}
 				Print.Log("Device info sending: \"" + text + "\"");
-				HttpManager.GET("Device info", text);
+				HttpManager.GET("Device info", text, null);
 			}
 		});
 	}
@@ -1099,7 +1099,7 @@ public class GameManager : MonoBehaviour
 					UIProcessing.DestroyInstance();
 				}));
 			}
-		}, escapeURL: false);
+		});
 	}
 
 	public void DrawRateMeDialog(Action _OK, Action _Cancel, Action _Later)

@@ -283,7 +283,7 @@ public abstract class MenuLobby : MultiviewNode, IUIFriendsFilter, IUITableDispl
 
 				var yourFriendbNameStyle = UIRender.GetStyle("lobby_control_panel_tips");
 				var fbNameRect = new Rect(3, avatarNode.RectInLCS.height + 7f + CONTROL_PANEL_TOP_OFFSET, 120, 41);
-				UIPlayerNick.Create(avatarNode, friend.Nick + ".nickname", fbNameRect, friend, yourFriendbNameStyle);
+				UIPlayerNick.Create(avatarNode, friend.Nick + ".nickname", fbNameRect, friend, yourFriendbNameStyle, false);
 			}
 
 			m_FriendsList.Movable.ApplyBoundChildRectToSelf();
@@ -379,7 +379,7 @@ public abstract class MenuLobby : MultiviewNode, IUIFriendsFilter, IUITableDispl
 										   , true
 										   , UIRender.GetStyle("lobby_control_friends_button")
 										   ,(bool _Value) =>{
-												if(!Controller.UpdateShowFriend(_Value))
+												if(!Controller.UpdateShowFriend(_Value, true))
 												{
 													m_ToggleFriend.Toggled = false;
 												}

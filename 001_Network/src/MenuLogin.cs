@@ -37,7 +37,7 @@ public class MenuLogin : MultiviewNode
     /// stale screen keeps working after the connection drops. Only this login menu is attached
     /// afterward.
     /// </summary>
-    public static void Instantiate(bool _AutoLogin, bool _Quit)
+    public static void Instantiate(bool _AutoLogin = true, bool _Quit = false)
     {
         TableManager.instance.StopLoadingTable();
 
@@ -483,7 +483,7 @@ public class MenuLogin : MultiviewNode
             }
             else
             {
-                TableManager.instance.Observe(_Table);
+                TableManager.instance.Observe(_Table, null);
             }
         }
         else
@@ -539,7 +539,7 @@ public class MenuLogin : MultiviewNode
                         }
                         else
                         {
-                            TableManager.instance.Leave(tableInfo);
+                            TableManager.instance.Leave(tableInfo, null);
                         }
                     }
 
@@ -697,9 +697,9 @@ public class MenuLogin : MultiviewNode
 		                               m_Login, 
 		                               Language.Get("LOGIN_EMAIL"), 
                                        UIRender.GetStyle("textfield_email"),
-		                               maxSymbols: 255, 
-		                               bSingleLine: true, 
-		                               keyboardType: UIKeyboardType.Email);
+		                               _MaxLength: 255, 
+		                               _Commit: true, 
+		                               _KeyboardType: UIKeyboardType.Email);
 
 		m_PassTF = UIPassField.Create(m_MoveGroup, 
 		                              "fields_password", 

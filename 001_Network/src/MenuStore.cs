@@ -28,7 +28,7 @@ public class MenuStore : MenuBase
         // Closing removes the dialog only while it still exists, so calling close after the dialog
         // has gone does nothing.
         System.Action close = () => { if (ExtensionUINode.IsNotNULL(MenuStore.m_DialogInstance)) MenuStore.m_DialogInstance.Remove(false); };
-        UIDialogModal.CreateContentMethod creator = delegate(UnityEngine.Rect _DialogRect) { return UIStore.Create(null, "store", _DialogRect, _Start, _Select, close, _Giftee); };
+        UIDialogModal.CreateContentMethod creator = delegate(UnityEngine.Rect _DialogRect) { return UIStore.Create(null, "store", _DialogRect, _Start, _Select, close, _Giftee, false); };
 
         try
         {

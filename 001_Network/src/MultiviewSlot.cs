@@ -8,4 +8,6 @@ public enum MultiviewSlot
 	TopRight,
 	BottomLeft,
 	BottomRight,
+	Bottom,
+	PROMO,
 }

@@ -39,7 +39,7 @@ public abstract class PaymentManager : MonoBehaviour
         {
             get
             {
-                return string.Format("https://base.{0}/poker/automation/list_goods.php", AppConfig.AUTOMATION_DOMAIN_NAME);
+                return string.Format("{0}/poker/automation/list_goods.php", RemoteConfig.DomainName);
             }
         }
 
@@ -47,7 +47,7 @@ public abstract class PaymentManager : MonoBehaviour
         {
             get
             {
-                return string.Format("https://base.{0}/poker/automation/buy_gold_actions.php", AppConfig.AUTOMATION_DOMAIN_NAME);
+                return string.Format("{0}/poker/automation/buy_gold_actions.php", RemoteConfig.DomainName);
             }
         }
 
@@ -55,7 +55,7 @@ public abstract class PaymentManager : MonoBehaviour
         {
             get
             {
-                return string.Format("https://base.{0}/poker/automation/buy_chips_actions.php", AppConfig.AUTOMATION_DOMAIN_NAME);
+                return string.Format("{0}/poker/automation/buy_chips_actions.php", RemoteConfig.DomainName);
             }
         }
 
@@ -63,7 +63,7 @@ public abstract class PaymentManager : MonoBehaviour
         {
             get
             {
-                return string.Format("https://base.{0}/poker/automation/buy_vip_actions.php", AppConfig.AUTOMATION_DOMAIN_NAME);
+                return string.Format("{0}/poker/automation/buy_vip_actions.php", RemoteConfig.DomainName);
             }
         }
 
@@ -305,7 +305,7 @@ public abstract class PaymentManager : MonoBehaviour
         bool enoughBalance = true;
 
         if (_Item.BuyForCoins)
-            enoughBalance = GameManager.instance.IsEnoughCoins(_Item.Cost);
+            enoughBalance = GameManager.instance.IsEnoughCoins(_Item.Cost, null);
 
         if (enoughBalance)
         {

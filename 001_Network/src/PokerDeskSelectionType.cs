@@ -5,5 +5,6 @@ public enum PokerDeskSelectionType
 {
 	Inserts,
 	Simple,
-	Difficulty
+	Difficulty,
+	MinBet = Inserts
 }

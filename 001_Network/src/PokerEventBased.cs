@@ -765,7 +765,7 @@ public abstract class PokerEventBased : PokerBase
 
 		// A player in sit-out keeps that phase through the end of the game.
 		if (ManualPlayer != null && ManualPlayer.Phase != PokerPlayerPhase.Sitout)
-			ManualPlayer.SetPhase(PokerPlayerPhase.None);
+			ManualPlayer.SetPhase(PokerPlayerPhase.BeforeFirstGame); // was None: the next deal then dropped the hole cards
 	}
 	protected virtual void EventSink_PlayerCards(CardsCombinationEventArgs _Args)
 	{

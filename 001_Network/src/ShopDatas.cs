@@ -86,7 +86,7 @@ public class ShopClass
 		get
 		{
 			// Any non-property class is treated as StaffClass.
-			return IsProperty ? ShopClassType.PropertyClass : ShopClassType.StaffClass;
+			return IsProperty ? ShopClassType.Property : ShopClassType.Gift;
 		}
 	}
 }

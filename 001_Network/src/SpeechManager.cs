@@ -10,7 +10,7 @@ public class SpeechManager : MonoBehaviour {
     /// <summary>
     /// Returns null while a recognition is already running; the caller gets no callbacks then.
     /// </summary>
-    public Recognizer Begin(Action<string> _Success, Action<string> _Failed) {
+    public Recognizer Begin(Action<string> _Success, Action<string> _Failed = null) {
         if (m_Current != null) {
             return null; //Already started
         }

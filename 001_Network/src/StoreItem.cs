@@ -11,7 +11,8 @@ public class StoreItem
 		None = 0,
 		BestPrice,
 		MostPopular,
-		Sale
+		Sale,
+		Bonus
 	}
 	
 	public enum ItemType

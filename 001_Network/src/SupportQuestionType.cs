@@ -7,5 +7,6 @@ public enum SupportQuestionType
 {
 	Frequently,
 	WithDescription,
-	SendbuttonOnly
+	SendbuttonOnly,
+	Empty
 }

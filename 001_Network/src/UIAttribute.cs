@@ -77,7 +77,7 @@ public abstract class UIAttribute
 		
 		// Every registered type must have a constructor taking a single UINode, or this throws;
 		// UIAttributeScratching does not have one.
-		return Activator.CreateInstance( type, _Root ) as UIAttribute;
+		return Activator.CreateInstance( type, new object[] { _Root } ) as UIAttribute;
 	}
 	
 	/// <summary>

@@ -431,7 +431,7 @@ public class UIButton : UILabel
 		}
 	}
 
-	protected void Create(Rect _Rect, Action<UINode> _PreContent, string _Text, Action<UINode> _PostContent, UIStyleStateType _StyleState, bool _Condition, UIStyle _Style, Action _Action, UIButtonHoverModificator _HoverModificator)
+	protected void Create(Rect _Rect, Action<UINode> _PreContent, string _Text, Action<UINode> _PostContent, UIStyleStateType _StyleState, bool _Condition, UIStyle _Style, Action _Action, UIButtonHoverModificator _HoverModificator = null)
 	{
 		base.Create(_Rect);
 		if (_PreContent != null)

@@ -143,7 +143,7 @@ public class UIChatBlock : UINode
       UIStyle observerImage = null;
       switch (_Table.Session.Table.GameID)
       {
-         case GameID.NONE:
+         case GameID.POKER:
             if (AppConfig.IS_ODNOKLASSNIKI)
                observerImage = UIRender.GetStyle("chat_block_observers_poker_ok");
             else

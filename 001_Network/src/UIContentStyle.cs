@@ -5,4 +5,7 @@ public enum UIContentStyle
 {
 	Modal,
 	List,
+	Popup,
+	Full,
+	Dialog = Modal,
 }

@@ -43,7 +43,7 @@ public class UIDialogChipsAddInGame
                 {
                     return UIWindowFrame.Create(null, "window_chips", _DialogRect, delegate(UINode _Frame, Rect _FrameRect)
                         {
-                            UIChips Content = UIChips.Create(_Frame, "frame_chips", _FrameRect, Language.Get("DIALOG_CHIPS_ADDINGAME_TITLE"), (Double)min, MaxValueResolver, defaultValue, Language.Get("DIALOG_CHIPS_ADDINGAME_BUTTON"), Language.Get("DIALOG_CHIPS_BUY_CHIPS"), failOnZero: false, overMaxLimitResolver: MaxOverResolver, overDefaultLimitResolver: MaxOverResolver);
+                            UIChips Content = UIChips.Create(_Frame, "frame_chips", _FrameRect, Language.Get("DIALOG_CHIPS_ADDINGAME_TITLE"), (Double)min, MaxValueResolver, defaultValue, Language.Get("DIALOG_CHIPS_ADDINGAME_BUTTON"), Language.Get("DIALOG_CHIPS_BUY_CHIPS"), _OverMaxAllowed: false, _MaxOver: MaxOverResolver, _ShowRealTransfValueAfterValue: MaxOverResolver);
 
                             Content.ChipsAction = delegate(Double _Amount)
                                 {

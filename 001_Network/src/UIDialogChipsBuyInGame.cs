@@ -54,9 +54,9 @@ public class UIDialogChipsBuyInGame
                                                              min, MaxResoulver, defaultValue,
                                                              Language.Get("DIALOG_CHIPS_BUYINGAME_BUTTON"),
                                                              Language.Get("DIALOG_CHIPS_BUY_CHIPS"),
-                                                             failOnZero: false,
-                                                             overMaxLimitResolver: MaxOverResolver,
-                                                             overDefaultLimitResolver: MaxOverResolver);
+                                                             _OverMaxAllowed: false,
+                                                             _MaxOver: MaxOverResolver,
+                                                             _ShowRealTransfValueAfterValue: MaxOverResolver);
 
                             // Removes the dialog directly rather than through Close, so the
                             // caller's close callback is not run on success.

@@ -1,7 +1,7 @@
 using System;
 
 [Flags]
-public enum UIEventType : byte
+public enum UIEventType : ushort
 {
 	/// <summary>
 	/// Used is 0, so an event with no flag set reads as Used.
@@ -15,9 +15,15 @@ public enum UIEventType : byte
 	TwoFingerSwipe	= 1 << 5, // 32
 	Scroll			= 1 << 6, // 64
 	Check			= 1 << 7, // 128
+	TouchOutside	= 1 << 8, // touches outside the masking parents
+	TouchPressed	= 1 << 9, // touches outside the masking parents while the node is the hot control
+	MouseEvent		= TouchDown|TouchUp|TouchMove,
+	CheckEvents		= TouchDown|Check,
+	Keyboard		= Input,
+	ModalClick		= TouchDown|Input,
 	/// <summary>
 	/// All excludes Check; Invalid sets every bit, Check included.
 	/// </summary>
 	All				= TouchDown|TouchUp|TouchMove|Input|TwoFingerTap|TwoFingerSwipe|Scroll,
-	Invalid			= 0xff,
+	Invalid			= 0xffff,
 };

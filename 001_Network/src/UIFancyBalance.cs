@@ -43,7 +43,7 @@ public class UIFancyBalance : UINode
 		float labelHeight = 50 * _Scale.y;
 		UIStyle labelStyle = UIRender.GetStyle("fancy_balance_label");
 		Rect labelRect = new Rect(0, bkgRect.height - labelHeight, bkgRect.width, labelHeight);
-		labelRect = bkgStyle.RemovePaddingFromRect(labelRect);
+		labelRect = bkgStyle.RemovePaddingFromRect(labelRect, UIStyleStateType.Normal);
 		m_Label = UILabel.Create(this, "balance_label", labelRect, Utility.ToDisplayCurrencyString(Account.instance.Info.Amount, true, false, false, true), labelStyle);
 
 		// Both stored values start at the current target, so the first Update neither animates nor

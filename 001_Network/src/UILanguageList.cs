@@ -88,7 +88,7 @@ public class UILanguageList : UINode
 
 				//Add line
 				UIStyle lineStyle = UIRender.GetStyle("horizontal_line");
-				UISize lineSize = lineStyle.GetSpriteSize();
+				UISize lineSize = lineStyle.GetSpriteSize(UIStyleStateType.Normal);
 				UIImage.Create(List, "line", new Rect(0, YPosition * 70 - lineSize.height *0.5f, _Rect.width - 60, lineSize.height), lineStyle);
 			}
 

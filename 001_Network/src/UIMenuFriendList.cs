@@ -668,7 +668,7 @@ public class UIMenuFriendList : UINode
 										if (m_SelectStrangerDelegate != null)
 											m_SelectStrangerDelegate(stranger);
 									}
-								}, hoverModificator: UIButtonHoverModificator.AppearingEffect);
+								}, _HoverModificator: UIButtonHoverModificator.AppearingEffect);
 						}
 					}
 

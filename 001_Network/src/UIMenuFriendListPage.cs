@@ -7,7 +7,7 @@ using UnityEngine;
 /// m_Friends is the data for one page; m_Items exists only after Create and mirrors m_Friends index
 /// for index. A null PlayerInfo stands for an invite button.
 /// </summary>
-public class UIMenuFriendListPage
+public class UIMenuFriendListPage : IEnumerable<PlayerInfo>
 {
     private Rect[] m_FriendRects;
 
@@ -27,6 +27,9 @@ public class UIMenuFriendListPage
 
         m_Friends = new List<PlayerInfo>(); 
     }
+
+    public IEnumerator<PlayerInfo> GetEnumerator() { return m_Friends.GetEnumerator(); }
+    System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return m_Friends.GetEnumerator(); }
 
     public UINode Page { get { return m_Page; } }
     public int Count { get { return m_Friends.Count; } }
@@ -156,7 +159,7 @@ public class UIMenuFriendListPage
         }
     }
 
-    public void Add(UIMenuFriendListPage _Page, int i)
+    public void Add(UIMenuFriendListPage _Page, int i = 0)
     {
         // The friend is read from the source list before GetAndRemove or RemoveAt takes it out.
         m_Friends.Add(_Page.m_Friends[i]);

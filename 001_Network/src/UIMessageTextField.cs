@@ -331,7 +331,7 @@ public class UIMessageTextField : UINode
         // the fitted style.
         UIStyle style = FitRectAndBuildStyle(_Text);
         m_Background = UIImage.Create(this, "background", RectInLCS, BubbleStyle);
-        m_TextField = UITextField.Create(this, "message_field", TextFieldRect, _Text, string.Empty, style, 250, _IsMultiLine: true, UIKeyboardType.Message);
+        m_TextField = UITextField.Create(this, "message_field", TextFieldRect, _Text, string.Empty, style, 250, _Commit: true, UIKeyboardType.Message);
         m_TextField.EnableAttribute(UIAttributeClipping.ID);
         m_TextField.OnCommitChanges += UpdateTextField;
         if (_OnBeginChanges != null)
@@ -536,7 +536,7 @@ public class UIMessageTextField : UINode
             }
             if (ExtensionUINode.IsNULL(m_SpeechProgress))
             {
-                m_SpeechProgress = UIMessageProgress.Create(this, "speech_progress", SpeechIconRect, UIStyleStateType.Normal, _UseTimer: false, UIRender.GetStyle("messages_progress"));
+                m_SpeechProgress = UIMessageProgress.Create(this, "speech_progress", SpeechIconRect, UIStyleStateType.Normal, _IsFrame: false, UIRender.GetStyle("messages_progress"));
                 m_SpeechProgress.gameObject.SetActive(false);
                 m_SpeechProgress.Color = Utility.CreateColor(21, 120, 251);
                 flag3 = true;

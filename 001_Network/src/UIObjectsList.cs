@@ -218,12 +218,12 @@ public class UIObjectsList : UINode
     /// <summary>
     /// Выполнение запроса к асинхронной функции.
     /// </summary>
-    public void SearchAgainUsingLastQuery(bool _Reset)
+    public void SearchAgainUsingLastQuery(bool _Reset = true)
     {
         SearchObjects(m_Query, _Reset);
     }
 
-    public void SearchManual(string _Query, bool _Reset)
+    public void SearchManual(string _Query, bool _Reset = true)
     {
         SearchObjects(_Query, _Reset);
     }

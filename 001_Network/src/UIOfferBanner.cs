@@ -131,7 +131,7 @@ public class UIOfferBanner : UINode
     {
         // The request callbacks can arrive after this node is gone, so each entry point checks
         // IsNULL first.
-        if (IsNULL())
+        if (this.IsNULL())
             return;
 
         RemoveAllNodes();
@@ -147,7 +147,7 @@ public class UIOfferBanner : UINode
  
     private void CreateBanner()
     {
-        if (IsNULL())
+        if (this.IsNULL())
             return;
 
         RemoveLoader();
@@ -279,7 +279,7 @@ public class UIOfferBanner : UINode
 
     private void CreateUnavailable()
     {
-        if (IsNULL())
+        if (this.IsNULL())
             return;
 
         RemoveLoader();

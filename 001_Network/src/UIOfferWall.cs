@@ -47,7 +47,7 @@ public class UIOfferWall : UINode
 
     private void OnLoadingError()
     {
-        if (IsNULL())
+        if (this.IsNULL())
             return;
 
         RemoveAllNodes();
@@ -67,7 +67,7 @@ public class UIOfferWall : UINode
 
     private void UpdateView(OfferWallItem[] _Items)
     {
-        if (IsNULL())
+        if (this.IsNULL())
             return;
 
         RemoveAllNodes();

@@ -51,7 +51,7 @@ public class UIOnlineCounter : UINode
     private void UpdatePlayersCount()
     {
         // Skips polling while hidden; the repeating invoke keeps running.
-        if (IsNULL() == true || gameObject.activeInHierarchy == false)
+        if (this.IsNULL() == true || gameObject.activeInHierarchy == false)
             return;
 
         // Only queries while connected and not blocked; otherwise the label keeps its last value.
@@ -61,7 +61,7 @@ public class UIOnlineCounter : UINode
                                     (int _PlayersQty) =>
                                     {
                                         // allows to change a scene when onlineCount appears
-                                        if (IsNULL() == true || gameObject.activeInHierarchy == false)
+                                        if (this.IsNULL() == true || gameObject.activeInHierarchy == false)
                                             return;
 
                                         if (m_OnlineCount.IsNotNULL() == true)

@@ -123,15 +123,15 @@ public class UIPlayerAchievement : UIPlayerSectionTiled {
 		);
 
 		UIButton.Create(
-			_Parent: itemGroup, 
+			_Group: itemGroup, 
 			_ID: "button", 
 			_Rect: itemGroup.RectInLCS, 
 			_Text: string.Empty, 
 			_Style: UIRender.GetStyle("button_shadow_hover"), 
-			_Click: () => {
+			_Action: () => {
 				UIDialogAchievement.Instantiate(achievement);
 			},
-			_Mod: UIButtonHoverModificator.AppearingEffect
+			_HoverModificator: UIButtonHoverModificator.AppearingEffect
 		);
 	}
 

@@ -113,17 +113,17 @@ public class UIPlayerGift : UINode {
 
 		if (_EnableGiftButton) {
 			m_DefGift = UIButton.Create(
-				_Parent: this, 
+				_Group: this, 
 				_ID: "defgift", 
 				_Rect: RectInLCS, 
 				_Text: string.Empty,
 				_Style: GiftStyle,
-				_Click: () => {
+				_Action: () => {
 					if (m_OnClick != null) {
 						m_OnClick();
 					} else {Print.LogError("m_OnClick is null!");}
 				},
-				_Mod: UIButtonHoverModificator.DarkeningEffect
+				_HoverModificator: UIButtonHoverModificator.DarkeningEffect
 			);
 		}
 
@@ -145,7 +145,7 @@ public class UIPlayerGift : UINode {
 		Property prop = m_GetPropertyDelegate();
 		if (prop != null && prop.IsDailyBonus) {
 			UIImage.Create(
-					_Parent: m_CurGift, 
+					_Group: m_CurGift, 
 					_ID: "daily_bonus_badge", 
 					_Rect: new Rect(RectInLCS.xMax-4, RectInLCS.yMin+4, 0, 0), 
 					_Style: UIRender.GetStyle("daily_bonus_gift_badge")
@@ -154,12 +154,12 @@ public class UIPlayerGift : UINode {
 
 		if (_EnableGiftButton) {
 			UIButton.Create(
-				_Parent: m_CurGift, 
+				_Group: m_CurGift, 
 				_ID: "button_buygift", 
 				_Rect: RectInLCS,
 				_Text: string.Empty,
 				_Style: UIStyle.none, 
-				_Click: () => {
+				_Action: () => {
 					if (m_OnClick != null) {
 						m_OnClick();
 					}

@@ -45,7 +45,7 @@ public class UIPlayerModerator : UIPlayerSection {
 					                formatID, valueStyle);
                 
 				// copy clipboard button
-                var copyIdButton = UIButton.Create(Group, "id_copy", new Rect(keyValueOffset, yOffset, Group.RectInLCS.width, fieldHeight));
+                var copyIdButton = UIButton.Create(Group, "id_copy", new Rect(keyValueOffset, yOffset, Group.RectInLCS.width, fieldHeight), string.Empty, UIStyle.none, null);
 
 				copyIdButton.Deferred = delegate {
 					var popupMenu = new System.Collections.Generic.List<PopupButton>();

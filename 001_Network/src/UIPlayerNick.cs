@@ -17,7 +17,7 @@ public class UIPlayerNick: UINode
     /// Factory that builds the node under the group and runs the instance Create; editing is
     /// offered only when the player is the signed-in account and _CanEdit is true.
     /// </summary>
-    public static UIPlayerNick Create(UINode _Group, string _ID, Rect _Rect, PlayerInfo _Profile, UIStyle _Style, bool _CanEdit, int? _MaxLength = null)
+    public static UIPlayerNick Create(UINode _Group, string _ID, Rect _Rect, PlayerInfo _Profile, UIStyle _Style, bool _CanEdit = false, int? _MaxLength = null)
     {
         var instance = UITools.CreateObject<UIPlayerNick>(_Group, _ID);
 

@@ -15,6 +15,9 @@ public class UIPlayerProperty : UIPlayerSectionTiled
 		/// </summary>
 		Tips = 1,
 		Buy = 2,
+		Status = 4,
+		Gift = 8,
+		Role = 16,
 	}
 	public static UIPlayerProperty Create(UINode _Group, string _ID, Rect _Rect, PlayerInfo _Profile, Table _Table = null, Flag _Flags = Flag.Buy, float _Size = 62)
 	{

@@ -4,6 +4,9 @@ using UnityEngine;
 
 public class UIPlayersList : UIObjectsList
 {
+	// Width of the list column beside a profile pane (UIFriendsList puts the pane at 284 + 25).
+	public const float DEFAULT_WIDTH = 284f;
+
 	public static UIPlayersList Create(UINode _Group, string _ID, Rect _Rect, UIObjectsList.FindItemsDelegate _FindItems, UIObjectsList.CreateViewDelegate _CreateView, UIObjectsList.ISelector _Selector = null, string _ObjectStyle = "table_cell_toggle", string _BorderStyle = "table_cell_empty")
 	{
 		UIPlayersList uiplayersList = UITools.CreateObject<UIPlayersList>(_Group, _ID);

@@ -15,6 +15,7 @@ public enum UIPriority
 	MultiviewTutorial = 5000,
 	Processing = 10000,
 	Splash = 20000,
+	DialogRoof = 25000,
 	Screenshot = 30000,
 	BatteryWarning = 40000,
 	/// <summary>

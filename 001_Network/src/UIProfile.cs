@@ -302,7 +302,7 @@ public class UIProfile : UINode
 		// Achievements, property and moderator blocks share one rect with zero height; the list
 		// places them one below another.
 		UIPlayerAchievement.Create(m_Profile.Movable, "achives", achivesRect, player, 62);
-		UIPlayerProperty.Create(m_Profile.Movable, "property", achivesRect, player, null, UIPlayerProperty.Flag.APPEND_EQUIPED, 62);
+		UIPlayerProperty.Create(m_Profile.Movable, "property", achivesRect, player, null, UIPlayerProperty.Flag.Buy, 62);
 		
 		if(Account.instance.Info.IsModerator)
 			UIPlayerModerator.Create(m_Profile.Movable, "moderator", achivesRect, player);

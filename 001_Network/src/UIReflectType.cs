@@ -5,5 +5,6 @@ public enum UIReflectType
 {
 	None,
 	Horizontal,
-	Vertical
+	Vertical,
+	X = Horizontal
 }

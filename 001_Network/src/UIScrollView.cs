@@ -16,7 +16,7 @@ public class UIScrollView : UINode
 	private float m_FadeKoef = 0.0f;
 
 	private UIImage m_View = null;
-	private UISize m_SpriteSize = null;
+	private UISize m_SpriteSize;
 
 	public static UIScrollView Create(UINode _Group, string _ID, Rect _Rect, UIDraggable _Draggable, Vector2 _Offset, Oreintation _Oreintation = Oreintation.Vertical)
 	{

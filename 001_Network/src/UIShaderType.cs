@@ -5,5 +5,6 @@ public enum UIShaderType
 {
 	Blend,
 	Opaque,
-	Font
+	Font,
+	Transparent = Blend
 }

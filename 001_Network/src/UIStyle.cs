@@ -264,7 +264,7 @@ public class UIStyle
     /// GetState returns null for a null state field, so that state must be set when PixelPerfect is
     /// on.
     /// </summary>
-    public Rect AddPaddingToRect(Rect _Rect, UIStyleStateType _StyleType)
+    public Rect AddPaddingToRect(Rect _Rect, UIStyleStateType _StyleType = UIStyleStateType.Normal)
     {
         if (PixelPerfect)
             return UIUtils.AddOffsetPixelPerfect(Padding, _Rect, GetState(_StyleType).Scale());
@@ -326,7 +326,7 @@ public class UIStyle
         return CalcSize(new UIString(_Text).CombineSymbols(), _Width, _Fitting);
     }
 
-    public UIStyle GetFitStyle(string _Text, float _Width, float _Height)
+    public UIStyle GetFitStyle(string _Text, float _Width, float _Height = float.PositiveInfinity)
     {
         return GetFitStyle(new UIString(_Text).CombineSymbols(), _Width, _Height);
     }

@@ -6,5 +6,6 @@ public enum UIStyleStateType
 	Normal,
 	Hover,
 	Active,
-	Focused
+	Focused,
+	Focus = Focused, Default = Normal, Press = Active, Checked = Active, Selected = Active
 }

@@ -10,4 +10,5 @@ public enum UISuffix : byte
 	HD			= 1 << 0,
 	Retina		= 1 << 1,
 	VIP			= 1 << 2,
+	SD			= 1 << 3,
 };

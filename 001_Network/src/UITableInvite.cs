@@ -139,8 +139,8 @@ public class UITableInvite : UINode, UIObjectsList.ISelector
 
         // Both lists re-run their query, since a status change can move a friend from one column
         // to the other.
-        m_OnlineList.SearchAgainUsingLastQuery();
-        m_OfflineList.SearchAgainUsingLastQuery();
+        m_OnlineList.SearchAgainUsingLastQuery(true);
+        m_OfflineList.SearchAgainUsingLastQuery(true);
     }
 
     void UpdateFriendList()
@@ -148,7 +148,7 @@ public class UITableInvite : UINode, UIObjectsList.ISelector
         if (this.IsNULL(m_OnlineList) || this.IsNULL(m_OfflineList))
             return;
 
-        m_OnlineList.SearchAgainUsingLastQuery();
-        m_OfflineList.SearchAgainUsingLastQuery();
+        m_OnlineList.SearchAgainUsingLastQuery(true);
+        m_OfflineList.SearchAgainUsingLastQuery(true);
     }
 }

@@ -73,7 +73,7 @@ public class UITextField : UIButton {
 	/// Builds the node under the group and then runs the instance Create, so fields are set before
 	/// the base button is built.
 	/// </summary>
-	public static UITextField Create(UINode _Group, string _ID, Rect _Rect, string _Text, string _Placeholder, UIStyle _Style, int _MaxLength, bool _Commit, UIKeyboardType _KeyboardType, bool _CutInitialString = true) {
+	public static UITextField Create(UINode _Group, string _ID, Rect _Rect, string _Text, string _Placeholder, UIStyle _Style, int _MaxLength, bool _Commit = true, UIKeyboardType _KeyboardType = UIKeyboardType.Text, bool _CutInitialString = true) {
 		var textField = UITools.CreateObject<UITextField>(_Group, _ID);
 
 		textField.Create(_Rect, _Text, _Placeholder, _Style, _MaxLength, _Commit, _KeyboardType, _CutInitialString);

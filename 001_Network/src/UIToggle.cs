@@ -19,7 +19,7 @@ public class UIToggle : UIButton {
 		return toggle;
 	}
 
-	public static UIToggle Create(UINode _Group, string _ID, Rect _Rect, bool _Enabled, string _Text, UIStyle _Style, Action<bool> _Changed, UIButtonHoverModificator _HoverModificator = null) {
+	public static UIToggle Create(UINode _Group, string _ID, Rect _Rect, bool _Enabled, string _Text, UIStyle _Style, Action<bool> _Changed = null, UIButtonHoverModificator _HoverModificator = null) {
 		return Create(_Group, _ID, _Rect, _Enabled, _Text, true, _Style, _Changed, _HoverModificator);
 	}
 

@@ -326,6 +326,47 @@ public static class Utility
 		return SystemInfo.deviceModel;
 	}
 
+	// The device and build parameters the game's HTTP services get as a query string; with _WithUser
+	// the logged-in player's id is added.
+	public static string GetRequestParams(bool _WithUser = true)
+	{
+		string result = string.Format("magic={0}&bundle={1}&ver={2}&device={3}&lang={4}_{5}&tz={6}",
+			WWW.EscapeURL(Account.instance.Magic), WWW.EscapeURL(HWUtils.getBundleIdentifier()), WWW.EscapeURL(HWUtils.getBundleVersion()),
+			WWW.EscapeURL(HWUtils.getDeviceType()), HWUtils.getLanguageCode(), HWUtils.getCountryCode(), WWW.EscapeURL(HWUtils.getTimeZone()));
+		if (_WithUser && Account.instance.Info != null)
+			result += "&uid=" + Account.instance.ID;
+		return result;
+	}
+
+	// The store's product id for a server tier id (PROJECT REPLACE_PRODUCT_ID), or the id itself.
+	public static string ReplaceId(string _ID)
+	{
+		if (AppConfig.REPLACE_PRODUCT_ID != null)
+			foreach (Project.Replacement replacement in AppConfig.REPLACE_PRODUCT_ID)
+				if (replacement.From == _ID)
+					return replacement.To;
+		return _ID;
+	}
+
+	// Cuts _Text at a word so that it fits _Rows lines of _Width in _Style, ending it with "...".
+	public static string ShortenString(string _Text, int _Rows, float _Width, UIStyle _Style)
+	{
+		if (string.IsNullOrEmpty(_Text) || _Style == null)
+			return _Text;
+		float maxHeight = _Style.GetLineHeight() * _Rows + 0.5f;
+		if (_Style.CalcHeight(_Text, _Width, false) <= maxHeight)
+			return _Text;
+		string text = _Text;
+		while (text.Length > 0)
+		{
+			int cut = text.LastIndexOf(' ');
+			text = cut > 0 ? text.Substring(0, cut) : text.Substring(0, text.Length - 1);
+			if (_Style.CalcHeight(text + "...", _Width, false) <= maxHeight)
+				break;
+		}
+		return text + "...";
+	}
+
 	// The game ships no picture for invite mails, so the mail goes without an attachment.
 	public static string PrepareImageForEMailInvite()
 	{
@@ -454,6 +495,41 @@ public static class Utility
 			Print.LogException(e);
 			return null;
 		}
+	}
+
+	// The set of player ids that identifies a message thread (nulls skipped).
+	public static HashSet<ulong> CreateHashSetFromPlayers(IEnumerable<PlayerInfo> _Players)
+	{
+		HashSet<ulong> result = new HashSet<ulong>();
+		if (_Players != null)
+			foreach (PlayerInfo player in _Players)
+				if (player != null)
+					result.Add(player.ID);
+		return result;
+	}
+
+	// Lets the user pick a picture from the gallery; the path goes to _Chosen while _Owner still
+	// exists. A cancel or failure calls nothing.
+	public static void ChooseScreenshotToAttach(Action<string> _Chosen, MonoBehaviour _Owner)
+	{
+		Action<string> success = null;
+		Action done = null;
+		success = (string _Path) =>
+		{
+			done();
+			if (_Owner != null && _Chosen != null && !string.IsNullOrEmpty(_Path))
+				_Chosen(_Path);
+		};
+		done = () =>
+		{
+			AndroidPhotoChooser.PhotoChooserSuccess -= success;
+			AndroidPhotoChooser.PhotoChooserCancel -= done;
+			AndroidPhotoChooser.PhotoChooserFail -= done;
+		};
+		AndroidPhotoChooser.PhotoChooserSuccess += success;
+		AndroidPhotoChooser.PhotoChooserCancel += done;
+		AndroidPhotoChooser.PhotoChooserFail += done;
+		AndroidPhotoChooser.ChoosePhoto("Screenshot", (AppConfig.URL_SCHEMES != null && AppConfig.URL_SCHEMES.Any()) ? AppConfig.URL_SCHEMES[0].Scheme : string.Empty);
 	}
 
 	#endregion

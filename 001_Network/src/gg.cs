@@ -447,7 +447,7 @@ public class UIPlayerProfileFull : UILinkedList
 
     private Action m_Action;
 
-    public static UIPlayerProfileFull Create(UINode _Group, string _ID, Rect _Rect, PlayerInfo _Profile, Action _Action)
+    public static UIPlayerProfileFull Create(UINode _Group, string _ID, Rect _Rect, PlayerInfo _Profile, Action _Action = null)
     {
         UIPlayerProfileFull node = UITools.CreateObject<UIPlayerProfileFull>(_Group, _ID);
         node.Create(_Rect, _Profile, _Action);

@@ -45,6 +45,15 @@ namespace UnityEngine
             Array.Copy(colors, m_Pixels, m_Pixels.Length);
         }
 
+        // Writes a block of pixels (rows bottom first); the block must lie inside the texture.
+        public void SetPixels32(int x, int y, int blockWidth, int blockHeight, Color32[] colors)
+        {
+            if (colors == null || colors.Length < blockWidth * blockHeight || x < 0 || y < 0 || x + blockWidth > m_Width || y + blockHeight > m_Height)
+                throw new ArgumentException("Block out of the texture or array too small");
+            for (int row = 0; row < blockHeight; row++)
+                Array.Copy(colors, row * blockWidth, m_Pixels, (y + row) * m_Width + x, blockWidth);
+        }
+
         public void Apply() { }
 
         // Nothing is rendered, so the pixels read from the active render target are opaque black.

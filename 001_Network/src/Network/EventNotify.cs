@@ -48,7 +48,7 @@ namespace Network
                         
                                     ServerInfo server = NetUtils.ParseServer(_SERVER);
                                     
-                                    var args = new ReconnectEventArgs(server);
+                                    var args = new ReconnectEventArgs(server.ID);
                                     return () => EventSink.InvokeReconnect(args);
                                 }
                             case "event":
@@ -185,7 +185,7 @@ namespace Network
                             case "quest_updated":
                                 {
                                     XElement _Node2 = TryGetContentNode(_Node, "quest_updated", "/R/P/QUEST");
-                                    Quest ach = NetUtils.ParseQuest(_Node2);
+                                    QuestInfo ach = NetUtils.ParseQuest(_Node2);
                                     var args = new QuestUpdatedEventArgs(false, ach);
                                     return () => EventSink.InvokeQuestUpdated(args);
                                 }

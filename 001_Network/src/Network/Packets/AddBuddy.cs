@@ -5,6 +5,14 @@ namespace Network.Packets
 {
     public class AddBuddy : Packet
     {
+        private Action<string> m_Failed = null;
+
+        public AddBuddy(ulong _PlayerID, Action _Success, Action<string> _Failed, Action _Cancel)
+            : base(string.Format("ADDBUDDY -p{0}", _PlayerID), _Success, delegate { }, _Cancel, true)
+        {
+            m_Failed = _Failed;
+        }
+
         /// <summary>
         /// Maps codes 1 to 3 to localized text. Any other code gives an empty string.
         /// </summary>
@@ -25,7 +33,7 @@ namespace Network.Packets
 
         /// <summary>
         /// On OK, the reply counts as success only when /R/P/CODE has VALUE 1. Any other value
-        /// fails with no ErrorMSG set.
+        /// fails with the text of its code.
         /// </summary>
         override public void ResponseParser(XContainer _Packet)
         {
@@ -50,6 +58,8 @@ namespace Network.Packets
                             // ends up as the generic add-buddy error.
                             var resultInfo = _Packet.SelectSingleElement("/R/P/CODE").GetIntAttr("VALUE");
                             IsOK = resultInfo == 1;
+                            if (!IsOK)
+                                ErrorMSG = ResponseCodeToString(resultInfo);
                         }
                     }
                     else
@@ -61,6 +71,16 @@ namespace Network.Packets
                 Print.LogException(e);
                 ErrorMSG = Language.Get("ERROR_PACKET_CANT_ADD_BUDDY");
             }
+        }
+
+        public override void ResponseHandler()
+        {
+            if (!Resolved)
+                return;
+            if (IsOK)
+                base.ResponseHandler();
+            else if (m_Failed != null)
+                m_Failed(ErrorMSG);
         }
     };
 }

@@ -6,6 +6,15 @@ namespace Network.Packets
     public class BuyGift : Packet
     {
         Property m_Gift = null;
+        private Action<Property> m_Success = null;
+        private Action<string> m_Failed = null;
+
+        public BuyGift(ulong _PlayerID, string _TypeID, Action<Property> _Success, Action<string> _Failed)
+            : base(string.Format("GIFT -p{0} -t{1}", _PlayerID, _TypeID), delegate { }, null, null, true)
+        {
+            m_Success = _Success;
+            m_Failed = _Failed;
+        }
 
         /// <summary>
         /// On OK, the reply is marked successful and the returned gift is kept. If /R/P/GIFT cannot
@@ -42,6 +51,19 @@ namespace Network.Packets
                 Print.LogException(e);
                 ErrorMSG = Language.Get("ERROR_INVALID_RESPONSE_FORMAT");
             }
+        }
+
+        public override void ResponseHandler()
+        {
+            if (!Resolved)
+                return;
+            if (IsOK)
+            {
+                if (m_Success != null)
+                    m_Success(m_Gift);
+            }
+            else if (m_Failed != null)
+                m_Failed(ErrorMSG);
         }
     }
 }

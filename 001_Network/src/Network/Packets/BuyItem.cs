@@ -7,10 +7,10 @@ namespace Network.Packets
         /// <summary>
         /// Buys an item for a player. On success it hands back the requested item id.
         /// </summary>
-        public BuyItem(int _PlayerID, int _ItemID, Action<int> _Success, Action<string> _Failed)
+        public BuyItem(string _ItemID, Action _Success, Action<string> _Failed, Action _Cancel)
             : base(PacketType.BUY_ITEM, delegate {
                 if (_Success != null)
-                    _Success(_ItemID);
+                    _Success();
             },
                     delegate {
                         if (_Failed != null)
@@ -18,7 +18,7 @@ namespace Network.Packets
                     }
             )
         {
-            packet.Add("plID", _PlayerID);
+            Cancel = _Cancel;
             packet.Add("itemID", _ItemID);
         }
     }

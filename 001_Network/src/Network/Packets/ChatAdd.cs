@@ -7,13 +7,13 @@ namespace Network.Packets
     /// </summary>
     public class ChatAdd : Packet
     {
-        public ChatAdd(int _PlayerID, string _Text, Action<string> _Failed)
-            : base(PacketType.CHAT_ADD, null, delegate {
+        public ChatAdd(ulong _DeskID, string _Text, Action _Success, Action<string> _Failed)
+            : base(PacketType.CHAT_ADD, _Success, delegate {
                 if (_Failed != null)
                     _Failed(ErrorMSG);
             })
         {
-            packet.Add("id", _PlayerID);
+            packet.Add("desk", _DeskID);
             packet.Add("text", _Text);
 
         }

@@ -6,6 +6,15 @@ namespace Network.Packets
     public class ClaimDailyBonus : Packet
     {
         DailyBonusInfo m_DailyBonusInfo = null;
+        private Action<DailyBonusInfo> m_Success = null;
+        private Action<string> m_Failed = null;
+
+        public ClaimDailyBonus(Action<DailyBonusInfo> _Success, Action<string> _Failed)
+            : base("CLAIMDAILYBONUS", delegate { }, null, null, true)
+        {
+            m_Success = _Success;
+            m_Failed = _Failed;
+        }
 
         /// <summary>
         /// Unlike the other parsers, this one reads the daily bonus info for both OK and ERROR
@@ -42,6 +51,19 @@ namespace Network.Packets
                 Print.LogException(e);
                 ErrorMSG = Language.Get("ERROR_INVALID_RESPONSE_FORMAT");
             }
+        }
+
+        public override void ResponseHandler()
+        {
+            if (!Resolved)
+                return;
+            if (IsOK)
+            {
+                if (m_Success != null)
+                    m_Success(m_DailyBonusInfo);
+            }
+            else if (m_Failed != null)
+                m_Failed(ErrorMSG);
         }
     }
 }

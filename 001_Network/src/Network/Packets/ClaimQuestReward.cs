@@ -5,6 +5,14 @@ namespace Network.Packets
 {
     public class ClaimQuestReward : Packet
     {
+        private Action<string> m_Failed = null;
+
+        public ClaimQuestReward(ulong _QuestID, Action _Success, Action<string> _Failed)
+            : base(string.Format("GETQUESTREWARD -q{0}", _QuestID), _Success, delegate { }, null, true)
+        {
+            m_Failed = _Failed;
+        }
+
         /// <summary>
         /// Only the outcome matters here. On OK, no reward payload is read from the reply.
         /// </summary>
@@ -37,6 +45,16 @@ namespace Network.Packets
                 Print.LogException(e);
                 ErrorMSG = Language.Get("ERROR_INVALID_RESPONSE_FORMAT");
             }
+        }
+
+        public override void ResponseHandler()
+        {
+            if (!Resolved)
+                return;
+            if (IsOK)
+                base.ResponseHandler();
+            else if (m_Failed != null)
+                m_Failed(ErrorMSG);
         }
     }
 }

@@ -6,6 +6,15 @@ namespace Network.Packets
     public class CreatePokerTable : Packet
     {
         private ulong m_DeskId;
+        private Action<ulong> m_Success = null;
+        private Action<string> m_Failed = null;
+
+        public CreatePokerTable(PokerDeskSelectionType _DeskSelectionType, PokerTableDifficulty _Difficulty, double _MinBet, int _Places, PokerSpeedType _Speed, Action<ulong> _Success, Action<string> _Failed)
+            : base(GetCommand(_DeskSelectionType, _Difficulty, _MinBet, _Places, _Speed), delegate { }, null, null, true)
+        {
+            m_Success = _Success;
+            m_Failed = _Failed;
+        }
 
         /// <summary>
         /// Builds CREATEPRIVATEDESK. Only the option chosen by the selection type adds either a -b
@@ -72,6 +81,19 @@ namespace Network.Packets
                 Print.LogException(e);
                 ErrorMSG = Language.Get("ERROR_INVALID_RESPONSE_FORMAT");
             }
+        }
+
+        public override void ResponseHandler()
+        {
+            if (!Resolved)
+                return;
+            if (IsOK)
+            {
+                if (m_Success != null)
+                    m_Success(m_DeskId);
+            }
+            else if (m_Failed != null)
+                m_Failed(ErrorMSG);
         }
     }
 }

@@ -1,10 +1,19 @@
 using System;
 using System.Xml.Linq;
+using UnityEngine;
 
 namespace Network.Packets
 {
     public class CreateProfile : Packet
     {
+        private Action<string> m_Failed = null;
+
+        public CreateProfile(string _Login, string _Password, string _Nick, Action _Success, Action<string> _Failed, Action _Cancel)
+            : base(string.Format("CREATEPROFILE -u{0} -p{1} -n{2}", WWW.EscapeURL(_Login), WWW.EscapeURL(_Password), WWW.EscapeURL(_Nick)), _Success, delegate { }, _Cancel, false)
+        {
+            m_Failed = _Failed;
+        }
+
         /// <summary>
         /// Error text is looked up from ERROR_ID, so ERROR_ID "3" uses "LOGIN_ERROR_3", and MSG is
         /// passed as an extra argument.
@@ -41,6 +50,16 @@ namespace Network.Packets
                 Print.LogException(e);
                 ErrorMSG = Language.Get("ERROR_INVALID_RESPONSE_FORMAT");
             }
+        }
+
+        public override void ResponseHandler()
+        {
+            if (!Resolved)
+                return;
+            if (IsOK)
+                base.ResponseHandler();
+            else if (m_Failed != null)
+                m_Failed(ErrorMSG);
         }
     }
 }

@@ -6,6 +6,15 @@ namespace Network.Packets
     public class Desk : Packet
     {
         private TableInfo m_Table = null;
+        private Action<TableInfo> m_Success = null;
+        private Action<string> m_Failed = null;
+
+        public Desk(ulong _DeskID, Action<TableInfo> _Success, Action<string> _Failed)
+            : base(string.Format("DESK -d{0}", _DeskID), delegate { }, null, null, true)
+        {
+            m_Success = _Success;
+            m_Failed = _Failed;
+        }
 
         /// <summary>
         /// Parses a single poker desk. An OK reply counts as success only when TableInfo.Parse
@@ -42,6 +51,19 @@ namespace Network.Packets
                 Print.LogException(e);
                 ErrorMSG = Language.Get("ERROR_INVALID_RESPONSE_FORMAT");
             }
+        }
+
+        public override void ResponseHandler()
+        {
+            if (!Resolved)
+                return;
+            if (IsOK)
+            {
+                if (m_Success != null)
+                    m_Success(m_Table);
+            }
+            else if (m_Failed != null)
+                m_Failed(ErrorMSG);
         }
     }
 }

@@ -6,6 +6,15 @@ namespace Network.Packets
     public class DesksInfo : Packet
     {
         TableInfo[] m_Tables = null;
+        private Action<TableInfo[]> m_Success = null;
+        private Action<string> m_Failed = null;
+
+        public DesksInfo(TableInfo[] _Tables, Action<TableInfo[]> _Success, Action<string> _Failed)
+            : base(string.Format("DESKSINFO -l{0}", GenerateTablesList(_Tables)), delegate { }, null, null, true)
+        {
+            m_Success = _Success;
+            m_Failed = _Failed;
+        }
 
         /// <summary>
         /// Builds a list of "ServerID:ID" pairs joined with commas. For example, two tables give
@@ -50,6 +59,19 @@ namespace Network.Packets
                 Print.LogException(e);
                 ErrorMSG = Language.Get("ERROR_INVALID_RESPONSE_FORMAT");
             }
+        }
+
+        public override void ResponseHandler()
+        {
+            if (!Resolved)
+                return;
+            if (IsOK)
+            {
+                if (m_Success != null)
+                    m_Success(m_Tables);
+            }
+            else if (m_Failed != null)
+                m_Failed(ErrorMSG);
         }
     }
 }

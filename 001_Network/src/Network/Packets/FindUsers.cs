@@ -1,11 +1,29 @@
 using System;
 using System.Xml.Linq;
+using UnityEngine;
 
 namespace Network.Packets
 {
     public class FindUsers : Packet
     {
         private PlayerInfo[] m_Players = null;
+        private Action<PlayerInfo[]> m_Success = null;
+        private Action<string> m_Failed = null;
+
+        // Searches by player ID (-i) or by nick or e-mail text (-q).
+        public FindUsers(ulong _PlayerID, Action<PlayerInfo[]> _Success, Action<string> _Failed)
+            : base(string.Format("FINDUSERS -i{0}", _PlayerID), delegate { }, null, null, true)
+        {
+            m_Success = _Success;
+            m_Failed = _Failed;
+        }
+
+        public FindUsers(string _Query, Action<PlayerInfo[]> _Success, Action<string> _Failed)
+            : base(string.Format("FINDUSERS -q{0}", WWW.EscapeURL(_Query)), delegate { }, null, null, true)
+        {
+            m_Success = _Success;
+            m_Failed = _Failed;
+        }
 
         /// <summary>
         /// Search results are read from BDY nodes, in the same layout as the buddy list but under
@@ -42,6 +60,19 @@ namespace Network.Packets
                 Print.LogException(e);
                 ErrorMSG = Language.Get("ERROR_INVALID_RESPONSE_FORMAT");
             }
+        }
+
+        public override void ResponseHandler()
+        {
+            if (!Resolved)
+                return;
+            if (IsOK)
+            {
+                if (m_Success != null)
+                    m_Success(m_Players);
+            }
+            else if (m_Failed != null)
+                m_Failed(ErrorMSG);
         }
     }
 }

@@ -6,6 +6,15 @@ namespace Network.Packets
     public class GetAchievements : Packet
     {
         private Achievement[] m_Achieves = null;
+        private Action<Achievement[]> m_Success = null;
+        private Action<string> m_Failed = null;
+
+        public GetAchievements(ulong _playerId, Action<Achievement[]> _onSuccess, Action<string> _onError)
+            : base(string.Format("GETACHIEVEMENTS -p{0}", _playerId), delegate { }, null, null, true)
+        {
+            m_Success = _onSuccess;
+            m_Failed = _onError;
+        }
 
         /// <summary>
         /// On OK, achievements are read from the ACHIEVEMENT nodes. Success is set only after the
@@ -40,6 +49,19 @@ namespace Network.Packets
                 Print.LogException(e);
                 ErrorMSG = Language.Get("ERROR_INVALID_RESPONSE_FORMAT");
             }
+        }
+
+        public override void ResponseHandler()
+        {
+            if (!Resolved)
+                return;
+            if (IsOK)
+            {
+                if (m_Success != null)
+                    m_Success(m_Achieves);
+            }
+            else if (m_Failed != null)
+                m_Failed(ErrorMSG);
         }
     }
 }

@@ -6,6 +6,15 @@ namespace Network.Packets
     public class GetBuddyList : Packet
     {
         PlayerInfo[] m_BuddyList = null;
+        private Action<PlayerInfo[]> m_Success = null;
+        private Action<string> m_Failed = null;
+
+        public GetBuddyList(Action<PlayerInfo[]> _Success, Action<string> _Failed, Action _Cancel)
+            : base("GETBUDDYLIST", delegate { }, null, _Cancel, true)
+        {
+            m_Success = _Success;
+            m_Failed = _Failed;
+        }
 
         /// <summary>
         /// Buddies are read from /R/P/BLST/BDY with GameID.INVALID, the same layout FindUsers uses.
@@ -39,6 +48,19 @@ namespace Network.Packets
                 Print.LogException(e);
                 ErrorMSG = Language.Get("ERROR_INVALID_RESPONSE_FORMAT");
             }
+        }
+
+        public override void ResponseHandler()
+        {
+            if (!Resolved)
+                return;
+            if (IsOK)
+            {
+                if (m_Success != null)
+                    m_Success(m_BuddyList);
+            }
+            else if (m_Failed != null)
+                m_Failed(ErrorMSG);
         }
     }
 }

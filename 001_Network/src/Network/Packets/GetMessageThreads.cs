@@ -7,6 +7,15 @@ namespace Network.Packets
     public class GetMessageThreads : Packet
     {
         MessageThread[] m_Threads = null;
+        private Action<MessageThread[]> m_Success = null;
+        private Action<string> m_Failed = null;
+
+        public GetMessageThreads(Action<MessageThread[]> _Success, Action<string> _Failed)
+            : base("GETMESSAGETHREADS", delegate { }, null, null, true)
+        {
+            m_Success = _Success;
+            m_Failed = _Failed;
+        }
 
         /// <summary>
         /// Null input gives an empty array, never null. Output keeps the order of the nodes.
@@ -56,6 +65,19 @@ namespace Network.Packets
                 Print.LogException(e);
                 ErrorMSG = Language.Get("ERROR_INVALID_RESPONSE_FORMAT");
             }
+        }
+
+        public override void ResponseHandler()
+        {
+            if (!Resolved)
+                return;
+            if (IsOK)
+            {
+                if (m_Success != null)
+                    m_Success(m_Threads);
+            }
+            else if (m_Failed != null)
+                m_Failed(ErrorMSG);
         }
     }
 }

@@ -6,6 +6,15 @@ namespace Network.Packets
     public class GetPlayerStats : Packet
     {
         private PlayerStatsInfo m_PlayerStats = null;
+        private Action<PlayerStatsInfo> m_Success = null;
+        private Action<string> m_Failed = null;
+
+        public GetPlayerStats(ulong _PlayerID, Action<PlayerStatsInfo> _Success, Action<string> _Failed)
+            : base(string.Format("GETPLAYERSTATS -p{0}", _PlayerID), delegate { }, null, null, true)
+        {
+            m_Success = _Success;
+            m_Failed = _Failed;
+        }
 
         /// <summary>
         /// Player stats are read from PLSTATS, and success is set only after the stats object is
@@ -32,7 +41,7 @@ namespace Network.Packets
                         }
                     }
                     else
-                        throw new Exception("Error in OBSERVE response format: Cant find 'CODE' attribute in R node");
+                        throw new Exception("Error in GETPLAYERSTATS response format: Cant find 'CODE' attribute in R node");
                 }
             }
             catch (Exception e)
@@ -40,6 +49,19 @@ namespace Network.Packets
                 Print.LogException(e);
                 ErrorMSG = Language.Get("ERROR_INVALID_RESPONSE_FORMAT");
             }
+        }
+
+        public override void ResponseHandler()
+        {
+            if (!Resolved)
+                return;
+            if (IsOK)
+            {
+                if (m_Success != null)
+                    m_Success(m_PlayerStats);
+            }
+            else if (m_Failed != null)
+                m_Failed(ErrorMSG);
         }
     }
 }

@@ -12,6 +12,19 @@ namespace Network.Packets
         /// parsed into m_Gifts.
         /// </summary>
         private int m_GiftsCount = 0;
+        private int m_Start = 0;
+        private Action<int, int, Property[]> m_Success = null;
+        private Action<string> m_Failed = null;
+
+        // Asks for _Count gifts of the player from index _Start; the callback gets the start, the
+        // server's total count and the page.
+        public GetProperty(ulong _PlayerID, int _Start, int _Count, Action<int, int, Property[]> _Success, Action<string> _Failed)
+            : base(string.Format("GETGIFTS -p{0} -s{1} -c{2}", _PlayerID, _Start, _Count), delegate { }, null, null, true)
+        {
+            m_Start = _Start;
+            m_Success = _Success;
+            m_Failed = _Failed;
+        }
 
         /// <summary>
         /// Null input gives an empty array. Each GIFT node becomes one Property, in document order.
@@ -69,6 +82,19 @@ namespace Network.Packets
                 Print.LogException(e);
                 ErrorMSG = Language.Get("ERROR_INVALID_RESPONSE_FORMAT");
             }
+        }
+
+        public override void ResponseHandler()
+        {
+            if (!Resolved)
+                return;
+            if (IsOK)
+            {
+                if (m_Success != null)
+                    m_Success(m_Start, m_GiftsCount, m_Gifts);
+            }
+            else if (m_Failed != null)
+                m_Failed(ErrorMSG);
         }
     }
 }

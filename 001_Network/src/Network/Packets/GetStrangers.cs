@@ -8,6 +8,19 @@ namespace Network.Packets
         #region Properties
 
         private PlayerInfo[] m_Strangers = null;
+        private Action<PlayerInfo[]> m_Success = null;
+        private Action<string> m_Failed = null;
+
+        #endregion
+
+        #region Constructor
+
+        public GetStrangers(Action<PlayerInfo[]> _Success, Action<string> _Failed)
+            : base("GETSTRANGERS", delegate { }, null, null, true)
+        {
+            m_Success = _Success;
+            m_Failed = _Failed;
+        }
 
         #endregion
 
@@ -52,6 +65,19 @@ namespace Network.Packets
                 Print.LogException(ex);
                 ErrorMSG = Language.Get("ERROR_INVALID_RESPONSE_FORMAT");
             }
+        }
+
+        public override void ResponseHandler()
+        {
+            if (!Resolved)
+                return;
+            if (IsOK)
+            {
+                if (m_Success != null)
+                    m_Success(m_Strangers);
+            }
+            else if (m_Failed != null)
+                m_Failed(ErrorMSG);
         }
 
         #endregion

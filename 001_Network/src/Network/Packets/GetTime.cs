@@ -9,6 +9,18 @@ namespace Network.Packets
         #region Properties
 
         private ulong m_ServerTimestamp = 0;
+        private Action<ulong> m_Success = null;
+
+        #endregion
+
+        #region Constructor
+
+        // The keep-alive ping; not resent after a reconnect, a new one follows anyway.
+        public GetTime(Action<ulong> _Success)
+            : base("GETTIME", delegate { }, null, null, false)
+        {
+            m_Success = _Success;
+        }
 
         #endregion
 
@@ -52,6 +64,12 @@ namespace Network.Packets
                 Print.LogException(ex);
                 ErrorMSG = Language.Get("ERROR_INVALID_RESPONSE_FORMAT");
             }
+        }
+
+        public override void ResponseHandler()
+        {
+            if (Resolved && IsOK && m_Success != null)
+                m_Success(m_ServerTimestamp);
         }
 
         #endregion

@@ -8,6 +8,19 @@ namespace Network.Packets
         #region Properties
 
         private long m_Limit = 0;
+        private Action<long> m_Success = null;
+        private Action<string> m_Failed = null;
+
+        #endregion
+
+        #region Constructor
+
+        public GetTransferLimit(Action<long> _Success, Action<string> _Failed)
+            : base("GETTRANSFERLIMIT", delegate { }, null, null, true)
+        {
+            m_Success = _Success;
+            m_Failed = _Failed;
+        }
 
         #endregion
 
@@ -53,6 +66,19 @@ namespace Network.Packets
                 Print.LogException(ex);
                 ErrorMSG = Language.Get("ERROR_INVALID_RESPONSE_FORMAT");
             }
+        }
+
+        public override void ResponseHandler()
+        {
+            if (!Resolved)
+                return;
+            if (IsOK)
+            {
+                if (m_Success != null)
+                    m_Success(m_Limit);
+            }
+            else if (m_Failed != null)
+                m_Failed(ErrorMSG);
         }
 
         #endregion

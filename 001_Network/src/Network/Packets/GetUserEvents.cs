@@ -8,6 +8,19 @@ namespace Network.Packets
         #region Properties
 
         private System.Collections.Generic.IEnumerable<XElement> m_EventsNodes = null;
+        private bool m_Offline = false;
+
+        #endregion
+
+        #region Constructor
+
+        // Fetches the events stored on the server for this player; each is raised like a pushed
+        // one, flagged offline when _Offline is set.
+        public GetUserEvents(bool _Offline)
+            : base("GETUSEREVENTS", delegate { }, null, null, true)
+        {
+            m_Offline = _Offline;
+        }
 
         #endregion
 
@@ -50,6 +63,18 @@ namespace Network.Packets
                 // message.
                 Print.LogException(ex);
                 ErrorMSG = Language.Get("ERROR_INVALID_RESPONSE_FORMAT");
+            }
+        }
+
+        public override void ResponseHandler()
+        {
+            if (!Resolved || !IsOK || m_EventsNodes == null)
+                return;
+            foreach (XElement node in m_EventsNodes)
+            {
+                Action raise = NetUtils.ParseEvent(m_Offline, node);
+                if (raise != null)
+                    raise();
             }
         }
 

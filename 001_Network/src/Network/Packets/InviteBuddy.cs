@@ -7,13 +7,14 @@ namespace Network.Packets
     /// </summary>
     public class InviteBuddy : Packet
     {
-        public InviteBuddy(int _PlayerID, Action _Success, Action<string> _Failed)
+        public InviteBuddy(ulong _PlayerID, ulong _DeskID, Action _Success, Action<string> _Failed)
             : base(PacketType.INVITE_BUDDY, _Success, delegate {
                 if (_Failed != null)
                     _Failed(ErrorMSG);
             })
         {
             packet.Add("id", _PlayerID);
+            packet.Add("desk", _DeskID);
         }
     }
 

@@ -8,6 +8,21 @@ namespace Network.Packets
         #region Properties
 
         private int m_Place = 0;
+        private Action<int> m_Success = null;
+        private Action<string> m_Failed = null;
+
+        #endregion
+
+        #region Constructor
+
+        // Takes seat _Place at the desk with _Amount chips; success gives the seat the server
+        // assigned.
+        public JoinPokerTable(ulong _DeskID, int _Place, long _Amount, Action<int> _Success, Action<string> _Failed)
+            : base(string.Format("JOIN -d{0} -p{1} -m{2}", _DeskID, _Place, _Amount), delegate { }, null, null, true)
+        {
+            m_Success = _Success;
+            m_Failed = _Failed;
+        }
 
         #endregion
 
@@ -51,6 +66,19 @@ namespace Network.Packets
                 Print.LogException(ex);
                 ErrorMSG = Language.Get("ERROR_INVALID_RESPONSE_FORMAT");
             }
+        }
+
+        public override void ResponseHandler()
+        {
+            if (!Resolved)
+                return;
+            if (IsOK)
+            {
+                if (m_Success != null)
+                    m_Success(m_Place);
+            }
+            else if (m_Failed != null)
+                m_Failed(ErrorMSG);
         }
 
         #endregion

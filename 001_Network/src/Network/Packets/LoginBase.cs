@@ -189,6 +189,21 @@ namespace Network.Packets
         #region Properties
 
         private Login.ResponseArgs m_LoginResponseArgs = null;                                                          
+        private Action<Login.ResponseArgs> m_Success = null;
+        private Action<string> m_Failed = null;
+
+        #endregion
+
+        #region Constructor
+
+        // Every login command carries the client's parameters and its A/B tests. A login is never
+        // resent after a reconnect: the reconnect logs in by itself.
+        public LoginBase(string _Command, Action<Login.ResponseArgs> _Success, Action<string> _Failed, Action _Cancel)
+            : base(_Command + " " + AppConfig.LOGIN_PARAMS + GetABTestParams(), delegate { }, null, _Cancel, false)
+        {
+            m_Success = _Success;
+            m_Failed = _Failed;
+        }
 
         #endregion
 
@@ -544,6 +559,19 @@ namespace Network.Packets
                 Print.LogException(ex);
                 ErrorMSG = Language.Get("ERROR_INVALID_RESPONSE_FORMAT");
             }
+        }
+
+        public override void ResponseHandler()
+        {
+            if (!Resolved)
+                return;
+            if (IsOK)
+            {
+                if (m_Success != null)
+                    m_Success(m_LoginResponseArgs);
+            }
+            else if (m_Failed != null)
+                m_Failed(ErrorMSG);
         }
 
         #endregion

@@ -5,7 +5,17 @@ namespace Network.Packets
 {
     public class PostMessage : Packet {
         private MessageThread m_MessageThread;
-        
+        private Action<MessageThread> m_Success;
+        private Action<string> m_Failed;
+
+        // Exactly one of _PlayerID (a new thread) and _ThreadID is set by the callers.
+        public PostMessage(ulong? _PlayerID, ulong? _ThreadID, string _Text, Action<MessageThread> _Success, Action<string> _Failed)
+            : base(string.Format("POSTMESSAGE {0} {1}", CreateKey(_PlayerID, _ThreadID), CreateText(_Text)), delegate { }, null, null, true)
+        {
+            m_Success = _Success;
+            m_Failed = _Failed;
+        }
+
         /// <summary>
         /// Returns an empty string when both IDs are null. The flags are joined without a space,
         /// e.g. player 5 and thread 7 give "-p5-t7".
@@ -52,6 +62,19 @@ namespace Network.Packets
             } catch (Exception ex) {
                 Print.LogException(ex);
                 ErrorMSG = Language.Get("ERROR_INVALID_RESPONSE_FORMAT", false, (string) null);
+            }
+        }
+
+        public override void ResponseHandler() {
+            if (!Resolved) {
+                return;
+            }
+            if (IsOK) {
+                if (m_Success != null) {
+                    m_Success(m_MessageThread);
+                }
+            } else if (m_Failed != null) {
+                m_Failed(ErrorMSG);
             }
         }
     }

@@ -8,6 +8,20 @@ namespace Network.Packets
         #region Properties
         private PokerTableState m_PokerTableState = null;
         private ulong m_DeskId = 0;
+        private Action<PokerTableState> m_Success = null;
+        private Action<string> m_Failed = null;
+
+        #endregion
+
+        #region Constructor
+
+        public ObservePokerTable(ulong _DeskID, Action<PokerTableState> _Success, Action<string> _Failed)
+            : base(string.Format("OBSERVE -d{0}", _DeskID), delegate { }, null, null, true)
+        {
+            m_DeskId = _DeskID;
+            m_Success = _Success;
+            m_Failed = _Failed;
+        }
 
         #endregion
 
@@ -32,8 +46,6 @@ namespace Network.Packets
                         }
                         else if (code.Value == "OK")
                         {
-                            // m_DeskId is never set in this class, so the state is built with desk
-                            // ID 0.
                             m_PokerTableState = new PokerTableState(_Packet.SelectSingleElement("/R/P"), m_DeskId);
                             IsOK = true;
                         }
@@ -51,6 +63,19 @@ namespace Network.Packets
                 Print.LogException(ex);
                 ErrorMSG = Language.Get("ERROR_INVALID_RESPONSE_FORMAT");
             }
+        }
+
+        public override void ResponseHandler()
+        {
+            if (!Resolved)
+                return;
+            if (IsOK)
+            {
+                if (m_Success != null)
+                    m_Success(m_PokerTableState);
+            }
+            else if (m_Failed != null)
+                m_Failed(ErrorMSG);
         }
 
         #endregion

@@ -8,6 +8,17 @@ namespace Network.Packets
         #region Properties
 
         private int m_Count = 0;
+        private Action<int> m_Success = null;
+
+        #endregion
+
+        #region Constructor
+
+        public OnlineCount(Action<int> _Success)
+            : base("GETONLINECOUNT", delegate { }, null, null, false)
+        {
+            m_Success = _Success;
+        }
 
         #endregion
 
@@ -53,6 +64,12 @@ namespace Network.Packets
                 Print.LogException(ex);
                 ErrorMSG = Language.Get("ERROR_INVALID_RESPONSE_FORMAT");
             }
+        }
+
+        public override void ResponseHandler()
+        {
+            if (Resolved && IsOK && m_Success != null)
+                m_Success(m_Count);
         }
 
         #endregion

@@ -164,7 +164,17 @@ namespace Network.Packets
     
     public class ShowTablesForMe : Packet {
         private int m_Category;
-        
+        private Action<int> m_Success;
+        private Action<string> m_Failed;
+
+        // Success gives the ID of the table category the server suggests for this player.
+        public ShowTablesForMe(Action<int> _Success, Action<string> _Failed)
+            : base("SHOWTABLESFORME", delegate { }, null, null, true)
+        {
+            m_Success = _Success;
+            m_Failed = _Failed;
+        }
+
         public override void ResponseParser(XContainer _Packet) {
             try {
                 var node = _Packet.SelectSingleElement("/R/R");
@@ -180,12 +190,25 @@ namespace Network.Packets
                             IsOK = true;
                         }
                     } else {
-                        throw new Exception("Error in HOWTABLESFORME response format: Cant find 'CODE' attribute in R node");
+                        throw new Exception("Error in SHOWTABLESFORME response format: Cant find 'CODE' attribute in R node");
                     }
                 }
             } catch (Exception ex) {
                 Print.LogException(ex);
                 ErrorMSG = Language.Get("ERROR_INVALID_RESPONSE_FORMAT", false, (string) null);
+            }
+        }
+
+        public override void ResponseHandler() {
+            if (!Resolved) {
+                return;
+            }
+            if (IsOK) {
+                if (m_Success != null) {
+                    m_Success(m_Category);
+                }
+            } else if (m_Failed != null) {
+                m_Failed(ErrorMSG);
             }
         }
     }
@@ -255,7 +278,17 @@ namespace Network.Packets
 
     public class SitOutPoker : Packet {
         private int m_Timeout;
-        
+        private Action<int> m_Success;
+        private Action<string> m_Failed;
+
+        // Success gives the seconds the seat is kept while sitting out.
+        public SitOutPoker(ulong _DeskId, Action<int> _Success, Action<string> _Failed)
+            : base(string.Format("SITOUT -d{0}", _DeskId), delegate { }, null, null, true)
+        {
+            m_Success = _Success;
+            m_Failed = _Failed;
+        }
+
         public override void ResponseParser(XContainer _Packet) {
             try {
                 var node = _Packet.SelectSingleElement("/R/R");
@@ -265,8 +298,7 @@ namespace Network.Packets
                         if (attr.Value == "ERROR") {
                             ErrorMSG = node.GetStrAttr("MSG");
                         } else if (attr.Value == "OK") {
-                            // Searched from the /R/R node, not from the packet root.
-                            var player = node.SelectSingleElement("/SITOUT");
+                            var player = _Packet.SelectSingleElement("/R/P/SITOUT");
                             // Defaults to 60 when TIME is absent.
                             this.m_Timeout = player.GetIntAttr("TIME", 60);
                             IsOK = true;
@@ -278,6 +310,19 @@ namespace Network.Packets
             } catch (Exception ex) {
                 Print.LogException(ex);
                 ErrorMSG = Language.Get("ERROR_INVALID_RESPONSE_FORMAT", false, (string) null);
+            }
+        }
+
+        public override void ResponseHandler() {
+            if (!Resolved) {
+                return;
+            }
+            if (IsOK) {
+                if (m_Success != null) {
+                    m_Success(m_Timeout);
+                }
+            } else if (m_Failed != null) {
+                m_Failed(ErrorMSG);
             }
         }
     }

@@ -7,13 +7,13 @@ namespace Network.Packets
     /// </summary>
     public class SaveAvatar : Packet
     {
-        public SaveAvatar(int _EgocentricPlayerID, Action _Success, Action<string> _Failed)
+        public SaveAvatar(Action _Success, Action<string> _Failed, Action _Cancel)
             : base(PacketType.SAVE_AVATAR, _Success, delegate {
                 if (_Failed != null)
                     _Failed(ErrorMSG);
             })
         {
-            packet.Add("plID", _EgocentricPlayerID);
+            Cancel = _Cancel;
         }
     }
 

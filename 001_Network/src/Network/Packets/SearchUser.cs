@@ -6,7 +6,17 @@ namespace Network.Packets
     public class SearchUser : Packet
     {
         private TableInfo[] m_Tables;
-        
+        private Action<TableInfo[]> m_Success;
+        private Action<string> m_Failed;
+
+        // Asks for the tables where any of the given players sits, as "-p1,2,3".
+        public SearchUser(PlayerInfo[] _Players, Action<TableInfo[]> _Success, Action<string> _Failed)
+            : base(string.Format("SEARCHUSER -p{0}", string.Join(",", Array.ConvertAll(_Players, _Player => _Player.ID.ToString()))), delegate { }, null, null, true)
+        {
+            m_Success = _Success;
+            m_Failed = _Failed;
+        }
+
         /// <summary>
         /// Results may include tables of any game, so they are tagged with GameID.INVALID rather
         /// than a specific game.
@@ -30,6 +40,19 @@ namespace Network.Packets
             } catch (Exception ex) {
                 Print.LogException(ex);
                 ErrorMSG = Language.Get("ERROR_INVALID_RESPONSE_FORMAT", false, (string) null);
+            }
+        }
+
+        public override void ResponseHandler() {
+            if (!Resolved) {
+                return;
+            }
+            if (IsOK) {
+                if (m_Success != null) {
+                    m_Success(m_Tables);
+                }
+            } else if (m_Failed != null) {
+                m_Failed(ErrorMSG);
             }
         }
     }

@@ -5,6 +5,15 @@ namespace Network.Packets
 {
     public class SeeDailyBonus : Packet {
         private DailyBonusInfo m_DailyBonusInfo;
+        private Action<DailyBonusInfo> m_Success;
+        private Action<string> m_Failed;
+
+        public SeeDailyBonus(Action<DailyBonusInfo> _Success, Action<string> _Failed)
+            : base("SEEDAILYBONUS", delegate { }, null, null, true)
+        {
+            m_Success = _Success;
+            m_Failed = _Failed;
+        }
 
         public override void ResponseParser(XContainer _Packet) {
             try {
@@ -29,6 +38,19 @@ namespace Network.Packets
             } catch (Exception e) {
                 Print.LogException(e);
                 ErrorMSG = Language.Get("ERROR_INVALID_RESPONSE_FORMAT", false, (string) null);
+            }
+        }
+
+        public override void ResponseHandler() {
+            if (!Resolved) {
+                return;
+            }
+            if (IsOK) {
+                if (m_Success != null) {
+                    m_Success(m_DailyBonusInfo);
+                }
+            } else if (m_Failed != null) {
+                m_Failed(ErrorMSG);
             }
         }
     }

@@ -10,10 +10,10 @@ namespace Network.Packets
         /// <summary>
         /// The location must not be null; its fields are read in the constructor.
         /// </summary>
-        public SetLocation(Location _Location, Action<bool> _Success, Action<string> _Failed)
+        public SetLocation(float _Latitude, float _Longitude, Action _Success, Action<string> _Failed, Action _Cancel)
             : base(PacketType.SET_LOCATION, delegate { 
                         if (_Success != null)
-                            _Success(true); 
+                            _Success(); 
                     },
                     delegate {
                         if (_Failed != null)
@@ -21,9 +21,9 @@ namespace Network.Packets
                     }
              )
         {
-            packet.Add("city", _Location.city);
-            packet.Add("state", _Location.state);
-            packet.Add("country", _Location.country);
+            packet.Add("lat", _Latitude);
+            packet.Add("lon", _Longitude);
+            Cancel = _Cancel;
         }
     }
 

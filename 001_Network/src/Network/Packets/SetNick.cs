@@ -7,7 +7,7 @@ namespace Network.Packets
     /// </summary>
     public class SetNick : Packet
     {
-        public SetNick(string _Nick, Action<string> _Success, Action<string> _Failed)
+        public SetNick(string _Nick, Action<string> _Success, Action<string> _Failed, Action _Cancel)
             : base(PacketType.SET_NICK, delegate {
                         if (_Success != null)
                             _Success(_Nick);
@@ -19,6 +19,7 @@ namespace Network.Packets
             )
         {
             packet.Add("plNick", _Nick);
+            Cancel = _Cancel;
         }
     }
 

@@ -7,16 +7,18 @@ namespace Network.Packets
     /// </summary>
     public class SetPokerMoney : Packet
     {
-        public SetPokerMoney(string _PokerMoney, Action<string> _Success, Action<string> _Failed)
+        public SetPokerMoney(ulong _DeskID, long _PokerMoney, Action _Success, Action<string> _Failed, Action _Cancel)
             : base(PacketType.SET_POKER_MONEY, delegate {
                 if (_Success != null)
-                    _Success(ErrorMSG);
+                    _Success();
             }, delegate {
                 if (_Failed != null)
                     _Failed( ErrorMSG);
             })
         {
+            packet.Add("desk", _DeskID);
             packet.Add("money", _PokerMoney);
+            Cancel = _Cancel;
         }
     }
 

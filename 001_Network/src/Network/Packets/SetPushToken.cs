@@ -7,7 +7,7 @@ namespace Network.Packets
     /// </summary>
     public class SetPushToken : Packet
     {
-        public SetPushToken(string _Token, Action _Success, Action<string> _Failed): base(PacketType.SET_PUSH_TOKEN, _Success, delegate 
+        public SetPushToken(string _Token, int _RemoteTypeID, Action _Success, Action<string> _Failed): base(PacketType.SET_PUSH_TOKEN, _Success, delegate 
         {
             if (_Failed != null)
                 _Failed(ErrorMSG);
@@ -15,6 +15,7 @@ namespace Network.Packets
         {
             packet.Add("vendor", "androPush");
             packet.Add("token", _Token);
+            packet.Add("remoteType", _RemoteTypeID);
         }
     }
 }

@@ -7,7 +7,7 @@ namespace Network.Packets
     /// </summary>
     public class Transfer : Packet
     {
-        public Transfer(int _PlayerID, int _Amount, Action _Success, Action<string> _Failed)
+        public Transfer(ulong _PlayerID, long _Amount, Action _Success, Action<string> _Failed, Action _Cancel)
             : base(PacketType.TRANSFER, _Success, delegate {
                 if (_Failed != null)
                     _Failed(ErrorMSG);
@@ -15,6 +15,7 @@ namespace Network.Packets
         {
             this.packet.Add("id", _PlayerID);
             this.packet.Add("amount", _Amount);
+            Cancel = _Cancel;
         }
     }
 }

@@ -1,0 +1,47 @@
+using System;
+using System.Xml.Linq;
+
+// Base of the seat actions (blinds, ante, stake, call, raise, bet, check, fold) read from R/P/C/M.
+// PLACE is required; the other attributes are sent only by the actions that have them.
+public abstract class CommonActionEventArgs : PokerEventArgs {
+    public CommonActionEventArgs(XContainer _Node) : base(_Node) {
+        XElement __M = _Node.SelectSingleElement(COMMON);
+        Who = __M.GetIntAttr("PLACE");
+        Nick = __M.GetStrAttr("NICK", string.Empty);
+        LastBet = __M.GetDoubleAttr("BET", 0.0);
+        TotalBetAmount = __M.GetDoubleAttr("T_S_AMOUNT", 0.0);
+        MoneyLeft = __M.GetDoubleAttr("D_AMOUNT", 0.0);
+        Status = __M.GetIntAttr("STATUS", 0);
+        Time = __M.GetFloatAttr("TIME", 0f);
+    }
+
+    public CommonActionEventArgs(CommonActionEventArgs _Original) : base(_Original) {
+        Who = _Original.Who;
+        Nick = _Original.Nick;
+        LastBet = _Original.LastBet;
+        TotalBetAmount = _Original.TotalBetAmount;
+        MoneyLeft = _Original.MoneyLeft;
+        Status = _Original.Status;
+        Time = _Original.Time;
+    }
+
+    // Seat (place index) of the acting player
+    public int Who { get; private set; }
+
+    public string Nick { get; private set; }
+
+    // The amount of this action
+    public double LastBet { get; private set; }
+
+    // All the player has put in during this betting round
+    public double TotalBetAmount { get; private set; }
+
+    // Money left in front of the player
+    public double MoneyLeft { get; private set; }
+
+    // 1 = the action starts (the turn timer runs), 2 = the action is done
+    public int Status { get; private set; }
+
+    // Seconds the player has for the action (with status 1)
+    public float Time { get; private set; }
+}

@@ -1,0 +1,27 @@
+using System;
+using System.Xml.Serialization;
+
+// Feed entry: chips earned (rewards credited by the server).
+public class EarnedChipsEventArgs : ServerEventArgs
+{
+    // Parameterless constructor for XML deserialization.
+    public EarnedChipsEventArgs()
+    {
+    }
+
+    public EarnedChipsEventArgs(bool _Offline, DateTime _Date, ulong _EventID, long _Amount, string _Comment) : base(_Offline, _Date, _EventID)
+    {
+        Amount = _Amount;
+        Comment = _Comment;
+    }
+
+    public long Amount { get; set; }
+
+    public string Comment { get; set; }
+
+    [XmlIgnore]
+    public override ServerEventType Type
+    {
+        get { return ServerEventType.Chips; }
+    }
+}

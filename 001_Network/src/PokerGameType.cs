@@ -1,0 +1,7 @@
+// The kind of poker game a play-now reply offers.
+public enum PokerGameType
+{
+    Common,
+    SitNGo,
+    Shootout
+}
