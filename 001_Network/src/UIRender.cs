@@ -94,7 +94,8 @@ public class UIRender : MonoBehaviour
 	private static readonly Dictionary<Font, Texture> m_FontTextures = new Dictionary<Font, Texture>();
 	private static readonly Dictionary<string, Font> m_Fonts = new Dictionary<string, Font>();
 	private static Font m_GlyphFont;
-	private static readonly HashSet<string> m_MissingStyles = new HashSet<string>();
+	// The style whose text look stands in for the styles the skin lacks.
+	private const string DEFAULT_STYLE = "default";
 
 	private static Texture2D m_TexClip;
 
@@ -239,9 +240,20 @@ public class UIRender : MonoBehaviour
 		UIStyle style = skin != null ? skin.FindStyle(_Name) : null;
 		if (style != null)
 			return style;
-		if (_Name != null && m_MissingStyles.Add(_Name))
-			Print.LogError("UIRender: unknown style '" + _Name + "'");
-		return UIStyle.none;
+		if (_Name == null || skin == null)
+			return UIStyle.none;
+		// A style the skin lacks draws no art; it gets the skin's default text look so its text still shows.
+		Print.LogWarning("UIRender: no style '" + _Name + "' in the skin, drawn plain");
+		style = new UIStyle { Name = _Name };
+		UIStyle basis = skin.FindStyle(DEFAULT_STYLE);
+		if (basis != null)
+		{
+			style.Font = basis.Font;
+			style.FontSize = basis.FontSize;
+		}
+		ValidateStyle(style);
+		skin.Styles.Add(style);
+		return style;
 	}
 
 	/// <summary>
@@ -255,16 +267,8 @@ public class UIRender : MonoBehaviour
 			return;
 		foreach (UIStyle style in _Skin.Styles)
 		{
-			if (style == null)
-				continue;
-			if (style.StateNormal == null) style.StateNormal = new UIStyleState();
-			if (style.StateActive == null) style.StateActive = new UIStyleState();
-			if (style.StateHover == null) style.StateHover = new UIStyleState();
-			if (style.StateFocused == null) style.StateFocused = new UIStyleState();
-			if (style.Border == null) style.Border = new RectOffset();
-			if (style.Padding == null) style.Padding = new RectOffset();
-			if (style.Font != null)
-				style.Font = ShareFont(style.Font);
+			if (style != null)
+				ValidateStyle(style);
 		}
 		if (_AddToGlobal && m_Instance != null && m_Instance.m_Skin != null && m_Instance.m_Skin != _Skin)
 		{
@@ -272,6 +276,18 @@ public class UIRender : MonoBehaviour
 				if (style != null && m_Instance.m_Skin.FindStyle(style.Name) == null)
 					m_Instance.m_Skin.Styles.Add(style);
 		}
+	}
+
+	private static void ValidateStyle(UIStyle _Style)
+	{
+		if (_Style.StateNormal == null) _Style.StateNormal = new UIStyleState();
+		if (_Style.StateActive == null) _Style.StateActive = new UIStyleState();
+		if (_Style.StateHover == null) _Style.StateHover = new UIStyleState();
+		if (_Style.StateFocused == null) _Style.StateFocused = new UIStyleState();
+		if (_Style.Border == null) _Style.Border = new RectOffset();
+		if (_Style.Padding == null) _Style.Padding = new RectOffset();
+		if (_Style.Font != null)
+			_Style.Font = ShareFont(_Style.Font);
 	}
 
 	private static Font ShareFont(Font _Font)

@@ -310,7 +310,15 @@ namespace Network
         private void OnReceive(IAsyncResult _asyncResult)
         {
             Socket s = _asyncResult.AsyncState as Socket;
-            int byteCount = s != null ? s.EndReceive(_asyncResult) : 0;
+            int byteCount = 0;
+            try
+            {
+                byteCount = s != null ? s.EndReceive(_asyncResult) : 0;
+            }
+            catch (Exception)
+            {
+                // A socket closed under a pending receive ends it like a lost link.
+            }
 
             DataReceive(s, byteCount);
         }
