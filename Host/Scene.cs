@@ -31,6 +31,7 @@ public static class Scene
 		new GameObject("UI", typeof(UICamera), typeof(UIRender));
 		new GameObject("DialogManager", typeof(DialogManager));
 		new GameObject("EventManager", typeof(EventManager));
+		new GameObject("FriendManager", typeof(FriendManager));
 		new GameObject("ShopManager", typeof(ShopManager));
 		new GameObject("AdvertisingManager", typeof(AdvertisingManager));
 		new GameObject("SpeechManager", typeof(SpeechManager));

@@ -31,7 +31,11 @@ public sealed class Game : IDisposable
         PlayerLoop.Reset();
         DataFolder = _DataFolder;
         PlayerLoop.DataFolder = _DataFolder;
+        // A new run of the host is a new process: the game's singletons held in statics start afresh too.
+        typeof(Account).GetField("m_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         Scene.Build(1280, 720, 320f, SECRET);
+        if (AtlasManager.Instance == null)
+            Prime31.AbstractManager.initialize(typeof(AtlasManager));
         Step(2);
     }
 
@@ -122,5 +126,59 @@ public sealed class Game : IDisposable
     {
         PlayerLoop.Reset();
         Server.Stop();
+    }
+
+    // The live button showing _Text (menu entries are numbered, not named).
+    public UIButton WaitForButton(string _Text, float _Seconds = 15f)
+    {
+        UIButton button = null;
+        WaitFor(() => (button = UnityEngine.Object.FindObjectsOfType(typeof(UIButton)).Cast<UIButton>()
+            .LastOrDefault(b => b.gameObject.activeInHierarchy && b.Text == _Text)) != null, "a button \"" + _Text + "\"", _Seconds);
+        return button;
+    }
+
+    public void LogInAsGuest()
+    {
+        Press("login_buttons/button_guest");
+        WaitFor(() => Account.instance != null && Account.instance.Status == AccountStatus.Logged, "the guest to be logged in");
+        WaitForNode("main/button_play_now");
+        // The first login's play-now tutorial lets only the play button be tapped until it has run.
+        WaitFor(() => Find("playnow_tutorial") == null, "the play-now tutorial to end", 30f);
+    }
+
+    // The server's record of the player signed in here.
+    public GameServer.Account Me
+    {
+        get { lock (Server.Sync) return Server.Accounts.Values.First(a => !a.IsBot && a.Connection != null && !a.Connection.Closed); }
+    }
+
+    // One finger at a point of the UI (points, origin top-left) through the engine's touches, for one frame.
+    public void Touch(Vector2 _Point, TouchPhase _Phase)
+    {
+        Vector2 screen = new Vector2(_Point.x * UICamera.pixelSize, (UICamera.height - _Point.y) * UICamera.pixelSize);
+        Input.SetTouches(new Touch { fingerId = 1, position = screen, phase = _Phase, tapCount = 1 });
+        Step();
+    }
+
+    // A finger put down at _From, moved to _To in _Steps moves, and lifted there.
+    public void Drag(Vector2 _From, Vector2 _To, int _Steps = 6)
+    {
+        Touch(_From, TouchPhase.Began);
+        for (int i = 1; i <= _Steps; i++)
+            Touch(Vector2.Lerp(_From, _To, (float)i / _Steps), TouchPhase.Moved);
+        Touch(_To, TouchPhase.Ended);
+        Step();
+    }
+
+    // Whether a live text or label shows text containing _Text; WaitForText waits for one.
+    public bool Shows(string _Text)
+    {
+        return UnityEngine.Object.FindObjectsOfType(typeof(UIText)).Cast<UIText>().Any(t => t.gameObject.activeInHierarchy && t.Text != null && t.Text.Contains(_Text))
+            || UnityEngine.Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>().Any(l => l.gameObject.activeInHierarchy && l.Text != null && l.Text.Contains(_Text));
+    }
+
+    public void WaitForText(string _Text, float _Seconds = 15f)
+    {
+        WaitFor(() => Shows(_Text), "the text \"" + _Text + "\"", _Seconds);
     }
 }

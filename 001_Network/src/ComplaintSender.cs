@@ -16,7 +16,7 @@ public class ComplaintSender : MonoBehaviour
 
 	private static string FormUrl
 	{
-		get { return "https://" + AppConfig.SUPPORT_DOMAIN_NAME + "/client/form"; }
+		get { return "http://" + AppConfig.SUPPORT_DOMAIN_NAME + "/client/form"; }
 	}
 
 	public void SendAvatarComplaint(string _PlayerID, string _Avatar, Action _Done)

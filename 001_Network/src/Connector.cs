@@ -32,11 +32,13 @@ public class Connector : MonoBehaviour
             instance = null;
     }
 
+    // The reconnect starts on the next frame: GameClient raises this event in the middle of its
+    // Update and, once the handlers return, drops whatever connection it then holds.
     private void EventSink_DisconnectedFromServer()
     {
         Print.Log("[Connector] Connection lost");
         Blocked = true;
-        Reconnect();
+        Invoke("Reconnect", 0f);
     }
 
     // The server sends the session elsewhere: leave this one keeping the pending requests; the
@@ -69,13 +71,13 @@ public class Connector : MonoBehaviour
         .OnCancel((string _Error) => OnReconnectFailed(attempt, _Error));
     }
 
-    // The session could not be restored (no connection, or the token was refused). This is where
-    // UIDialogDisconnected offers the player to retry (Reconnect) once the UI exists; until then
-    // the connector stays blocked.
+    // The session could not be restored (no connection, or the token was refused): the player is
+    // offered to retry (Reconnect) or, with Escape, to quit; the connector stays blocked meanwhile.
     private void OnReconnectFailed(int _Attempt, string _Error)
     {
         if (this == null || _Attempt != m_Attempt)
             return;
         Print.LogWarning("[Connector] Reconnect failed: " + _Error);
+        UIDialogDisconnected.Instantiate(Reconnect, MenuUtils.TryExitFromApp);
     }
 }

@@ -304,6 +304,13 @@ public class GameClient : MonoBehaviour
 
     public int Send(Packet _packet)
     {
+        // The request is registered before it goes out: its reply may come back before Send returns.
+        if (_packet.IsRequest)
+        {
+            lock (m_Requests)
+                m_Requests[_packet.ID] = _packet;
+        }
+
         if (m_NetState != null && m_NetState.State == NetState.Status.Running)
         {
             if (m_NetState.Send(_packet))
@@ -318,12 +325,6 @@ public class GameClient : MonoBehaviour
             if (m_NetState != null) stateInfo = "m_NetState.State == " + m_NetState.State;
 
             Print.LogError("Send fail: " + stateInfo + "Packet: " + _packet.Data);
-        }
-
-        if (_packet.IsRequest)
-        {
-            lock (m_Requests)
-                m_Requests[_packet.ID] = _packet;
         }
 
         return _packet.ID;

@@ -537,7 +537,7 @@ public class GameManager : MonoBehaviour
 		bool flag = Account.instance.Info.RealAmount >= _Value;
 		if (!flag)
 		{
-			UIDialogStoreItem.Instantiate(UIDialogModal.DEFAULT_ID, Language.Get(_Title), new UIContentButton[2]
+			UIDialogStoreItem.Instantiate(UIDialogModal.DEFAULT_ID, Language.Get(_Title) + "\n" + Language.Get(_Message), new UIContentButton[2]
 			{
 				new UIContentButton
 				{
@@ -1064,7 +1064,7 @@ public class GameManager : MonoBehaviour
 		{
 			yield return new WaitForEndOfFrame();
 		}
-		StringBuilder path = new StringBuilder($"https://base.{AppConfig.AUTOMATION_DOMAIN_NAME}/poker/set_avatar.php");
+		StringBuilder path = new StringBuilder($"{RemoteConfig.DomainName}/poker/set_avatar.php");
 		path.Append("?");
 		path.Append("loginType=" + ((int)Account.instance.LoginType));
 		path.Append("&userId=" + Account.instance.ID);

@@ -49,7 +49,7 @@ public class InviteManager : AbstractManager
 		}
 
 		HttpManager.GET("invite programs list",
-			"https://base." + AppConfig.AUTOMATION_DOMAIN_NAME + "/poker/automation/invite_info.php?json=1&" + Utility.GetRequestParams(false),
+			RemoteConfig.DomainName + "/poker/automation/invite_info.php?json=1&" + Utility.GetRequestParams(false),
 			delegate(WWW www)
 			{
 				Utility.DebugWWWResponse(www, "Invite programs");

@@ -18,6 +18,9 @@ public class MenuRegister : MenuLogin
 	private UITextField m_NickTF;
 	private UIButton m_Register;
 	private UIText m_Error;
+	// The form's own values: the hidden login fields commit theirs into m_Login/m_Password when the focus moves.
+	private string m_Email = string.Empty;
+	private string m_Pass = string.Empty;
 	private string m_Nick = string.Empty;
 
 	public static new void Instantiate()
@@ -56,15 +59,16 @@ public class MenuRegister : MenuLogin
 		UIText.Create(m_Form, "title", new Rect(0, 12, RectInLCS.width, 70), Language.Get("REGISTER_TITLE"), UIRender.GetStyle("menu_login_title"));
 
 		float x = RectInLCS.width * 0.5f - 242;
-		m_EmailTF = UITextField.Create(m_Form, "register_email", new Rect(x, 120, 480, 53), m_Login, Language.Get("LOGIN_EMAIL"),
+		m_Email = m_Login;
+		m_EmailTF = UITextField.Create(m_Form, "register_email", new Rect(x, 120, 480, 53), m_Email, Language.Get("LOGIN_EMAIL"),
 			UIRender.GetStyle("textfield_email"), 255, true, UIKeyboardType.Email);
 		m_PassTF = UIPassField.Create(m_Form, "register_password", new Rect(x, 185, 480, 53), string.Empty, Language.Get("LOGIN_PASSWORD"),
 			UIRender.GetStyle("textfield_password"), 255, true, UIKeyboardType.Password);
 		m_NickTF = UITextField.Create(m_Form, "register_nick", new Rect(x, 250, 480, 53), string.Empty, Language.Get("REGISTER_NICK"),
 			UIRender.GetStyle("textfield_email"), AppConfig.NICK_MAX_LENGTH, true, UIKeyboardType.Text);
 
-		m_EmailTF.OnCommitChanges += _Text => { m_Login = _Text; UpdateCondition(); };
-		m_PassTF.OnCommitChanges += _Text => { m_Password = _Text; UpdateCondition(); };
+		m_EmailTF.OnCommitChanges += _Text => { m_Email = _Text; UpdateCondition(); };
+		m_PassTF.OnCommitChanges += _Text => { m_Pass = _Text; UpdateCondition(); };
 		m_NickTF.OnCommitChanges += _Text => { m_Nick = _Text; UpdateCondition(); };
 		m_EmailTF.ConfirmChanges += () => { m_EmailTF.StopEditing(); m_PassTF.BeginEditing(); };
 		m_PassTF.ConfirmChanges += () => { m_PassTF.StopEditing(); m_NickTF.BeginEditing(); };
@@ -92,7 +96,7 @@ public class MenuRegister : MenuLogin
 	/// </summary>
 	private void UpdateCondition()
 	{
-		bool cond = Utility.IsEmailAddressValid(m_Login) && !string.IsNullOrEmpty(m_Password) && Utility.CheckNick(m_Nick);
+		bool cond = Utility.IsEmailAddressValid(m_Email) && !string.IsNullOrEmpty(m_Pass) && Utility.CheckNick(m_Nick);
 		if (IsNotNULL(m_Register))
 		{
 			m_Register.Condition = cond;
@@ -112,7 +116,7 @@ public class MenuRegister : MenuLogin
 	{
 		ShowError(string.Empty);
 		UIProcessing.Instantiate();
-		string login = m_Login, password = m_Password, nick = m_Nick;
+		string login = m_Email, password = m_Pass, nick = m_Nick;
 		LoginManager.LoginConnect<string>(() =>
 		{
 			Deferred<string> created = new Deferred<string>();
@@ -128,6 +132,8 @@ public class MenuRegister : MenuLogin
 			}
 			// The account exists: the login page comes back and logs in with it.
 			Account.instance.Login = _Login;
+			m_Login = _Login;
+			m_Password = password;
 			foreach (UINode child in GetChilds())
 			{
 				if (child != m_Form)

@@ -96,7 +96,7 @@ public class MenuUtils
         string buttonLogOut = Account.instance.LoginType != AccountType.Guest ? Language.Get("DIALOG_EXIT_BUTTON") : Language.Get("DIALOG_EXIT_BUTTON_FROM_GUEST");
 
         UIDialogText.Instantiate("EXIT_FROM_GAME", exitText, bodyText,
-                                 new UIContentButton[] { new UIContentButton() { Text = buttonLogOut, Delegate = () => { MenuLogin.Instantiate(); } } }, true, UIPriority.Dialog, UIDialog.BehaviourType.HideIfHidden, false);		
+                                 new UIContentButton[] { new UIContentButton() { Text = buttonLogOut, Delegate = () => { MenuLogin.Instantiate(false, false); } } }, true, UIPriority.Dialog, UIDialog.BehaviourType.HideIfHidden, false);		
     }
 
     public static void TryExitFromApp()

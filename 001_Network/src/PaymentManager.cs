@@ -317,8 +317,9 @@ public abstract class PaymentManager : MonoBehaviour
             {
                 if (!IsStoreInstalled)
                 {
+                    // The web store takes the payment, if any; nothing here shows a payment, so it is not counted as paid.
                     GameManager.instance.OpenURL("https://" + AppConfig.STORE_HOST + _Item.ItemURL, true, false);
-                    ProductPurchaseSuccess(_Item.ItemID);
+                    ProductPurchaseFailed(_Item.ItemID);
                 }
                 else
                 {
@@ -375,6 +376,7 @@ public abstract class PaymentManager : MonoBehaviour
     protected void ProductPurchaseFailed(string _ProductID)
     {
         UIProcessing.DestroyInstance();
+        UIDialogText.Instantiate(UIDialogModal.DEFAULT_ID, Language.Get("ERROR"), Language.Get("STORE_PURCHASE_FAILED"), true, UIDialog.BehaviourType.HideIfHidden, false);
 
         EventSink.InvokePurchaseFailed(new PurchaseEventArgs(_ProductID));
     }

@@ -145,10 +145,18 @@ public abstract class PokerBase : SceneTable
 	{
 		m_ChatButton = UIButton.Create(this, "ChatButton", base.ChatButtonRect, string.Empty, UIRender.GetStyle("game_chat_button"), () => UIDialogChat.Instantiate(this));
 		UIDialogChat.Instantiate(this, true);
+		// Help (the rules and hands) and a screenshot of the table sit beside the chat button.
+		Rect chat = base.ChatButtonRect;
+		UIButton.Create(this, "HelpButton", new Rect(chat.xMax + 10f, chat.y, chat.width, chat.height), "?", UIRender.GetStyle("game_help_button"), () => MenuHelp.Instantiate());
+		UIButton.Create(this, "ScreenshotButton", new Rect(chat.xMax + 20f + chat.width, chat.y, chat.width, chat.height), string.Empty, UIRender.GetStyle("game_screenshot_button"), () =>
+		{
+			StatisticManager.LogTakeScreenshot();
+			ScreenshotManager.instance.TakeScreenshot(_Screenshot => UIDialogScreenshot.Instantiate(_Screenshot));
+		});
 		Menu = GUIPokerMenu.Instantiate(this, RectInLCS, this, CreateMenuButtons());
 	}
 
-	// The table menu: leave, stand up, sit out / return, add chips, chat block.
+	// The table menu: leave, stand up, sit out / return, add chips, chat block, invite friends.
 	protected virtual List<UIMenu.ButtonConfig> CreateMenuButtons()
 	{
 		return new List<UIMenu.ButtonConfig>()
@@ -158,6 +166,7 @@ public abstract class PokerBase : SceneTable
 			new UIMenu.ButtonConfig("GAME_MENU_SITOUT", ToggleSitOut, () => !Session.Spectate && !Session.Tournament, () => SittingOut, "GAME_MENU_RETURN"),
 			new UIMenu.ButtonConfig("GAME_MENU_ADD_CHIPS", () => UIDialogChipsAddInGame.Instantiate(this), () => !Session.Spectate && !Session.Tournament),
 			new UIMenu.ButtonConfig("GAME_MENU_CHAT_BLOCK", () => UIDialogChatBlock.Instantiate(this)),
+			new UIMenu.ButtonConfig("GAME_MENU_INVITE", () => UIDialogTableInvite.Instantiate(this), () => !Session.Tournament),
 		};
 	}
 

@@ -32,4 +32,11 @@ public class PokerTable : PokerEventBased
 		Initialize(_Info, state, true);
 		_LoadProgressUpdate(1f);
 	}
+
+	// The table's own controls and the seated player's action bar.
+	protected override void CreateControls()
+	{
+		base.CreateControls();
+		GUIControlBarPoker.Create(this);
+	}
 }

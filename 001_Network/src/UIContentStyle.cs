@@ -5,7 +5,8 @@ public enum UIContentStyle
 {
 	Modal,
 	List,
-	Popup,
-	Full,
+	// The live presentation of a server event (EventManager asks for Modal) goes by these names too.
+	Popup = Modal,
+	Full = Modal,
 	Dialog = Modal,
 }

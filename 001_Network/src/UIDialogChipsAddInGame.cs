@@ -50,6 +50,10 @@ public class UIDialogChipsAddInGame
                                     Close();
                                     switch (_Table.Session.Table.GameID)
                                     {
+                                        case GameID.POKER:
+                                            GameClient.instance.Send(new Network.Packets.SetPokerMoney(_Table.Session.Table.ID, (Int64)_Amount, null,
+                                                _Error => UIDialogText.Instantiate(UIDialogModal.DEFAULT_ID, Language.Get("ERROR"), _Error), null));
+                                            break;
                                         case GameID.ROULETTE:
                                             break;
                                         case GameID.BLACKJACK:

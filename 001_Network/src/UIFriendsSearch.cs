@@ -51,6 +51,8 @@ public class UIFriendsSearch : UINode
     /// </summary>
     private Action m_InviteCallback;
 
+    private string m_LastQuery;
+
     /// <summary>
     /// The profile info.
     /// </summary>
@@ -135,6 +137,12 @@ public class UIFriendsSearch : UINode
 
         m_SearchField.OnCommitChanges = (_Text) =>
         {
+            // The field commits while typing and again on Return: a query whose list is up is not asked again.
+            if (_Text == m_LastQuery && IsNotNULL(m_UsersList))
+            {
+                return;
+            }
+            m_LastQuery = _Text;
             if (string.IsNullOrEmpty(_Text))
             {
                 CreateEmptyScreen();

@@ -13,6 +13,8 @@ public class UIHtmlPage : UINode
 	private UIDraggable m_Draggable;
 	private UINode m_Content;
 	private bool m_Scrollable;
+	private string m_Source;
+	private bool m_Loaded;
 
 	public event Action OnSizeChanged;
 
@@ -36,7 +38,22 @@ public class UIHtmlPage : UINode
 			parent = m_Draggable.Movable;
 		}
 		m_Content = UINode.Create(parent, "content", new Rect(0, 0, RectInLCS.width, RectInLCS.height), false);
-		StartCoroutine(Load(_UrlOrHtml ?? string.Empty));
+		m_Source = _UrlOrHtml ?? string.Empty;
+		if (gameObject.activeInHierarchy)
+			StartCoroutine(Load(m_Source));
+	}
+
+	// Hiding the page stops its load (a page built hidden, e.g. a preloaded tab, never started it):
+	// it starts afresh when the page shows again.
+	protected override void DoEnable()
+	{
+		base.DoEnable();
+		if (m_Source != null && !m_Loaded && m_Content.IsNotNULL())
+		{
+			StopAllCoroutines();
+			m_Content.RemoveAllNodes();
+			StartCoroutine(Load(m_Source));
+		}
 	}
 
 	private IEnumerator Load(string _UrlOrHtml)
@@ -66,6 +83,7 @@ public class UIHtmlPage : UINode
 			m_Draggable.Movable.Rect = new Rect(0, 0, RectInLCS.width, height);
 		else
 			RectInLCS = new Rect(RectInLCS.x, RectInLCS.y, RectInLCS.width, height);
+		m_Loaded = true;
 		if (OnSizeChanged != null)
 			OnSizeChanged();
 	}

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// List of supported languages.
@@ -63,7 +64,8 @@ public class UILanguageList : UINode
 		int YPosition = 0;
 
 		//Get languages sorted by name
-		LanguageCodes.Code[] Languages = LanguageCodes.GetAll(Application.platform);
+		// Only the languages that ship their tables can be switched to (Language.SwitchLanguage refuses the others).
+		LanguageCodes.Code[] Languages = LanguageCodes.GetAll(Application.platform).Where(_Code => Language.All.Contains(_Code.Name)).ToArray();
 		Array.Sort<LanguageCodes.Code>(Languages, CompareLanguages);
 
 		//Create items

@@ -54,6 +54,8 @@ public class UIMenu : UINode
 				if (m_Buttons.Count > i && m_Buttons[i].IsNotNULL())
 				{
 					m_Buttons[i].SetState(m_ButtonConfigs[i].Enabled());
+					if (m_ButtonConfigs[i].Toggled != null)
+						m_Buttons[i].Text = Language.Get(m_ButtonConfigs[i].Toggled() ? m_ButtonConfigs[i].ToggledText : m_ButtonConfigs[i].Text);
 				}
 			}
 	}

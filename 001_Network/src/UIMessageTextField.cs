@@ -783,7 +783,7 @@ public class UIMessageTextField : UINode
             yield return new WaitForEndOfFrame();
         }
         while (!GameClient.instance.IsConnected);
-        string path = $"https://{AppConfig.SUPPORT_DOMAIN_NAME}/client/form";
+        string path = $"http://{AppConfig.SUPPORT_DOMAIN_NAME}/client/form";
         WWWForm form = new WWWForm();
         form.AddField("token", Account.instance.AuthToken);
         form.AddField("account_id", Account.instance.ID.ToString());

@@ -23,6 +23,7 @@ public class UIPlayNowTutorial : UINode {
 	private UIButton m_Button;
 	private UINode m_Finger;
 	private Vector2? m_FingerOffset = null;
+	private bool m_Started;
 
 	public UIPlayNowTutorial() : base() {}
 
@@ -57,6 +58,10 @@ public class UIPlayNowTutorial : UINode {
 
 	protected override void DoEnable() {
 		base.DoEnable();
+		// Built inside a page that is not shown yet, the animation starts when the page is.
+		if (m_Button != null && !m_Started) {
+			StartTutorial();
+		}
 		// Unsubscribed in DoDisable, so a disabled overlay never reacts to multiview changes.
 		if (MultiviewManager.instance.IsNotNULL()) {
 			MultiviewManager.instance.OnMultiviewChanged += HandleOnMultiviewChanged;
@@ -87,7 +92,9 @@ public class UIPlayNowTutorial : UINode {
 		// Starts fully transparent; ShowFingerCoroutine fades it in before the finger moves.
 		Alpha = 0f;
 
-		StartTutorial();
+		if (gameObject.activeInHierarchy) {
+			StartTutorial();
+		}
 	}
 
 	/// <summary>
@@ -203,6 +210,7 @@ public class UIPlayNowTutorial : UINode {
 
 
 	private void StartTutorial() {
+		m_Started = true;
 		// Starts 10 units below the bottom edge at 70% of the width, so the finger slides in from
 		// off screen.
 		Vector2 fingerStartPos = new Vector2(UICamera.width * 0.7f, UICamera.height + 10f);

@@ -79,7 +79,13 @@ namespace GameServer
             if (other.IsBot)
                 MakeFriends(_Server, self, other);
             else
-                _Server.PushEvent(other, Xml.El("EVENT", "TYPE", "friendship_request", "DATE", Xml.UnixSeconds(DateTime.UtcNow), Bdy(_Server, self, null).WithName("PLAYER")));
+                RequestFriendship(_Server, self, other);
+        }
+
+        // The friendship_request event (PLAYER, the one asking) to _Other; also how a player not at this client asks (tests).
+        public static void RequestFriendship(Server _Server, Account _Self, Account _Other)
+        {
+            _Server.PushEvent(_Other, Xml.El("EVENT", "TYPE", "friendship_request", "DATE", Xml.UnixSeconds(DateTime.UtcNow), Bdy(_Server, _Self, null).WithName("PLAYER")));
         }
 
         // ACCEPTBUDDY -e{event id of the friendship request}

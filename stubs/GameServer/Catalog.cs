@@ -121,6 +121,7 @@ namespace GameServer
             _Account.Quests.Add(new Account.Quest { ID = 1, Destination = "POKER_COMMON_DESK", Description = "Play 3 hands", Reward = 500, Goal = 3 });
             _Account.Quests.Add(new Account.Quest { ID = 2, Destination = "POKER_COMMON_DESK", Description = "Win a hand", Reward = 1000, Goal = 1 });
             _Account.Quests.Add(new Account.Quest { ID = 3, Destination = "PROFILE_WINDOW", Description = "Set your status", Reward = 200, Goal = 1 });
+            _Account.Quests.Add(new Account.Quest { ID = 4, Destination = "SCRATCH_WINDOW", Description = "Scratch a lottery ticket", Reward = 300, Goal = 1 });
         }
 
         // DAILY_BONUS with one DAY per card (protocol-model2.md).

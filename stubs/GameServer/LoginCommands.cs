@@ -1,4 +1,4 @@
-// Stand-in for the game server: keep-alive, quit, and the login family (guest, e-mail/password, registration, auth token).
+// Stand-in for the game server: keep-alive, quit, and the login family (guest, e-mail/password, registration, password reset, auth token).
 using System;
 using System.Xml.Linq;
 
@@ -14,9 +14,10 @@ namespace GameServer
             _Server.On("LOGIN", (c, cmd) => Password(_Server, c, cmd));
             _Server.On("LOGINTOKEN", (c, cmd) => Token(_Server, c, cmd));
             _Server.On("CREATEPROFILE", (c, cmd) => CreateProfile(_Server, c, cmd));
+            _Server.On("RESETPASSWORD", (c, cmd) => ResetPassword(_Server, c, cmd));
             // Social sign-in services are not here: they refuse.
             foreach (string verb in new[] { "LOGINFACEBOOK", "LOGINYAHOO", "LOGINVKONTAKTE", "LOGINTANGO", "LOGINQQ", "LOGINOD", "LOGINPOKERISTAPI" })
-                _Server.On(verb, (c, cmd) => c.Error(cmd, "This sign-in service is not available", "3"));
+                _Server.On(verb, (c, cmd) => c.Error(cmd, "This sign-in service is not available"));
         }
 
         // LOGINGUEST -n{guest login}: -n is empty on a device's first guest login, else the LOGIN name given last time.
@@ -56,9 +57,11 @@ namespace GameServer
                     LoggedIn(_Server, _Connection, _Command, account, false);
                     return;
                 }
-            _Connection.Error(_Command, "The session has expired", "2");
+            _Connection.Error(_Command, "The session has expired", "7");
         }
 
+        // ERROR_IDs are the client's LOGIN_ERROR_<id> texts (1 wrong password, 3 e-mail taken, 7 session expired);
+        // errors without one show MSG.
         // CREATEPROFILE -u{e-mail} -p{password} -n{nick}: registers and signs the link in with the new account.
         private static void CreateProfile(Server _Server, Connection _Connection, Command _Command)
         {
@@ -66,11 +69,11 @@ namespace GameServer
             string password = _Command.Text('p');
             string nick = _Command.Text('n').Trim();
             if (email.IndexOf('@') <= 0 || email.IndexOf('@') == email.Length - 1)
-                _Connection.Error(_Command, "Bad e-mail", "4");
+                _Connection.Error(_Command, "Bad e-mail");
             else if (password.Length < 3)
-                _Connection.Error(_Command, "Bad password", "5");
+                _Connection.Error(_Command, "Bad password");
             else if (FindByEmail(_Server, email) != null)
-                _Connection.Error(_Command, "This e-mail is already registered", "6");
+                _Connection.Error(_Command, "This e-mail is already registered", "3");
             else
             {
                 Account account = _Connection.Account;
@@ -84,6 +87,15 @@ namespace GameServer
                 account.Login = email;
                 _Connection.Reply(_Command);
             }
+        }
+
+        // RESETPASSWORD -u{e-mail}: a real server mails a new password; here the account only has to exist.
+        private static void ResetPassword(Server _Server, Connection _Connection, Command _Command)
+        {
+            if (FindByEmail(_Server, _Command.Text('u')) == null)
+                _Connection.Error(_Command, "No account has this e-mail");
+            else
+                _Connection.Reply(_Command);
         }
 
         private static Account FindByEmail(Server _Server, string _Email)

@@ -26,6 +26,7 @@ namespace GameServer
         public readonly Dictionary<ulong, Account> Accounts = new Dictionary<ulong, Account>();
         public readonly Dictionary<ulong, PokerTable> Tables = new Dictionary<ulong, PokerTable>();
         public readonly List<MessageThread> Threads = new List<MessageThread>();
+        public readonly List<string> SupportForms = new List<string>();   // bodies posted to /client/form (support, complaints)
         public Random Random { get; private set; }
         public Catalog Catalog { get; private set; }
 
@@ -160,7 +161,7 @@ namespace GameServer
                     _Connection.Error(_Command, "Unknown command " + _Command.Verb);
                     return;
                 }
-                bool open = _Command.Verb == "GETTIME" || _Command.Verb == "QUIT" || _Command.Verb.StartsWith("LOGIN") || _Command.Verb == "CREATEPROFILE";
+                bool open = _Command.Verb == "GETTIME" || _Command.Verb == "QUIT" || _Command.Verb.StartsWith("LOGIN") || _Command.Verb == "CREATEPROFILE" || _Command.Verb == "RESETPASSWORD";
                 if (!open && _Connection.Account == null)
                 {
                     _Connection.Error(_Command, "Not logged in");
@@ -244,8 +245,10 @@ namespace GameServer
                 connection.Send(_Frame);
         }
 
+        // The profile first: its D_AMOUNT (chips on tables) is what the client subtracts from the balance to get what it may spend.
         public void PushBalance(Account _Account)
         {
+            PushProfile(_Account);
             SendToAccount(_Account, Xml.Push("balance", 0, new object[] { Xml.El("BALANCE", "AMOUNT", _Account.Chips + DeskAmount(_Account)) }));
         }
 

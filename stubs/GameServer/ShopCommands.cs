@@ -192,6 +192,7 @@ namespace GameServer
             self.LotteryPrize = 0;
             _Connection.Reply(_Command, Xml.El("PLAYER", "LOTTERY_TICKETS", self.LotteryTickets));
             _Server.PushBalance(self);
+            QuestProgress(_Server, self, 4, 1);
         }
     }
 }

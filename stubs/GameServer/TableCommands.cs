@@ -311,8 +311,9 @@ namespace GameServer
 
         private static void AddChips(Server _Server, Connection _Connection, Command _Command, PokerTable _Table, Seat _Seat)
         {
-            long amount = _Command.Long('m');
-            if (_Table.Tournament || amount <= 0 || amount > _Connection.Account.Chips || _Seat.Stack + _Seat.PendingChips + amount > _Table.MaxBuyin)
+            // At most what the balance pays and what keeps the seat within the table's maximum buy-in.
+            long amount = Math.Min(_Command.Long('m'), Math.Min(_Connection.Account.Chips, _Table.MaxBuyin - _Seat.Stack - _Seat.PendingChips));
+            if (_Table.Tournament || amount <= 0)
             {
                 _Connection.Error(_Command, "These chips cannot be added");
                 return;

@@ -76,10 +76,75 @@ namespace GameServer
         {
             string path = _Request.Url.AbsolutePath;
             if (path.EndsWith("invite_info.php"))
-                return "{\"result\":[]}";
+                return InvitePrograms();
+            if (path.EndsWith("/client/form"))
+            {
+                using (var reader = new System.IO.StreamReader(_Request.InputStream, Encoding.UTF8))
+                    lock (m_Server.SupportForms)
+                        m_Server.SupportForms.Add(reader.ReadToEnd());
+                return "OK";
+            }
+            if (path.StartsWith("/unity/"))
+                return HelpPage(path.Trim('/').Substring("unity".Length).Trim('/'));
             if (path.EndsWith("pay_android.php"))
                 return "{\"status\":\"ERROR\"}";
+            string tiers = StoreTiers(path, _Request.QueryString["type"]);
+            if (tiers != null)
+                return tiers;
             return "OK";
+        }
+
+        // GET /unity/{hands|bets|actions|rounds}/?lang=..: the help center's page of that tab (UIHelpCenterPage); /unity/rules/ the rules page.
+        private static string HelpPage(string _Tab)
+        {
+            string text;
+            switch (_Tab)
+            {
+                case "hands": text = "A royal flush beats every other hand. A straight flush is five cards in sequence of one suit."; break;
+                case "bets": text = "The small blind and the big blind are posted before the cards are dealt."; break;
+                case "actions": text = "You may fold, check, call, bet or raise when it is your turn."; break;
+                case "rules": text = "Each player gets two cards of his own and shares five on the board; the best five-card hand wins the pot."; break;
+                default: text = "A hand has four betting rounds: preflop, flop, turn and river."; break;
+            }
+            return "<html><head></head><body><h1>Help: " + _Tab + "</h1><p>" + text + "</p></body></html>";
+        }
+
+        // The invite programmes (InviteManager): what inviting friends earns and the code to share.
+        private static string InvitePrograms()
+        {
+            string[][] programs = { new[] { "chips", "10 000 chips for every friend who joins", "10" }, new[] { "gold", "5 coins for every friend who joins", "10" },
+                new[] { "vip", "A week of VIP for 3 friends who join", "3" }, new[] { "voice", "Voice messages for 5 friends who join", "5" } };
+            StringBuilder json = new StringBuilder("{\"result\":[");
+            foreach (string[] program in programs)
+                json.Append(json[json.Length - 1] == '[' ? "" : ",").Append("{\"name\":\"" + program[0] + "\",\"desc\":\"" + program[1] + "\",\"max\":" + program[2]
+                    + ",\"progress\":\"0\",\"text\":\"Join me at the poker table!\",\"redeem\":\"" + program[0].ToUpperInvariant() + "-2024\"}");
+            return json.Append("]}").ToString();
+        }
+
+        // Store tiers as the store pages read them: a JSON array of objects whose values are all strings. Items priced in
+        // coins ("priceInCoins") are bought through BUY_ITEM; the rest are paid store products.
+        private static string StoreTiers(string _Path, string _Type)
+        {
+            if (_Path.EndsWith("/buy_chips_actions.php"))
+                return "[" + Tier("10 000 chips for 10 coins", "10000", "10", "chips_for_coins_10", true) + ","
+                    + Tier("50 000 chips for 50 coins", "50000", "50", "chips_for_coins_50", true) + ","
+                    + Tier("100 000 chips", "100000", "1.99", "chips_100000", false) + ","
+                    + Tier("1 000 000 chips", "1000000", "9.99", "chips_1000000", false) + "]";
+            if (_Path.EndsWith("/buy_gold_actions.php"))
+                return "[" + Tier("50 coins", "50", "0.99", "coins_50", false) + "," + Tier("300 coins", "300", "4.99", "coins_300", false) + "]";
+            if (_Path.EndsWith("/buy_vip_actions.php"))
+                return "[" + Tier("VIP for 30 days", "30", "4.99", "vip_030", false) + "," + Tier("VIP for 90 days", "90", "11.99", "vip_090", false) + ","
+                    + Tier("VIP for 180 days", "180", "19.99", "vip_180", false) + "]";
+            if (_Path.EndsWith("/list_goods.php") && _Type == "lottery")
+                return "[{\"itemName\":\"5 tickets\",\"itemAmount\":\"5\",\"itemPrice\":\"0.99\",\"itemId\":\"tickets_5\",\"itemURL\":\"\"},"
+                    + "{\"itemName\":\"20 tickets\",\"itemAmount\":\"20\",\"itemPrice\":\"2.99\",\"itemId\":\"tickets_20\",\"itemURL\":\"\"}]";
+            return null;
+        }
+
+        private static string Tier(string _Name, string _Amount, string _Cost, string _ID, bool _Coins)
+        {
+            return "{\"itemName\":\"" + _Name + "\",\"itemAmount\":\"" + _Amount + "\",\"itemCost\":\"" + _Cost + "\",\"appstoreId\":\"" + _ID
+                + "\",\"priceInCoins\":\"" + (_Coins ? "1" : "0") + "\",\"itemURL\":\"/store/" + _ID + "\",\"badgeTypeId\":\"0\"}";
         }
     }
 }

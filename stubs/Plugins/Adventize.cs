@@ -10,9 +10,10 @@ public static class AdventizeSDK
 
     public static void GetOffers(Action<Adventize.OfferWallItem[]> onOffers, Action onError)
     {
+        // No offers is reported the way an offer wall without fill does: through the error callback.
         Debug.Log("AdventizeSDK.GetOffers: no offers");
-        if (onOffers != null)
-            onOffers(new Adventize.OfferWallItem[0]);
+        if (onError != null)
+            onError();
     }
 }
 

@@ -132,8 +132,10 @@ namespace UnityEngine
         // Destroys every scene object at once and clears coroutines, invokes, scenes, log callbacks, Time and the quit flag.
         public static void Reset()
         {
-            foreach (GameObject go in s_GameObjects.ToArray())
-                if (!go.m_Destroyed && go.transform.m_Parent == null) DestroyGameObject(go);
+            // Objects made while the old ones go (a node parked in a pool, a view built in OnDestroy) go too.
+            for (int pass = 0; pass < 8 && s_GameObjects.Exists(go => !go.m_Destroyed); pass++)
+                foreach (GameObject go in s_GameObjects.ToArray())
+                    if (!go.m_Destroyed && (go.transform.m_Parent == null || go.transform.m_Parent.gameObject.m_Destroyed)) DestroyGameObject(go);
             s_GameObjects.Clear();
             s_Behaviours.Clear();
             s_PendingDestroy.Clear();

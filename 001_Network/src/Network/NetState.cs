@@ -373,9 +373,10 @@ namespace Network
 
                 m_OnReceive = OnReceive;
                 m_Socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                // Connecting is set first: on a fast link OnConnect may already have set Running.
+                CurrentStatus = Status.Connecting;
                 m_Socket.BeginConnect(_Host, _Port, OnConnect, m_Socket);
 
-                CurrentStatus = Status.Connecting;
                 m_LastSendedTime = DateTime.Now.Ticks;
                 m_LastReceivedTime = DateTime.Now.Ticks;
             }

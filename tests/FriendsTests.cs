@@ -1,0 +1,95 @@
+using System;
+using System.Linq;
+using Xunit;
+
+public class FriendsTests
+{
+    // Logs in as a guest and waits out the play-now tutorial, which takes every touch while it runs.
+    internal static void LogIn(Game _Game)
+    {
+        _Game.LogInAsGuest();
+        _Game.WaitFor(() => _Game.Find("playnow_tutorial") == null, "the play-now tutorial to end");
+    }
+
+    static GameServer.Account CreatePlayer(Game _Game, string _Nick, bool _Computer)
+    {
+        lock (_Game.Server.Sync)
+            return _Game.Server.CreateAccount(_Nick, _Computer);
+    }
+
+    static bool Friends(Game _Game, GameServer.Account _Other)
+    {
+        lock (_Game.Server.Sync)
+            return _Game.Me.Buddies.Contains(_Other.ID);
+    }
+
+    static void Search(Game _Game, string _Query)
+    {
+        _Game.Press("menu_bar/button_friends");
+        _Game.WaitForNode("friends/tabbed_window");
+        _Game.Press(_Game.WaitForButton(Language.Get("FRIENDS_PAGE_ADD")));
+        _Game.Step(30);   // the page slides in
+        _Game.Type("page_add/search", _Query);
+    }
+
+    // Opens the profile of the player found by _Query on the "Find players" page.
+    internal static void OpenProfile(Game _Game, string _Query)
+    {
+        Search(_Game, _Query);
+        _Game.Press("page_add/area/list/list/movable/player");
+        _Game.WaitForNode("page_add/area/profile/view/info/actions");
+    }
+
+    [Fact]
+    public void FindAPlayerByIdAddHimAndRemoveHim()
+    {
+        using (var game = new Game())
+        {
+            var bob = CreatePlayer(game, "Bob", true);   // a computer player accepts a request at once
+            LogIn(game);
+            OpenProfile(game, Utility.GetConvertedUserID(bob.ID.ToString()));
+            game.Press("profile/view/info/actions/add_friend");
+            game.Press("window_buddy/frame_buddy/ok");
+            game.WaitFor(() => Friends(game, bob), "Bob to accept");
+            // What the add leaves open, top first: the confirmation, the "accepted" notice and the add dialog itself.
+            game.WaitForNode("DEFAULT_DIALOG/window/text_page/button_0");
+            for (int i = 0; i < 10 && game.Find("window_buddy") != null; i++)
+                game.Press(game.Find("DEFAULT_DIALOG/window/text_page/button_0") ?? game.Find("UINotification/window/content/button_close") ?? game.Find("window_buddy/frame_buddy/cancel"));
+            game.Press("profile/view/info/actions/remove_friend");
+            game.Press("window_buddy/frame_buddy/ok");
+            game.WaitFor(() => !Friends(game, bob), "Bob to be removed");
+            Assert.Contains(game.Server.Received, c => c.StartsWith("REMOVE_BUDDY -i" + bob.ID));
+        }
+    }
+
+    [Fact]
+    public void AnUnknownIdFindsNobody()
+    {
+        using (var game = new Game())
+        {
+            LogIn(game);
+            Search(game, "999-999");
+            var text = (UIText)game.WaitForNode("page_add/area/message");
+            Assert.Equal(Language.Get("FRIENDS_DIALOG_SEARCH_NOBODY_FOUND"), text.Text);
+            Assert.Contains(game.Server.Received, c => c.StartsWith("FINDUSERS -i999999"));
+        }
+    }
+
+    // A person (not a computer player) asks: the request waits on his side until the other accepts it.
+    [Fact]
+    public void AFriendRequestFromAnotherPlayerIsAccepted()
+    {
+        using (var game = new Game())
+        {
+            var ann = CreatePlayer(game, "Ann", false);
+            LogIn(game);
+            lock (game.Server.Sync)
+                GameServer.BuddyCommands.RequestFriendship(game.Server, ann, game.Me);
+            game.Press("UINotification/window/content/button_1");   // accept (button_0 declines)
+            game.WaitFor(() => Friends(game, ann), "Ann to be a friend");
+            Assert.Contains(game.Server.Received, c => c.StartsWith("ACCEPTBUDDY -e"));
+            lock (game.Server.Sync)
+                Assert.Contains(game.Me.ID, ann.Buddies);
+        }
+    }
+}

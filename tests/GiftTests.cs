@@ -1,0 +1,31 @@
+using System.Linq;
+using Xunit;
+
+public class GiftTests
+{
+    static PokerBase SitAtATable(Game _Game)
+    {
+        _Game.LogInAsGuest();
+        _Game.Press("main/button_play_now");
+        PokerBase table = null;
+        _Game.WaitFor(() => (table = UnityEngine.Object.FindObjectsOfType(typeof(PokerBase)).Cast<PokerBase>()
+            .FirstOrDefault(t => t.gameObject.activeInHierarchy && t.Session != null && t.Players.Count() > 1)) != null, "a table with players", 30f);
+        return table;
+    }
+
+    [Fact]
+    public void BuyAGiftForAPlayerAtTheTable()
+    {
+        using (var game = new Game())
+        {
+            PokerBase table = SitAtATable(game);
+            PlayerBase target = table.Players.First(p => p.Info.ID != Account.instance.Info.ID);
+            UINode seat = table.GetGiftView(target.Info.ID);
+            game.Press(seat.GetComponentsInChildren<UIPlayerGift>().First());
+            game.Press("shop/items/movable/item_1/button");
+            game.Press("frame_buy/button_buy");
+            game.WaitFor(() => target.Gift != null && target.Gift.TypeID == "1", "the gift to show on the seat");
+            Assert.Contains(game.Server.Received, c => c.StartsWith("GIFT") && c.Contains("-p" + target.Info.ID));
+        }
+    }
+}

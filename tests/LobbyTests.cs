@@ -1,0 +1,53 @@
+using System.Linq;
+using Xunit;
+
+public class LobbyTests
+{
+    // A new guest logs in, opens the lobby from the main menu and puts away the daily bonus the lobby offers first.
+    internal static void OpenLobby(Game _Game)
+    {
+        _Game.LogInAsGuest();
+        _Game.Press("main/button_lobby");
+        _Game.WaitForNode("table_list/table_view/movable");
+        _Game.WaitForNode("UIDialogMarathonBonus/window_marathon_bonus/button_close", 5f);
+        _Game.Press("UIDialogMarathonBonus/window_marathon_bonus/button_close");
+        _Game.WaitFor(() => _Game.Find("UIDialogMarathonBonus") == null, "the daily bonus to close");
+    }
+
+    // The ids of the tables the lobby shows.
+    internal static ulong[] ShownTables(Game _Game)
+    {
+        return UnityEngine.Object.FindObjectsOfType(typeof(UIPokerTableView)).Cast<UIPokerTableView>()
+            .Where(v => v.gameObject.activeInHierarchy).Select(v => ulong.Parse(v.name.Substring("table_".Length))).OrderBy(i => i).ToArray();
+    }
+
+    static ulong[] ServerTables(Game _Game, System.Func<GameServer.PokerTable, bool> _Where)
+    {
+        lock (_Game.Server.Sync)
+            return _Game.Server.Tables.Values.Where(t => !t.Private && !t.Tournament && _Where(t)).Select(t => t.ID).OrderBy(i => i).ToArray();
+    }
+
+    [Fact]
+    public void LobbyShowsTheTablesOfTheChosenStakeAndFilters()
+    {
+        using (var game = new Game())
+        {
+            OpenLobby(game);
+            ulong[] smallest = ServerTables(game, t => t.SmallBlind == 1);
+            game.WaitFor(() => ShownTables(game).SequenceEqual(smallest), "the tables of the smallest stake");
+
+            game.Press("lobby_filter_seats");
+            game.WaitFor(() => game.Server.Received.Any(c => c.StartsWith("DESKS") && c.Contains(" -p5 ")), "a search for five seats");
+            ulong[] five = ServerTables(game, t => t.SmallBlind == 1 && t.Places == 5);
+            game.WaitFor(() => ShownTables(game).SequenceEqual(five), "only the five-seat tables");
+
+            // "Tables for you": the filters go back to their defaults and the stake wheel turns to the stake the server suggests.
+            game.Press("control_panel/lobby_control_profile_button");
+            game.WaitFor(() => game.Server.Received.Any(c => c.StartsWith("SHOWTABLESFORME")), "the suggestion asked for");
+            long smallBlind = GameServer.Catalog.DeskTypes[3][0];
+            ulong[] suggested = ServerTables(game, t => t.SmallBlind == smallBlind);
+            game.WaitFor(() => ShownTables(game).SequenceEqual(suggested), "all tables of the suggested stake");
+            Assert.Equal(3, Account.instance.GetDeskCategoryID(GameID.POKER));
+        }
+    }
+}

@@ -1,0 +1,77 @@
+using System.Linq;
+using Xunit;
+
+public class PrivateTableTests
+{
+    static PokerBase WaitForTable(Game _Game)
+    {
+        PokerBase table = null;
+        _Game.WaitFor(() => (table = UnityEngine.Object.FindObjectsOfType(typeof(PokerBase)).Cast<PokerBase>()
+            .FirstOrDefault(t => t.gameObject.activeInHierarchy && t.Session != null)) != null, "a table to open", 30f);
+        return table;
+    }
+
+    [Fact]
+    public void InviteAFriendFromTheTableMenu()
+    {
+        using (var game = new Game())
+        {
+            game.LogInAsGuest();
+            GameServer.Account me = game.Me;
+            lock (game.Server.Sync)
+            {
+                GameServer.Account friend = game.Server.CreateAccount("Buddy", true);
+                friend.Buddies.Add(me.ID);
+                me.Buddies.Add(friend.ID);
+            }
+            game.Press("main/button_play_now");
+            WaitForTable(game);
+            FriendManager.instance.RefreshFriends(false); // what its 30-second timer does
+            game.Press("slidedown_menu/menu.button");
+            game.Step(30);
+            game.Press(game.WaitForButton("Invite friends"));
+            game.Press("friends_online/list/friend");
+            game.WaitFor(() => game.Server.Received.Any(c => c.StartsWith("INVITE_BUDDY")), "the invitation to be sent");
+        }
+    }
+
+    [Fact]
+    public void AnInvitationNoticeOpensTheTable()
+    {
+        using (var game = new Game())
+        {
+            game.LogInAsGuest();
+            GameServer.Account me = game.Me;
+            ulong deskID;
+            lock (game.Server.Sync)
+            {
+                GameServer.Account friend = game.Server.CreateAccount("Buddy", true);
+                GameServer.PokerTable table = game.Server.Tables.Values.First();
+                deskID = table.ID;
+                game.Server.SendToAccount(me, GameServer.Xml.Push("invitation", 0, new object[] { table.ToXml(me), game.Server.PlayerXml(friend, "PLAYER", null) }));
+            }
+            game.Press(game.WaitForButton(Language.Get("NOTIFICATION_MESSAGE_PLAY").ToUpperInvariant()));
+            PokerBase view = WaitForTable(game);
+            Assert.Equal(deskID, view.Session.Table.ID);
+        }
+    }
+
+    [Fact]
+    public void CreateAPrivateTableFromTheLobby()
+    {
+        using (var game = new Game())
+        {
+            game.LogInAsGuest();
+            game.Press("main/button_lobby");
+            game.WaitForNode("private_table/new_table_button");
+            // The carousel has a new-table tile at each end: the one on screen.
+            game.Press(UnityEngine.Object.FindObjectsOfType(typeof(UIButton)).Cast<UIButton>()
+                .Where(b => b.name == "new_table_button" && b.gameObject.activeInHierarchy && b.RectInWCS.xMin >= 0f && b.RectInWCS.xMax <= UICamera.width).First());
+            game.Press("places_5");
+            game.Press("button_create");
+            PokerBase view = WaitForTable(game);
+            Assert.Contains(game.Server.Received, c => c.StartsWith("CREATEPRIVATEDESK"));
+            Assert.Equal(5, view.Session.Table.Places);
+        }
+    }
+}

@@ -1,0 +1,132 @@
+using System;
+using System.Linq;
+using Xunit;
+
+public class ProfileTests
+{
+    static Game LoggedIn(Action<GameServer.Server> _Setup = null)
+    {
+        var game = new Game(_Setup);
+        try
+        {
+            game.LogInAsGuest();
+            game.Press("menu_bar/button_profile");
+            game.WaitForNode("profile/content2/movable/data/button_edit_name");
+            return game;
+        }
+        catch
+        {
+            game.Dispose();
+            throw;
+        }
+    }
+
+    // Opens the nick field with the edit button, clears it and types the new nick.
+    static void EditNick(Game _Game, string _Nick)
+    {
+        _Game.Press("movable/data/button_edit_name");
+        UnityEngine.Input.TypeText(new string('\b', 40) + _Nick);
+        _Game.Step();
+        UnityEngine.Input.PressKey(UnityEngine.KeyCode.Return);
+        _Game.Step();
+        UnityEngine.Input.ReleaseKey(UnityEngine.KeyCode.Return);
+        _Game.Step(2);
+    }
+
+    [Fact]
+    public void ChangingTheNickSendsItAndShowsIt()
+    {
+        using (var game = LoggedIn())
+        {
+            EditNick(game, "Maverick");
+            game.WaitFor(() => game.Server.Received.Any(c => c.StartsWith("SET_NICK") && c.Contains("-nMaverick")), "SET_NICK");
+            game.WaitFor(() => Account.instance.Info.Nick == "Maverick", "the nick to change");
+            game.Step(5);
+            Assert.Equal("Maverick", Account.instance.Info.Nick);
+        }
+    }
+
+    [Fact]
+    public void ARefusedNickShowsTheErrorAndKeepsTheOldOne()
+    {
+        using (var game = LoggedIn())
+        {
+            string before = Account.instance.Info.Nick;
+            EditNick(game, "<bad>");
+            game.WaitForNode("DEFAULT_DIALOG", 5);
+            Assert.Equal(before, Account.instance.Info.Nick);
+        }
+    }
+
+
+    [Fact]
+    public void TheNickFieldCutsATooLongNick()
+    {
+        using (var game = LoggedIn())
+        {
+            EditNick(game, "Abcdefghijklmnop");
+            game.WaitFor(() => game.Server.Received.Any(c => c.StartsWith("SET_NICK")), "SET_NICK");
+            Assert.Contains(game.Server.Received, c => c.StartsWith("SET_NICK -nAbcdefghijk "));
+        }
+    }
+
+    [Fact]
+    public void ChangingTheStatusSendsIt()
+    {
+        using (var game = LoggedIn())
+        {
+            game.Type("content1.status/status", "Feeling lucky");
+            game.WaitFor(() => game.Server.Received.Any(c => c.StartsWith("SETSTATUS") && c.Contains("Feeling")), "SETSTATUS");
+            game.WaitFor(() => game.Me.Status == "Feeling lucky", "the server to keep the status");
+        }
+    }
+
+    [Fact]
+    public void LocationWithoutAFixShowsTheError()
+    {
+        using (var game = LoggedIn())
+        {
+            game.Press("movable/location");
+            game.WaitForText(Language.Get("ERROR_UNABLE_DETERMINE_DEVICE_LOCATION"));
+            Assert.DoesNotContain(game.Server.Received, c => c.StartsWith("SET_LOCATION"));
+        }
+    }
+
+    [Fact]
+    public void ABuiltInAvatarIsUploadedAndSaved()
+    {
+        using (var game = LoggedIn())
+        {
+            game.Press("content1.button_edit_photo");
+            game.Press(game.WaitForButton(Language.Get("PROFILE_DIALOG_SELECT_CATEGORY_BUTTON_DEFAULT")));
+            game.Press("grid/button_avatar_1");
+            game.WaitFor(() => game.Server.Received.Any(c => c.StartsWith("SAVE_AVATAR")), "SAVE_AVATAR");
+        }
+    }
+
+    [Fact]
+    public void TakingAPhotoWithoutACameraShowsTheError()
+    {
+        using (var game = LoggedIn())
+        {
+            game.Press("content1.button_edit_photo");
+            game.Press(game.WaitForButton(Language.Get("PROFILE_DIALOG_SELECT_CATEGORY_BUTTON_TAKE_PHOTO")));
+            game.WaitForText(Language.Get("CANNOT_LOAD_FILE"));
+            Assert.DoesNotContain(game.Server.Received, c => c.StartsWith("SAVE_AVATAR"));
+        }
+    }
+
+    [Fact]
+    public void TheAchievementsAreListed()
+    {
+        using (var game = LoggedIn())
+        {
+            lock (game.Server.Sync)
+                game.Me.Games = 1;
+            game.Press("achives/section_toggle");
+            game.WaitFor(() => game.Server.Received.Any(c => c.StartsWith("GETACHIEVEMENTS")), "GETACHIEVEMENTS");
+            game.WaitForNode("achives/section_view/achievement_0");
+            Assert.Null(game.Find("achives/section_view/achievement_1"));
+        }
+    }
+}

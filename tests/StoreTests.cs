@@ -1,0 +1,75 @@
+using System.Linq;
+using Xunit;
+
+public class StoreTests
+{
+    // A guest in the main menu (LogInAsGuest waits out the play-now tutorial that takes every other touch).
+    internal static Game LoggedIn(System.Action<GameServer.Server> _Setup = null)
+    {
+        var game = new Game(_Setup);
+        game.LogInAsGuest();
+        return game;
+    }
+
+    static void OpenStore(Game _Game)
+    {
+        _Game.Press("menu_bar/button_store");
+        _Game.WaitForNode("page_chips/group_view/movable/page_3/ResizableNode/tap_area");
+    }
+
+    [Fact]
+    public void ChipsBoughtWithCoinsAreCredited()
+    {
+        using (var game = LoggedIn())
+        {
+            OpenStore(game);
+            game.Press("page_chips/group_view/movable/page_0/ResizableNode/tap_area");
+            game.Press("page_chips/content/store_item/right_container/buy_button");
+            game.WaitForText("Thank you for your purchase!");
+            Assert.Contains(game.Server.Received, c => c.StartsWith("BUY_ITEM -ichips_for_coins_10"));
+            game.WaitFor(() => Account.instance.Info.Amount == 20000 && Account.instance.Info.Gold == 10, "10 coins to turn into 10 000 chips");
+        }
+    }
+
+    [Fact]
+    public void UnpaidChipsTierEndsInTheFailureShown()
+    {
+        using (var game = LoggedIn())
+        {
+            OpenStore(game);
+            game.Press("page_chips/group_view/movable/page_2/ResizableNode/tap_area");
+            game.Press("page_chips/content/store_item/right_container/buy_button");
+            game.WaitForText("The purchase was not completed");
+            Assert.False(Account.instance.HasPurchases);
+            Assert.Equal(10000, Account.instance.Info.Amount);
+        }
+    }
+
+    [Fact]
+    public void TooFewCoinsOfferTheCoinsTierAtOnce()
+    {
+        using (var game = LoggedIn())
+        {
+            OpenStore(game);
+            game.Press("page_chips/group_view/movable/page_1/ResizableNode/tap_area");
+            game.Press("page_chips/content/store_item/right_container/buy_button");
+            game.WaitForText("Not enough coins");
+            game.WaitForText("50 coins");
+            Assert.DoesNotContain(game.Server.Received, c => c.StartsWith("BUY_ITEM"));
+            game.Press(game.WaitForButton("Buy for $0.99"));
+            game.WaitForText("The purchase was not completed");
+            Assert.Equal(20, Account.instance.Info.Gold);
+        }
+    }
+
+    [Fact]
+    public void UnreachableStoreHostOffersARetry()
+    {
+        using (var game = LoggedIn(s => s.HttpPort = 0))
+        {
+            game.Press("menu_bar/button_store");
+            game.WaitForNode("page_chips/content/retry");
+            Assert.Null(game.Find("page_chips/group_view/movable/page_0"));
+        }
+    }
+}
