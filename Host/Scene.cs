@@ -31,7 +31,6 @@ public static class Scene
 		new GameObject("UI", typeof(UICamera), typeof(UIRender));
 		new GameObject("DialogManager", typeof(DialogManager));
 		new GameObject("EventManager", typeof(EventManager));
-		new GameObject("FriendManager", typeof(FriendManager));
 		new GameObject("ShopManager", typeof(ShopManager));
 		new GameObject("AdvertisingManager", typeof(AdvertisingManager));
 		new GameObject("SpeechManager", typeof(SpeechManager));

@@ -34,8 +34,11 @@ public sealed class Game : IDisposable
         // A new run of the host is a new process: the game's singletons held in statics start afresh too.
         typeof(Account).GetField("m_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         Scene.Build(1280, 720, 320f, SECRET);
+        // The managers that their static constructors create once a process.
         if (AtlasManager.Instance == null)
             Prime31.AbstractManager.initialize(typeof(AtlasManager));
+        if (FriendManager.instance == null)
+            Prime31.AbstractManager.initialize(typeof(FriendManager));
         Step(2);
     }
 

@@ -40,6 +40,8 @@ public class LobbyTests
             game.WaitFor(() => game.Server.Received.Any(c => c.StartsWith("DESKS") && c.Contains(" -p5 ")), "a search for five seats");
             ulong[] five = ServerTables(game, t => t.SmallBlind == 1 && t.Places == 5);
             game.WaitFor(() => ShownTables(game).SequenceEqual(five), "only the five-seat tables");
+            game.Press("lobby_filter_full");
+            game.WaitFor(() => game.Server.Received.Any(c => c.StartsWith("DESKS") && c.Contains(" -p5 ") && c.Contains(" -e0|2 ")), "a search without full tables");
 
             // "Tables for you": the filters go back to their defaults and the stake wheel turns to the stake the server suggests.
             game.Press("control_panel/lobby_control_profile_button");
@@ -48,6 +50,36 @@ public class LobbyTests
             ulong[] suggested = ServerTables(game, t => t.SmallBlind == smallBlind);
             game.WaitFor(() => ShownTables(game).SequenceEqual(suggested), "all tables of the suggested stake");
             Assert.Equal(3, Account.instance.GetDeskCategoryID(GameID.POKER));
+        }
+    }
+
+    // A friend plays at a table: the lobby's friends view finds that table, and watching it shows the friend there.
+    [Fact]
+    public void TheFriendsViewFindsAFriendsTable()
+    {
+        using (var game = new Game())
+        {
+            game.LogInAsGuest();
+            GameServer.PokerTable table;
+            GameServer.Account friend;
+            lock (game.Server.Sync)
+            {
+                friend = game.Server.CreateAccount("Buddy", false);
+                friend.Buddies.Add(game.Me.ID);
+                game.Me.Buddies.Add(friend.ID);
+                table = game.Server.Tables.Values.Where(t => !t.Private && !t.Tournament && t.SmallBlind == 100).First();
+                table.Sit(friend, table.FreePlace(0), table.MinBuyin);
+            }
+            game.Press("main/button_lobby");
+            game.WaitForNode("UIDialogMarathonBonus/window_marathon_bonus/button_close");
+            game.Press("UIDialogMarathonBonus/window_marathon_bonus/button_close");
+            game.WaitFor(() => FriendManager.instance != null && FriendManager.instance.Friends.Any(f => f.ID == friend.ID), "the friend known");
+            game.Press("control_panel/lobby_control_friends_toggle");
+            game.WaitFor(() => game.Server.Received.Any(c => c.StartsWith("SEARCHUSER")), "SEARCHUSER");
+            game.WaitFor(() => ShownTables(game).SequenceEqual(new[] { table.ID }), "only the friend's table");
+            game.Press("table_" + table.ID + "/pivot/origin/view_button");
+            game.WaitFor(() => game.Server.Received.Any(c => c.StartsWith("OBSERVE -d" + table.ID)), "OBSERVE");
+            game.WaitForText("Buddy");
         }
     }
 }

@@ -30,7 +30,7 @@ public class PrivateTableTests
             game.Press("slidedown_menu/menu.button");
             game.Step(30);
             game.Press(game.WaitForButton("Invite friends"));
-            game.Press("friends_online/list/friend");
+            game.Press("friends_online/list/list/movable/friend");
             game.WaitFor(() => game.Server.Received.Any(c => c.StartsWith("INVITE_BUDDY")), "the invitation to be sent");
         }
     }
@@ -61,17 +61,19 @@ public class PrivateTableTests
     {
         using (var game = new Game())
         {
-            game.LogInAsGuest();
-            game.Press("main/button_lobby");
+            LobbyTests.OpenLobby(game);
             game.WaitForNode("private_table/new_table_button");
             // The carousel has a new-table tile at each end: the one on screen.
             game.Press(UnityEngine.Object.FindObjectsOfType(typeof(UIButton)).Cast<UIButton>()
                 .Where(b => b.name == "new_table_button" && b.gameObject.activeInHierarchy && b.RectInWCS.xMin >= 0f && b.RectInWCS.xMax <= UICamera.width).First());
-            game.Press("places_5");
+            game.Press("places_2"); // 2, 4, 6 or 9 seats: 6
             game.Press("button_create");
+            game.Press("UIDialogChipsBuyInGame/window_chips/frame_chips/button_confirm");
             PokerBase view = WaitForTable(game);
-            Assert.Contains(game.Server.Received, c => c.StartsWith("CREATEPRIVATEDESK"));
-            Assert.Equal(5, view.Session.Table.Places);
+            Assert.Contains(game.Server.Received, c => c.StartsWith("CREATEPRIVATEDESK -b2 -n6 "));
+            Assert.Equal(6, view.Session.Table.Places);
+            GameServer.PokerTable table = game.Server.Tables[view.Session.Table.ID];
+            game.WaitFor(() => { lock (game.Server.Sync) return table.SeatOf(game.Me) != null; }, "the seat");
         }
     }
 }

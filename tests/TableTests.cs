@@ -4,8 +4,6 @@ using Xunit;
 
 public class TableTests
 {
-    static string Path(UnityEngine.Transform t) { return t == null ? "" : Path(t.parent) + "/" + t.name; }
-
     // From the lobby: Play on the first table, confirm the offered buy-in; the table opens and the player sits.
     internal static GameServer.PokerTable SitAtFirstTable(Game _Game)
     {
@@ -185,15 +183,40 @@ public class TableTests
         }
     }
 
+    // Another player at the table says something (through the server, as its client would).
+    static void Say(Game _Game, GameServer.PokerTable _Table, GameServer.Account _Who, string _Text)
+    {
+        lock (_Game.Server.Sync)
+            _Table.Broadcast(GameServer.Xml.El("CHAT", "PID", _Who.ID, "NICK", _Who.Nick, "AVATAR", "", "VALUE", _Text, "DATE", GameServer.Xml.UnixSeconds(System.DateTime.UtcNow)));
+    }
+
+    // The player writes in the table chat and reads the others; muting a player in his profile hides what he says.
     [Fact]
     public void ChatAtTheTableAndMuteAPlayer()
     {
         using (var game = new Game())
         {
             var table = SitAtFirstTable(game);
+            GameServer.Seat other;
+            lock (game.Server.Sync) other = table.Seats.First(x => x != null && x.Account.IsBot);
+
             game.Press("ChatButton");
-            game.Step(20);
-            System.IO.File.WriteAllText("/tmp/tbl/nodes.txt", string.Join("\n", UnityEngine.Object.FindObjectsOfType(typeof(UINode)).Cast<UINode>().Where(n => n.gameObject.activeInHierarchy).Select(n => Path(n.transform) + " " + n.RectInWCS).OrderBy(p => p)));
+            game.Type("text_field/message_field", "Hello table");
+            game.Press("text_field/send_button");
+            game.WaitFor(() => game.Server.Received.Any(c => c.StartsWith("CHAT_ADD -d" + table.ID)), "CHAT_ADD");
+            game.WaitForText("Hello table");
+            Say(game, table, other.Account, "Nice to meet you");
+            game.WaitForText("Nice to meet you");
+            game.Press("chat_content/button_close");
+
+            game.Press("PlayersAnimator/player_" + other.Place + "/player/show_profile");
+            game.Press("UIDialogProfile_" + other.Account.ID + "/window/content/button_image_0_1");
+            game.Press("UIDialogProfile_" + other.Account.ID + "/window/button_close");
+            Say(game, table, other.Account, "Can you hear me");
+            game.Press("ChatButton");
+            game.Step(30);
+            Assert.True(game.Shows("Nice to meet you"));
+            Assert.False(game.Shows("Can you hear me"));
         }
     }
 
@@ -245,9 +268,24 @@ public class TableTests
             }
             finally
             {
-                System.IO.File.WriteAllText("/tmp/tbl/log.txt", game.Log.ToString());
                 EventSink.GameEnded -= ended;
             }
+        }
+    }
+
+    // Between turns the bar offers the deferred actions: a chosen "Fold" folds by itself when the turn comes.
+    [Fact]
+    public void ADeferredFoldActsOnTheNextTurn()
+    {
+        using (var game = new Game(s => s.BotDelay = 2))
+        {
+            var table = SitAtFirstTable(game);
+            game.WaitForNode("ControlBar/deferred/deferred_fold", 30f);
+            Assert.Null(game.Find("ControlBar/turn/button_fold"));
+            game.Press("ControlBar/deferred/deferred_fold");
+            Assert.True(((UIToggle)game.Find("ControlBar/deferred/deferred_fold")).Toggled);
+            game.WaitFor(() => game.Server.Received.Any(c => c.StartsWith("FOLD -d" + table.ID)), "the fold sent by itself", 30f);
+            Assert.DoesNotContain(game.Server.Received, c => c.StartsWith("CHECK") || c.StartsWith("CALL"));
         }
     }
 

@@ -149,10 +149,7 @@ public abstract class PokerBase : SceneTable
 		Rect chat = base.ChatButtonRect;
 		UIButton.Create(this, "HelpButton", new Rect(chat.xMax + 10f, chat.y, chat.width, chat.height), "?", UIRender.GetStyle("game_help_button"), () => MenuHelp.Instantiate());
 		UIButton.Create(this, "ScreenshotButton", new Rect(chat.xMax + 20f + chat.width, chat.y, chat.width, chat.height), string.Empty, UIRender.GetStyle("game_screenshot_button"), () =>
-		{
-			StatisticManager.LogTakeScreenshot();
-			ScreenshotManager.instance.TakeScreenshot(_Screenshot => UIDialogScreenshot.Instantiate(_Screenshot));
-		});
+			ScreenshotManager.instance.TakeScreenshot(_Screenshot => UIDialogScreenshot.Instantiate(_Screenshot)));
 		Menu = GUIPokerMenu.Instantiate(this, RectInLCS, this, CreateMenuButtons());
 	}
 

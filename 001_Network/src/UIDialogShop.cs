@@ -21,6 +21,9 @@ public class UIDialogShop
 			if (m_Instance.m_Dialog.IsNULL()) {
 				m_Instance = null;
 			} else {
+				// Already built: a pre-build leaves it as it is (it may be open for a tap made meanwhile).
+				if (_IsOnlyInitializing)
+					return;
 				// Disabled before changing the page and targets, then re-enabled so the shop shows
 				// the new settings.
 				m_Instance.m_Dialog.Disable();
@@ -28,9 +31,7 @@ public class UIDialogShop
 				m_Instance.m_Action = _Action;
 				m_Instance.m_Shop.StartPage = _PageType;
 				m_Instance.m_Shop.Targets = _Targets;
-				if (!_IsOnlyInitializing) {
-					m_Instance.m_Dialog.Enable();
-				}
+				m_Instance.m_Dialog.Enable();
 				return;
 			}
 		}

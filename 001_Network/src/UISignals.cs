@@ -369,7 +369,8 @@ public class UISignals : UINode {
 		return count;
 	}
 
-	// Seen events are reported to the server, which drops them from the unread count.
+	// Seen events are reported to the server, which drops them from the unread count; a friend request
+	// keeps its server event until answered (accepting names it).
 	private void MarkEventsRead()
 	{
 		if (EventManager.instance == null)
@@ -381,7 +382,7 @@ public class UISignals : UINode {
 			ServerEventType type = records.Key;
 			foreach (ServerEventArgs args in records.Value.List.ToArray())
 			{
-				if (args.IsUnread)
+				if (args.IsUnread && !(args is FriendshipRequestEventArgs))
 					args.DeleteEvent(() => EventManager.instance.SaveHistory(type));
 			}
 		}

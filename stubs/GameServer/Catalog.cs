@@ -47,10 +47,11 @@ namespace GameServer
             new long[] { 1000, 100, 5000, 3000, 2000 }
         };
 
-        // Shootout rounds 1-3: chips buy-in (round 1), gold buy-in (rounds 2, 3), first prize.
+        // Shootout rounds 1-3: chips buy-in (round 1), gold buy-in (rounds 2, 3), first prize. The client tells a
+        // shootout table from a sit'n'go one by its buy-in, so round 1's differs from every sit'n'go buy-in.
         public static readonly long[][] Shootout =
         {
-            new long[] { 1000, 0, 5000 },
+            new long[] { 2000, 0, 5000 },
             new long[] { 0, 5, 50000 },
             new long[] { 0, 10, 500000 }
         };

@@ -64,14 +64,7 @@ namespace GameServer
                     _Connection.Error(_Command, "No such player");
                     return;
                 }
-                thread = _Server.Threads.FirstOrDefault(t => t.Players.Count == 2 && t.Players.Contains(self.ID) && t.Players.Contains(other.ID));
-                if (thread == null)
-                {
-                    thread = new MessageThread { ID = _Server.NextID() };
-                    thread.Players.Add(self.ID);
-                    thread.Players.Add(other.ID);
-                    _Server.Threads.Add(thread);
-                }
+                thread = Between(_Server, self, other);
             }
             if (thread == null)
             {
@@ -87,15 +80,44 @@ namespace GameServer
             }
             MarkRead(thread, self);
             _Connection.Reply(_Command, thread.ToXml(_Server, self, true, 0));
-            if (message == null)
-                return;
-            foreach (ulong id in thread.Players.Where(id => id != self.ID))
+            if (message != null)
+                Deliver(_Server, thread, message);
+        }
+
+        // _From writes _Text to _To (the thread between them, started when missing); also how a player not at this client writes (tests).
+        public static void Post(Server _Server, Account _From, Account _To, string _Text)
+        {
+            MessageThread thread = Between(_Server, _From, _To);
+            _From.HiddenThreads.Remove(thread.ID);
+            MessageThread.Message message = new MessageThread.Message { ID = _Server.NextID(), ThreadID = thread.ID, PlayerID = _From.ID, Text = _Text, Date = DateTime.UtcNow };
+            thread.Messages.Add(message);
+            MarkRead(thread, _From);
+            Deliver(_Server, thread, message);
+        }
+
+        private static MessageThread Between(Server _Server, Account _Self, Account _Other)
+        {
+            MessageThread thread = _Server.Threads.FirstOrDefault(t => t.Players.Count == 2 && t.Players.Contains(_Self.ID) && t.Players.Contains(_Other.ID));
+            if (thread == null)
+            {
+                thread = new MessageThread { ID = _Server.NextID() };
+                thread.Players.Add(_Self.ID);
+                thread.Players.Add(_Other.ID);
+                _Server.Threads.Add(thread);
+            }
+            return thread;
+        }
+
+        // The "message" event to everyone in the thread, the writer too (his client shows the message from it).
+        private static void Deliver(Server _Server, MessageThread _Thread, MessageThread.Message _Message)
+        {
+            foreach (ulong id in _Thread.Players)
             {
                 Account other = _Server.FindAccount(id);
                 if (other == null || other.IsBot)
                     continue;
-                other.HiddenThreads.Remove(thread.ID);
-                _Server.PushEvent(other, Xml.El("EVENT", "TYPE", "message", "DATE", Xml.UnixSeconds(message.Date), message.ToXml()));
+                other.HiddenThreads.Remove(_Thread.ID);
+                _Server.PushEvent(other, Xml.El("EVENT", "TYPE", "message", "DATE", Xml.UnixSeconds(_Message.Date), _Message.ToXml()));
             }
         }
     }

@@ -35,14 +35,14 @@ namespace GameServer
             return Messages.Count(m => m.ID > read && m.PlayerID != _Player && !m.DeletedFor.Contains(_Player));
         }
 
-        // MSGTHREAD (protocol-model2.md); MSGS only when _Messages is given (after _After when not null).
+        // MSGTHREAD (protocol-model2.md); MSGS only when _Messages is given (from message _After on when not 0: the client asks by the id of a message it was told of).
         public XElement ToXml(Server _Server, Account _Viewer, bool _Messages, ulong _After)
         {
             XElement thread = Xml.El("MSGTHREAD", "ID", ID, "READ_LIMIT", 0, "UNREAD", Unread(_Viewer.ID), "COMPLETE", _Messages && _After == 0,
                 "DATE", Xml.UnixSeconds(Date),
                 new XElement("PLAYERS", Players.Select(_Server.FindAccount).Where(a => a != null).Select(a => BuddyCommands.Bdy(_Server, a, _Viewer))));
             if (_Messages)
-                thread.Add(new XElement("MSGS", Messages.Where(m => m.ID > _After && !m.DeletedFor.Contains(_Viewer.ID)).Select(m => m.ToXml())));
+                thread.Add(new XElement("MSGS", Messages.Where(m => m.ID >= _After && !m.DeletedFor.Contains(_Viewer.ID)).Select(m => m.ToXml())));
             return thread;
         }
     }

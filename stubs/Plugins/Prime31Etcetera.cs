@@ -1,4 +1,4 @@
-// Stand-in for the Prime31 Etcetera plugin (Android): no mail app or gallery on this machine, calls are logged.
+// Stand-in for the Prime31 Etcetera plugin (Android): no mail app on this machine (logged); the gallery is the data folder the picture is saved in.
 // Global namespace: GameManager and UIScreenshot call it without `using Prime31;`.
 using UnityEngine;
 
@@ -11,7 +11,7 @@ public static class EtceteraAndroid
 
     public static bool saveImageToGallery(string pathToPhoto, string title)
     {
-        Debug.Log(string.Format("EtceteraAndroid.saveImageToGallery '{0}' '{1}': no gallery", pathToPhoto, title));
-        return false;
+        Debug.Log(string.Format("EtceteraAndroid.saveImageToGallery '{0}' '{1}'", pathToPhoto, title));
+        return System.IO.File.Exists(pathToPhoto);
     }
 }
