@@ -26,12 +26,7 @@ public class GiftTests
             UINode seat = table.GetGiftView(target.Info.ID);
             game.Press(seat.GetComponentsInChildren<UIPlayerGift>().First());
             game.Press("shop/items/movable/item_1/button");
-            System.IO.File.AppendAllText("/tmp/gift-dbg.txt", "\n" + "DBG before buy real=" + Account.instance.Info.RealAmount + " vip=" + Account.instance.Info.Vip);
-            UINode bb = game.WaitForNode("frame_buy/button_buy");
-            System.IO.File.AppendAllText("/tmp/gift-dbg.txt", "\n" + "DBG bb rect=" + bb.RectInWCS + " nodes:\n" + string.Join("\n", UnityEngine.Object.FindObjectsOfType(typeof(UINode)).Cast<UINode>().Where(n => n.gameObject.activeInHierarchy && n.RectInWCS.Contains(bb.RectInWCS.center)).Select(n => n.name + " " + n.RectInWCS)));
             game.Press("frame_buy/button_buy");
-            game.Step(5);
-            System.IO.File.AppendAllText("/tmp/gift-dbg.txt", "\n" + "DBG after buy nodes:\n" + string.Join("\n", UnityEngine.Object.FindObjectsOfType(typeof(UIDialogModal)).Cast<UIDialogModal>().Select(n => n.name + " " + n.gameObject.activeInHierarchy)) + "\nroots:\n" + string.Join("\n", UnityEngine.Object.FindObjectsOfType(typeof(UINode)).Cast<UINode>().Where(n => n.gameObject.activeInHierarchy && (n.transform.parent == null || n.transform.parent.GetComponent<UINode>() == null || n.transform.parent.parent == null)).Select(n => n.GetType().Name + " " + n.name)) + "\nrecv:\n" + string.Join("\n", game.Server.Received.Skip(game.Server.Received.Count() - 15)) + "\nlog:\n" + game.Log.ToString().Substring(System.Math.Max(0, game.Log.ToString().Length - 6000)));
             game.WaitFor(() => target.Gift != null && target.Gift.TypeID == "1", "the gift to show on the seat");
             Assert.Contains(game.Server.Received, c => c.StartsWith("GIFT") && c.Contains("-p" + target.Info.ID));
         }

@@ -139,6 +139,8 @@ public abstract class PokerBase : SceneTable
 		UIImage.Create(m_RootForTable, "Background", m_RootForTable.RectInLCS, UIRender.GetStyle("poker_table"));
 		m_RootForTable.LinkChild(m_RootForBoard);
 		m_CardCombinationLabel = UICardCombinationLabel.Create(m_RootForBoard, "CardCombination", new Rect(-150f, 75f, 300f, 30f));
+		// Gifts given at the table fly to the receiver's seat and show there.
+		GUIGiftAnimator.Instantiate(this);
 	}
 
 	protected virtual void CreateControls()
