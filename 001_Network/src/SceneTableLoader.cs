@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Loads the table scene into the top-left slot and reports progress from 0 to 1.
+/// Loads the table scene into its slot and reports progress from 0 to 1.
 /// </summary>
 public abstract class SceneTableLoader : TableLoader
 {
@@ -16,10 +16,12 @@ public abstract class SceneTableLoader : TableLoader
     protected void LoadTable(Session _Info)
     {
         UpdateProgress(LOAD_TABLE_PROGRESS_MIN);
-        MultiviewManager.instance.DetachViewFromSlot(MultiviewSlot.TopLeft);
+        // With multiview on the table takes the table slot (SD: bottom right, HD: bottom), keeping the menus.
+        MultiviewSlot slot = !Account.instance.EnableMultiview ? MultiviewSlot.TopLeft : AppConfig.IS_HD ? MultiviewSlot.Bottom : MultiviewSlot.BottomRight;
+        MultiviewManager.instance.DetachViewFromSlot(slot);
         // The slot is emptied and resources freed before the new scene starts loading.
         FreeResources();
-        StartCoroutine(LoadAsync(MultiviewSlot.TopLeft, _Info));
+        StartCoroutine(LoadAsync(slot, _Info));
     }
 
     protected IEnumerator LoadAsync(MultiviewSlot _Slot, Session _Info)

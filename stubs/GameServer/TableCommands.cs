@@ -220,8 +220,8 @@ namespace GameServer
             _Connection.Push("playnow", Xml.El("PLAYNOW", "STATUS", "OK", table.ToXml(account)));
         }
 
-        // TN_PLAYNOW -b{buyIn} (sit'n'go) or -t{round 0..2} (shootout): pays the entry and opens a tournament table with
-        // computer players, told by the "tn_playnow" push.
+        // TN_PLAYNOW -b{buyIn} (sit'n'go) or -t{round 0..2} (shootout): pays the entry and seats the player at a tournament
+        // table with computer players, told by the "tn_playnow" push.
         private static void TournamentPlayNow(Server _Server, Connection _Connection, Command _Command)
         {
             Account account = _Connection.Account;
@@ -259,6 +259,8 @@ namespace GameServer
             table.TnFee = fee;
             table.TnRound = round;
             table.TnPlayer = account;
+            // The server seats the entrant itself (the client's tournament table has no seat buttons).
+            table.Sit(account, 0, 1500);
             AddBots(_Server, table, 4);
             _Connection.Reply(_Command);
             _Server.PushBalance(account);
