@@ -53,6 +53,21 @@ public class LobbyTests
         }
     }
 
+    // The stake wheel's right arrow turns to the next stake: the lobby shows that stake's tables.
+    [Fact]
+    public void TheWheelsArrowShowsTheTablesOfTheNextStake()
+    {
+        using (var game = new Game())
+        {
+            OpenLobby(game);
+            game.WaitFor(() => ShownTables(game).SequenceEqual(ServerTables(game, t => t.SmallBlind == GameServer.Catalog.DeskTypes[0][0])), "the tables of the smallest stake");
+            game.Press("bets_wheel/wheel/scroll_bets_right");
+            ulong[] next = ServerTables(game, t => t.SmallBlind == GameServer.Catalog.DeskTypes[1][0]);
+            game.WaitFor(() => ShownTables(game).SequenceEqual(next), "the tables of the next stake");
+            Assert.Equal(1, Account.instance.GetDeskCategoryID(GameID.POKER));
+        }
+    }
+
     // A friend plays at a table: the lobby's friends view finds that table, and watching it shows the friend there.
     [Fact]
     public void TheFriendsViewFindsAFriendsTable()

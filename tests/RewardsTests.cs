@@ -57,6 +57,25 @@ public class RewardsTests
     }
 
     [Fact]
+    public void EverydayLotteryPrizeShowsOnTheNextLoginAfterTheDailyBonus()
+    {
+        using (var game = StoreTests.LoggedIn())
+        {
+            game.Press("main/button_lobby");
+            UIButton claim = null;
+            game.WaitFor(() => (claim = UnityEngine.Object.FindObjectsOfType(typeof(UIButton)).Cast<UIButton>().FirstOrDefault(b => b.gameObject.activeInHierarchy
+                && b.name == "content" && b.Parent.name == "day_1" && !b.IgnoreEvents)) != null, "the day 1 card to take a tap");
+            game.Press(claim);
+            game.WaitFor(() => Account.instance.Info.Amount == 10500, "the day 1 bonus of 500 chips");
+
+            game.Start(game.DataFolder);
+            game.WaitForText("EVERYDAY LOTTERY");
+            game.WaitForText("1,000 chips");
+            game.WaitFor(() => Account.instance.Info.Amount == 11500, "the prize credited to the balance");
+        }
+    }
+
+    [Fact]
     public void ScratchedTicketPaysItsPrizeAndOffersTheStore()
     {
         using (var game = StoreTests.LoggedIn())

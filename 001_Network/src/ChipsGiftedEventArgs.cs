@@ -2,20 +2,17 @@ using System;
 using System.Xml.Serialization;
 
 // Feed entry: chips another player sent to this player.
-public class ChipsGiftedEventArgs : ServerEventArgs
+public class ChipsGiftedEventArgs : AmountEventArgs
 {
     // Parameterless constructor for XML deserialization.
     public ChipsGiftedEventArgs()
     {
     }
 
-    public ChipsGiftedEventArgs(bool _Offline, DateTime _Date, ulong _EventID, long _Amount, string _Comment) : base(_Offline, _Date, _EventID)
+    public ChipsGiftedEventArgs(bool _Offline, DateTime _Date, ulong _EventID, long _Amount, string _Comment) : base(_Offline, _Date, _EventID, _Amount)
     {
-        Amount = _Amount;
         Comment = _Comment;
     }
-
-    public long Amount { get; set; }
 
     public string Comment { get; set; }
 
@@ -23,5 +20,15 @@ public class ChipsGiftedEventArgs : ServerEventArgs
     public override ServerEventType Type
     {
         get { return ServerEventType.Chips; }
+    }
+
+    protected override string TitleKey
+    {
+        get { return "NOTIFICATION_CHIPS_GIFTED"; }
+    }
+
+    protected override string TextKey
+    {
+        get { return "NOTIFICATION_BOX_CHIPS_GIFTED"; }
     }
 }

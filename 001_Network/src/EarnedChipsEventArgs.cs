@@ -2,20 +2,17 @@ using System;
 using System.Xml.Serialization;
 
 // Feed entry: chips earned (rewards credited by the server).
-public class EarnedChipsEventArgs : ServerEventArgs
+public class EarnedChipsEventArgs : AmountEventArgs
 {
     // Parameterless constructor for XML deserialization.
     public EarnedChipsEventArgs()
     {
     }
 
-    public EarnedChipsEventArgs(bool _Offline, DateTime _Date, ulong _EventID, long _Amount, string _Comment) : base(_Offline, _Date, _EventID)
+    public EarnedChipsEventArgs(bool _Offline, DateTime _Date, ulong _EventID, long _Amount, string _Comment) : base(_Offline, _Date, _EventID, _Amount)
     {
-        Amount = _Amount;
         Comment = _Comment;
     }
-
-    public long Amount { get; set; }
 
     public string Comment { get; set; }
 
@@ -23,5 +20,15 @@ public class EarnedChipsEventArgs : ServerEventArgs
     public override ServerEventType Type
     {
         get { return ServerEventType.Chips; }
+    }
+
+    protected override string TitleKey
+    {
+        get { return "NOTIFICATION_CONGRATULATIONS"; }
+    }
+
+    protected override string TextKey
+    {
+        get { return "NOTIFICATION_BOX_EARNED_CHIPS"; }
     }
 }

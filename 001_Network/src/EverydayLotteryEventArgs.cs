@@ -2,20 +2,17 @@ using System;
 using System.Xml.Serialization;
 
 // Feed entry: the prize of the everyday lottery, with the text to show.
-public class EverydayLotteryEventArgs : ServerEventArgs
+public class EverydayLotteryEventArgs : AmountEventArgs
 {
     // Parameterless constructor for XML deserialization.
     public EverydayLotteryEventArgs()
     {
     }
 
-    public EverydayLotteryEventArgs(bool _Offline, DateTime _Date, ulong _EventID, long _Amount, string _Text) : base(_Offline, _Date, _EventID)
+    public EverydayLotteryEventArgs(bool _Offline, DateTime _Date, ulong _EventID, long _Amount, string _Text) : base(_Offline, _Date, _EventID, _Amount)
     {
-        Amount = _Amount;
         Text = _Text;
     }
-
-    public long Amount { get; set; }
 
     public string Text { get; set; }
 
@@ -23,5 +20,15 @@ public class EverydayLotteryEventArgs : ServerEventArgs
     public override ServerEventType Type
     {
         get { return ServerEventType.Chips; }
+    }
+
+    protected override string TitleKey
+    {
+        get { return "NOTIFICATION_EVERYDAY_LOTTERY"; }
+    }
+
+    protected override string GetText()
+    {
+        return Text ?? string.Empty;
     }
 }

@@ -2,20 +2,17 @@ using System;
 using System.Xml.Serialization;
 
 // Feed entry: chips given to a player who ran out of money.
-public class PlayerHelpEventArgs : ServerEventArgs
+public class PlayerHelpEventArgs : AmountEventArgs
 {
     // Parameterless constructor for XML deserialization.
     public PlayerHelpEventArgs()
     {
     }
 
-    public PlayerHelpEventArgs(bool _Offline, DateTime _Date, ulong _EventID, long _Amount, string _Comment) : base(_Offline, _Date, _EventID)
+    public PlayerHelpEventArgs(bool _Offline, DateTime _Date, ulong _EventID, long _Amount, string _Comment) : base(_Offline, _Date, _EventID, _Amount)
     {
-        Amount = _Amount;
         Comment = _Comment;
     }
-
-    public long Amount { get; set; }
 
     public string Comment { get; set; }
 
@@ -23,5 +20,15 @@ public class PlayerHelpEventArgs : ServerEventArgs
     public override ServerEventType Type
     {
         get { return ServerEventType.Chips; }
+    }
+
+    protected override string TitleKey
+    {
+        get { return "NOTIFICATION_BONUS"; }
+    }
+
+    protected override string TextKey
+    {
+        get { return "NOTIFICATION_BOX_PLAYER_HELP"; }
     }
 }

@@ -37,6 +37,7 @@ namespace GameServer
         public DateTime BonusDate = DateTime.UtcNow.Date;
         public int BonusDay = 1;
         public bool BonusClaimed;
+        public DateTime EverydayPrizeDay;   // the day the everyday lottery prize was last paid
         public long TransferredToday;
         public DateTime TransferDay = DateTime.UtcNow.Date;
         public string ShownGift = string.Empty;

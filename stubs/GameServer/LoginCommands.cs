@@ -126,18 +126,29 @@ namespace GameServer
                 _Account.TransferDay = DateTime.UtcNow.Date;
                 _Account.TransferredToday = 0;
             }
-            _Connection.Reply(_Command, LoginPayload(_Server, _Account, _Created));
+            // Everyday lottery: a player who has claimed today's daily bonus wins a prize on the next
+            // login that day, credited to the balance and told in LOTPRIZE.
+            long prize = 0;
+            if (_Account.BonusClaimed && _Account.BonusDate == DateTime.UtcNow.Date && _Account.EverydayPrizeDay != DateTime.UtcNow.Date)
+            {
+                _Account.EverydayPrizeDay = DateTime.UtcNow.Date;
+                prize = EverydayLotteryPrize;
+                _Account.Chips += prize;
+            }
+            _Connection.Reply(_Command, LoginPayload(_Server, _Account, _Created, prize));
             BuddyCommands.NotifyStatus(_Server, _Account);
         }
 
-        public static object[] LoginPayload(Server _Server, Account _Account, bool _Created)
+        public const long EverydayLotteryPrize = 1000;
+
+        public static object[] LoginPayload(Server _Server, Account _Account, bool _Created, long _LotteryPrize = 0)
         {
             Catalog catalog = _Server.Catalog;
             XElement quests = new XElement("DAILY_QUESTS");
             foreach (Account.Quest quest in _Account.Quests)
                 quests.Add(quest.ToXml());
             XElement code = Xml.El("CODE", "AUTH_TOKEN", _Account.Token, "SERVERID", "1", "VALUE", 1, "ESSENTIAL", 0, "UPDATE_URL", "",
-                "LOTPRIZE", 0, "FBPRIZE", 0, "MAX_LOTTERY_VALUE", 10000, quests);
+                "LOTPRIZE", _LotteryPrize, "FBPRIZE", 0, "MAX_LOTTERY_VALUE", 10000, quests);
             if (!_Account.BonusClaimed)
                 code.Add(catalog.DailyBonusXml(_Account));
             XElement desks = new XElement("DESKS");
