@@ -81,8 +81,10 @@ public class SettingsTests
             // English is the one language whose tables ship; choosing it stores it and restarts the game.
             game.Press(UnityEngine.Object.FindObjectsOfType(typeof(UIText)).Cast<UIText>()
                 .Single(t => t.Text == Language.GetLocalizedName("en") && InList(t.transform)));
+            // The restart opens the login page, which logs in again with the saved token.
+            int logins = game.Server.Received.Count(c => c.StartsWith("LOGIN"));
             game.Press("languages/button_ok");
-            game.WaitForNode("login_buttons/button_guest");
+            game.WaitFor(() => game.Server.Received.Count(c => c.StartsWith("LOGIN")) > logins, "the restarted game to log in again");
             Assert.Equal("en", PlayerPrefs.GetString("LANGUAGE", string.Empty));
         }
     }
