@@ -7,6 +7,7 @@ public class GiftTests
     {
         _Game.LogInAsGuest();
         _Game.Press("main/button_play_now");
+        _Game.Press("tutorial_balloon/button_back"); // a novice skips the tutorial hand
         PokerBase table = null;
         _Game.WaitFor(() => (table = UnityEngine.Object.FindObjectsOfType(typeof(PokerBase)).Cast<PokerBase>()
             .FirstOrDefault(t => t.gameObject.activeInHierarchy && t.Session != null && t.Players.Count() > 1)) != null, "a table with players", 30f);

@@ -95,6 +95,7 @@ public class MainMenuTests
             game.WaitFor(() => game.Find("dialog_offerwall") == null, "the offer wall to close");
 
             game.Press("main/button_play_now");
+            game.Press("tutorial_balloon/button_back"); // a novice skips the tutorial hand
             game.WaitFor(() => game.Server.Received.Any(c => c.StartsWith("PLAY_NOW")), "the play-now request");
             game.WaitFor(Current<Table>, "a table to open");
         }

@@ -29,6 +29,7 @@ public class MultiviewTests
             game.WaitFor(() => Account.instance.EnableMultiview, "multiview to be on");
             game.Press("menu_bar/button_settings");
             game.Press("main/button_play_now");
+            game.Press("tutorial_balloon/button_back"); // a novice skips the tutorial hand
             game.WaitFor(() => MultiviewManager.instance.CurrentView is Table, "the table");
             MultiviewSlot tableSlot = MultiviewManager.instance.CurrentSlot;
             Assert.True(MultiviewManager.instance.GetViewInSlot(MultiviewSlot.TopLeft) is MenuMain);

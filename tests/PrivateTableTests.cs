@@ -25,6 +25,7 @@ public class PrivateTableTests
                 me.Buddies.Add(friend.ID);
             }
             game.Press("main/button_play_now");
+            game.Press("tutorial_balloon/button_back"); // a novice skips the tutorial hand
             WaitForTable(game);
             FriendManager.instance.RefreshFriends(false); // what its 30-second timer does
             game.Press("slidedown_menu/menu.button");

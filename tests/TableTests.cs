@@ -48,6 +48,7 @@ public class TableTests
         {
             game.LogInAsGuest();
             game.Press("main/button_play_now");
+            game.Press("tutorial_balloon/button_back"); // a novice skips the tutorial hand
             game.WaitFor(() => game.Server.Received.Any(c => c.StartsWith("PLAY_NOW")), "PLAY_NOW");
             GameServer.PokerTable table = null;
             game.WaitFor(() => { lock (game.Server.Sync) table = game.Server.Tables.Values.FirstOrDefault(t => t.SeatOf(game.Me) != null); return table != null; }, "a seat at some table");

@@ -76,6 +76,12 @@ public class PokerTableLoader : SceneTableLoader
 	// The answer comes as a push (EventSink.PlayNow / PlayNowFailed).
 	public override void PlayNow(Action _Return)
 	{
+		// A novice first plays the tutorial hand (or skips it), then goes on to the game.
+		if (Account.instance.PokerNovice != false)
+		{
+			PokerTutorialTable.Play(() => { if (_Return != null) _Return(); PlayNow(_Return); });
+			return;
+		}
 		m_WaitingPlayNow = true;
 		m_PlayNowReturn = _Return;
 		UIProcessing.Instantiate();
