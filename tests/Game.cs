@@ -127,8 +127,15 @@ public sealed class Game : IDisposable
 
     public void Dispose()
     {
-        PlayerLoop.Reset();
-        Server.Stop();
+        // The server's ports are freed even when the game fails to tear down, so the next test can start.
+        try
+        {
+            PlayerLoop.Reset();
+        }
+        finally
+        {
+            Server.Stop();
+        }
     }
 
     // The live button showing _Text (menu entries are numbered, not named).

@@ -1,19 +1,58 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class MultiviewTests
 {
+    // Without multiview the shootout starts the multiview tutorial. The player (the lobby's daily bonus put away) does
+    // what its hand shows, a tap where it points or two fingers where it shows two, through every step to Done.
     [Fact]
-    public void ShootoutWithoutMultiviewShowsTheMultiviewTutorial()
+    public void TheMultiviewTutorialLeadsThePlayerIntoMultiview()
     {
         using (var game = new Game())
         {
-            game.LogInAsGuest();
+            LobbyTests.OpenLobby(game);
+            Input.PressKey(KeyCode.Escape);
+            game.Step();
+            Input.ReleaseKey(KeyCode.Escape);
             game.Press("main/button_tournaments");
             game.Press("tournamentButtons/tournaments_shootout_button");
-            game.WaitForNode("tutorial_balloon/button_next");
+            game.Press("multiview_tutorial/window/tutorial_balloon/button_next");
+            var tips = new List<string>();
+            for (int i = 0; i < 15 && game.Find("multiview_tutorial") != null; i++)
+            {
+                game.Step(40);
+                UIHand hand = game.Find("multiview_tutorial/the_hand") as UIHand;
+                if (hand == null)
+                    continue;
+                tips.Add(((UIText)game.Find("multiview_tutorial/tutorial_balloon/tip")).Text);
+                if (game.Find("the_hand/second_finger") != null)
+                    TwoFingerTap(game, hand.Target);
+                else
+                {
+                    game.Touch(hand.Target, TouchPhase.Began);
+                    game.Touch(hand.Target, TouchPhase.Ended);
+                }
+            }
+            Assert.Equal(new[] { "MULTI_TUTORIAL_STEP_GOTO_SETTINGS", "MULTI_TUTORIAL_STEP_TOGGLE_ON", "MULTI_TUTORIAL_STEP_CLOSE_SETTINGS",
+                "MULTI_TUTORIAL_STEP_GOTO_MULTIVIEW", "MULTI_TUTORIAL_STEP_GOTO_TABLES", "MULTI_TUTORIAL_STEP_GOTOMULTI_DOUBLE",
+                "MULT_TUTORIAL_STEP_GOTO_TOURS", "MULT_TUTORIAL_STEP_FINISH" }.Select(k => Language.Get(k)), tips);
+            Assert.Null(game.Find("multiview_tutorial"));
+            Assert.True(Account.instance.EnableMultiview);
         }
+    }
+
+    // Two fingers land together at either side of the point and lift.
+    static void TwoFingerTap(Game _Game, Vector2 _Point)
+    {
+        Func<float, TouchPhase, Touch> finger = (dx, phase) => new Touch { fingerId = dx < 0 ? 1 : 2, phase = phase, tapCount = 1,
+            position = new Vector2((_Point.x + dx) * UICamera.pixelSize, (UICamera.height - _Point.y) * UICamera.pixelSize) };
+        Input.SetTouches(finger(-20f, TouchPhase.Began), finger(20f, TouchPhase.Began));
+        _Game.Step();
+        Input.SetTouches(finger(-20f, TouchPhase.Ended), finger(20f, TouchPhase.Ended));
+        _Game.Step(2);
     }
 
     // Multiview on in the settings: play now opens the table in its own slot beside the main menu; the table's

@@ -8,6 +8,8 @@ public class PrivateTableTests
         PokerBase table = null;
         _Game.WaitFor(() => (table = UnityEngine.Object.FindObjectsOfType(typeof(PokerBase)).Cast<PokerBase>()
             .FirstOrDefault(t => t.gameObject.activeInHierarchy && t.Session != null)) != null, "a table to open", 30f);
+        // The table's loading ends with building the gift shop hidden; until then the loader covers the table.
+        _Game.WaitFor(() => UnityEngine.Object.FindObjectsOfType(typeof(UIDialogModal)).Any(d => d.name == "UIItemShop_Gift"), "the table to finish loading");
         return table;
     }
 

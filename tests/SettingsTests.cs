@@ -112,4 +112,26 @@ public class SettingsTests
             Assert.Equal(AccountStatus.Logged, Account.instance.Status);
         }
     }
+
+    // A VIP player turns the VIP skin on from the main menu's profile tile: the game restarts with the VIP skin.
+    [Fact]
+    public void AVipPlayerTurnsTheVipSkinOn()
+    {
+        using (var game = new Game())
+        {
+            game.LogInAsGuest();
+            Assert.Null(game.Find("toggle_vip_skin_node/vip_skin_toggle"));
+            lock (game.Server.Sync)
+                game.Me.Vip = true;
+            game.Start(game.DataFolder);
+            game.Press("profile/toggle_vip_skin_node/vip_skin_toggle");
+            int logins = game.Server.Received.Count(c => c.StartsWith("LOGIN"));
+            game.Press(game.WaitForButton(Language.Get("DIALOG_QUIT_YES")));
+            game.WaitFor(() => game.Server.Received.Count(c => c.StartsWith("LOGIN")) > logins, "the restarted game to log in again");
+            game.WaitForNode("main/button_play_now");
+            Assert.True(Account.instance.EnableVipSkin);
+            // The atlases are dropped and every sprite is baked anew with the VIP suffix.
+            Assert.Equal(UISuffix.VIP, AtlasManager.Instance.GetCurrentSuffixes().Set & UISuffix.VIP);
+        }
+    }
 }

@@ -3,19 +3,31 @@ using Xunit;
 
 public class TournamentTests
 {
+    // A sit'n'go from the main menu played to its end on short stacks: the player checks or calls every turn; the
+    // bots drop out one by one until the player finishes second, and the prize for second place pops up.
     [Fact]
     public void PlayASitnGoFromTheMainMenu()
     {
-        using (var game = new Game())
+        using (var game = new Game(server => { server.BotDelay = 0.01; server.HandPause = 0.05; server.Seed = 3; server.TournamentChips = 100; }))
         {
             game.LogInAsGuest();
+            long chips = game.Me.Chips;
             game.Press("main/button_tournaments");
             game.Press("tournamentButtons/tournaments_sit_button");
             game.Press("sitnGo_content/playButton");
-            PokerBase table = null;
-            game.WaitFor(() => (table = UnityEngine.Object.FindObjectsOfType(typeof(PokerBase)).Cast<PokerBase>()
-                .FirstOrDefault(t => t.gameObject.activeInHierarchy && t.IsSitngoTable)) != null, "the sit'n'go table", 30f);
-            Assert.Contains(game.Server.Received, c => c.StartsWith("TN_PLAYNOW -b"));
+            game.WaitFor(() => UnityEngine.Object.FindObjectsOfType(typeof(PokerBase)).Cast<PokerBase>()
+                .Any(t => t.gameObject.activeInHierarchy && t.IsSitngoTable), "the sit'n'go table");
+            game.WaitFor(() =>
+            {
+                UINode act = game.Find("ControlBar/turn/button_check") ?? game.Find("ControlBar/turn/button_call");
+                if (act != null)
+                    game.Press(act);
+                return game.Shows("TOURNAMENT PRIZE");
+            }, "the tournament prize", 25f);
+            // The default sit'n'go: buy-in 1,000 + fee 100; second place pays 3,000.
+            Assert.Contains(game.Server.Received, c => c.StartsWith("TN_PLAYNOW -b1000 "));
+            Assert.True(game.Shows("3,000 chips"));
+            Assert.Equal(chips - 1100 + 3000, game.Me.Chips);
         }
     }
 

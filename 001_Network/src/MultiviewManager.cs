@@ -73,7 +73,7 @@ public class MultiviewManager : UINode
 
 	public override UIEventType SupportEvents
 	{
-		get { return base.SupportEvents | UIEventType.MouseEvent; }
+		get { return base.SupportEvents | UIEventType.MouseEvent | UIEventType.TwoFingerTap; }
 	}
 
 	protected override void DoAwake()
@@ -279,6 +279,15 @@ public class MultiviewManager : UINode
 	public override void OnProcessEvent(UIEvent _Event)
 	{
 		base.OnProcessEvent(_Event);
+		// A two-finger tap on a single view goes to the overview (nothing while locked or with multiview off).
+		if (_Event.ClearType == UIEventType.TwoFingerTap && m_CurrentSlot != MultiviewSlot.All && !m_Locked && Account.instance.EnableMultiview)
+		{
+			if (_Event.IsCheck)
+				SetHotControlAndFocusControl();
+			else
+				SwitchToView(MultiviewSlot.All);
+			UseEvent(_Event);
+		}
 		if (m_CurrentSlot != MultiviewSlot.All)
 			return;
 

@@ -480,6 +480,11 @@ public class UIMultiviewTutorial : UINode
                 return false;
             }
 
+            // Done once multiview is on (the switch stays there to be turned off again).
+            if (Account.instance.EnableMultiview) {
+                return false;
+            }
+
             return UISettingsGeneral.MultiviewToggle.Check (_Crd);
         };
         stepSwitchMultiview.StepId = StepId.TOGGLE_ON;
@@ -591,7 +596,7 @@ public class UIMultiviewTutorial : UINode
             if (MultiviewManager.instance.LockButton.IsNotNULL ()) {
             	yield return unlockStep;
             }
-        } else if (MultiviewManager.instance.CurrentSlot != MultiviewSlot.TopLeft) {
+        } else if (MultiviewManager.instance.CurrentSlot != MultiviewSlot.All) {
             // Go to multiview
             var menuMain = MultiviewManager.instance.GetViewInSlot (MultiviewSlot.TopLeft) as MenuMain;
             bool step2Done = false;
@@ -761,8 +766,6 @@ public class UIMultiviewTutorial : UINode
         }
 
         // Go to tourney list
-        MultiviewSlot toursSlot = MultiviewSlot.BottomLeft;
-
         // The balloon goes to the corner opposite the first slot that has tournaments, so it does
         // not cover the slot the hand points at. The order of checks here must match GetSlot.
         Func<Rect> BaloonRectResolver = () => {
@@ -850,8 +853,8 @@ public class UIMultiviewTutorial : UINode
                     return true;
                 }
 
-                // Finishing is blocked until the manager shows the BottomLeft slot.
-                if (MultiviewManager.instance.CurrentSlot != toursSlot) {
+                // Without the tournaments' slot shown (the one the tours step pointed at) the tutorial ends here.
+                if (MultiviewManager.instance.CurrentSlot != GetSlot ()) {
                     return false;
                 }
 

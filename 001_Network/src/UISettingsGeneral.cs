@@ -127,6 +127,9 @@ public class UISettingsGeneral : UINode
 			return false;
 		}
 		Account.instance.EnableMultiview = _Value;
+		// The lobby takes its slot beside the menus, as it does at a login with multiview on (before any table).
+		if (_Value && !TableManager.instance.HasTableView())
+			MenuLobby.Instantiate(null, false);
 		return true;
 	}
 

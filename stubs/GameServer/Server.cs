@@ -19,6 +19,7 @@ namespace GameServer
         public double BotDelay { get; set; } = 0.6;    // seconds a computer player thinks
         public double TurnTime { get; set; } = 20;     // seconds a person has to act
         public double HandPause { get; set; } = 3;     // seconds between hands
+        public long TournamentChips { get; set; } = 1500; // the stack each entrant of a tournament starts with
         public int Seed { get; set; } = Environment.TickCount;
         public bool Verbose { get; set; }
 

@@ -89,7 +89,7 @@ namespace GameServer
                     return;
                 Account bot = _Server.CreateAccount(BotNames[_Server.Random.Next(BotNames.Length)], true);
                 bot.Level = 1 + _Server.Random.Next(30);
-                _Table.Sit(bot, place, _Table.Tournament ? 1500 : _Table.MinBuyin * 5);
+                _Table.Sit(bot, place, _Table.Tournament ? _Table.MinBuyin : _Table.MinBuyin * 5);
             }
         }
 
@@ -254,13 +254,13 @@ namespace GameServer
             PokerTable table = NewTable(_Server, 5, 0);
             table.SmallBlind = 10;
             table.BigBlind = 20;
-            table.MinBuyin = table.MaxBuyin = 1500;
+            table.MinBuyin = table.MaxBuyin = _Server.TournamentChips;
             table.TnBuyin = Math.Max(buyIn, 1);
             table.TnFee = fee;
             table.TnRound = round;
             table.TnPlayer = account;
             // The server seats the entrant itself (the client's tournament table has no seat buttons).
-            table.Sit(account, 0, 1500);
+            table.Sit(account, 0, table.MinBuyin);
             AddBots(_Server, table, 4);
             _Connection.Reply(_Command);
             _Server.PushBalance(account);
@@ -289,7 +289,7 @@ namespace GameServer
                 _Connection.Error(_Command, "The table is full");
                 return;
             }
-            long buyIn = _Table.Tournament ? 1500 : _Command.Long('m', _Table.MinBuyin);
+            long buyIn = _Table.Tournament ? _Table.MinBuyin : _Command.Long('m', _Table.MinBuyin);
             if (!_Table.Tournament)
             {
                 if (buyIn <= 0)
