@@ -33,6 +33,10 @@ public sealed class Game : IDisposable
         PlayerLoop.DataFolder = _DataFolder;
         // A new run of the host is a new process: the game's singletons held in statics start afresh too.
         typeof(Account).GetField("m_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        // ...and no old object (the old Account among them) still listens to the game's events.
+        foreach (var field in typeof(EventSink).GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static))
+            if (typeof(Delegate).IsAssignableFrom(field.FieldType))
+                field.SetValue(null, null);
         Scene.Build(1280, 720, 320f, SECRET);
         // The managers that their static constructors create once a process.
         if (AtlasManager.Instance == null)

@@ -86,6 +86,10 @@ public abstract class Table : MultiviewNode
 	protected override void DoDestroy()
 	{
 		EventSink.ChatMessage -= EventSink_ChatMessage;
+		// The seats go with their table: uninitialized, they stop answering the table's events.
+		foreach (PlayerBase player in m_Players.ToArray())
+			player.Unitialize();
+		m_Players.Clear();
 		base.DoDestroy();
 	}
 
