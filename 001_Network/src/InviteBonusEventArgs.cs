@@ -22,11 +22,6 @@ public class InviteBonusEventArgs : AmountEventArgs
         get { return ServerEventType.Chips; }
     }
 
-    protected override string TitleKey
-    {
-        get { return "NOTIFICATION_BONUS"; }
-    }
-
     protected override string TextKey
     {
         get { return "NOTIFICATION_BOX_INVITE_BONUS"; }

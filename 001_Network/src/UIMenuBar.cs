@@ -79,6 +79,23 @@ public abstract class UIMenuBar : UINode
 			m_QuestsQty.Value = DailyQuestManager.IncompleteQuests;
 		}
 		
+		// The multiview button shows only while multiview is on.
+		bool multiview = Account.instance.EnableMultiview;
+		if (MultiviewButton.IsNotNULL() && MultiviewButton.gameObject.activeSelf != multiview)
+			MultiviewButton.gameObject.SetActive(multiview);
+	}
+
+	// The unread counter at the top right of the button of a page that keeps one (store, signals, quests).
+	protected void CreateCounter(UIButton _Button, MenuKind _Kind)
+	{
+		Vector2 pivot = new Vector2(_Button.RectInLCS.width - 12f, 12f);
+		UIStyle style = UIRender.GetStyle("menu_bar_counter");
+		if (_Kind == MenuKind.Store)
+			m_StoreQty = UILabelInCircle.Create(_Button, "counter", pivot, 0, style);
+		else if (_Kind == MenuKind.Signals)
+			m_SignalsQty = UILabelInCircle.Create(_Button, "counter", pivot, 0, style);
+		else if (_Kind == MenuKind.Quests)
+			m_QuestsQty = UILabelInCircle.Create(_Button, "counter", pivot, 0, style);
 	}
 
 	private void EventSink_MessageReceive(MessageReceiveEventArgs _Args)

@@ -57,32 +57,17 @@ public class UIMenuBarHD : UIMenuBar
 		// The game title opens the site; the main page is reached through the pages' own buttons.
 		m_GameTitle = UIButton.Create(this, "button_title", new Rect(10f, 0f, x - 20f, ViewHeight), AppConfig.LOCALIZED_TITLE_NAME, UIRender.GetStyle("menu_bar_title_hd"), OpenURLDelegate);
 
-		UIStyle qtyStyle = UIRender.GetStyle("menu_bar_counter");
 		for (int i = 0; i < kinds.Length; i++, x += BUTTON_SIZE)
 		{
 			string name = kinds[i].ToString().ToLowerInvariant();
 			UIButton button = UIButton.Create(this, "button_" + name, new Rect(x, y, BUTTON_SIZE, BUTTON_SIZE), string.Empty,
 				UIRender.GetStyle("menu_bar_button_" + name + "_hd"), actions[i]);
 			m_Buttons[kinds[i]] = button;
-			Vector2 pivot = new Vector2(BUTTON_SIZE - 12f, 12f);
-			if (kinds[i] == MenuKind.Store)
-				m_StoreQty = UILabelInCircle.Create(button, "counter", pivot, 0, qtyStyle);
-			else if (kinds[i] == MenuKind.Signals)
-				m_SignalsQty = UILabelInCircle.Create(button, "counter", pivot, 0, qtyStyle);
-			else if (kinds[i] == MenuKind.Quests)
-				m_QuestsQty = UILabelInCircle.Create(button, "counter", pivot, 0, qtyStyle);
+			CreateCounter(button, kinds[i]);
 		}
 
 		UIButton.Create(this, "button_sign", new Rect(x, y, BUTTON_SIZE, BUTTON_SIZE), MenuUtils.SignText(), UIRender.GetStyle("menu_bar_button_sign_hd"), SignButtonDelegate);
 		x += BUTTON_SIZE;
 		MultiviewButton = UIMultiviewButton.Create(this, "button_multiview", new Rect(x, y, BUTTON_SIZE, BUTTON_SIZE), UIRender.GetStyle("menu_bar_button_multiview_hd"));
-	}
-
-	protected override void Update()
-	{
-		base.Update();
-		bool multiview = Account.instance.EnableMultiview;
-		if (MultiviewButton.IsNotNULL() && MultiviewButton.gameObject.activeSelf != multiview)
-			MultiviewButton.gameObject.SetActive(multiview);
 	}
 }

@@ -43,33 +43,17 @@ public class UIMenuBarSD : UIMenuBar
 			UIText.Create(this, "title", new Rect(10f, 0f, x - 20f, HEIGHT), _Title, titleStyle);
 		}
 
-		UIStyle qtyStyle = UIRender.GetStyle("menu_bar_counter");
 		for (int i = 0; i < kinds.Length; i++, x += BUTTON_SIZE)
 		{
 			string name = kinds[i].ToString().ToLowerInvariant();
 			UIButton button = UIButton.Create(this, "button_" + name, new Rect(x, y, BUTTON_SIZE, BUTTON_SIZE), string.Empty,
 				UIRender.GetStyle("menu_bar_button_" + name), _Kind == kinds[i] ? UIStyleStateType.Checked : UIStyleStateType.Normal, actions[i]);
 			m_Buttons[kinds[i]] = button;
-			Vector2 pivot = new Vector2(BUTTON_SIZE - 12f, 12f);
-			if (kinds[i] == MenuKind.Store)
-				m_StoreQty = UILabelInCircle.Create(button, "counter", pivot, 0, qtyStyle);
-			else if (kinds[i] == MenuKind.Signals)
-				m_SignalsQty = UILabelInCircle.Create(button, "counter", pivot, 0, qtyStyle);
-			else if (kinds[i] == MenuKind.Quests)
-				m_QuestsQty = UILabelInCircle.Create(button, "counter", pivot, 0, qtyStyle);
+			CreateCounter(button, kinds[i]);
 		}
 
 		UIButton.Create(this, "button_sign", new Rect(x, y, BUTTON_SIZE, BUTTON_SIZE), MenuUtils.SignText(), UIRender.GetStyle("menu_bar_button_sign"), SignButtonDelegate);
 		x += BUTTON_SIZE;
 		MultiviewButton = UIMultiviewButton.Create(this, "button_multiview", new Rect(x, y, BUTTON_SIZE, BUTTON_SIZE), UIRender.GetStyle("menu_bar_button_multiview"));
-	}
-
-	protected override void Update()
-	{
-		base.Update();
-		// The multiview button shows only while multiview is on.
-		bool multiview = Account.instance.EnableMultiview;
-		if (MultiviewButton.IsNotNULL() && MultiviewButton.gameObject.activeSelf != multiview)
-			MultiviewButton.gameObject.SetActive(multiview);
 	}
 }

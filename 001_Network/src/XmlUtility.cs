@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Numerics;
 
 /// <summary>
 /// Заменяем все включения файлов ссылками
@@ -74,48 +75,43 @@ public static class XmlUtility {
     }
 
     public static int GetIntAttr(this XElement _Node, string _Name) {
-        return Parse(_Node, _Name, __Value => int.Parse(__Value, NumberStyles.Integer, CultureInfo.InvariantCulture));
+        return ParseNumber<int>(_Node, _Name, NumberStyles.Integer);
     }
 
     public static int GetIntAttr(this XElement _Node, string _Name, int _Default) {
-        int __Result;
-        return int.TryParse(_Node.GetStrAttr(_Name, null), NumberStyles.Integer, CultureInfo.InvariantCulture, out __Result) ? __Result : _Default;
+        return ParseNumber(_Node, _Name, NumberStyles.Integer, _Default);
     }
 
     public static long GetLongAttr(this XElement _Node, string _Name) {
-        return Parse(_Node, _Name, __Value => long.Parse(__Value, NumberStyles.Integer, CultureInfo.InvariantCulture));
+        return ParseNumber<long>(_Node, _Name, NumberStyles.Integer);
     }
 
     public static long GetLongAttr(this XElement _Node, string _Name, long _Default) {
-        long __Result;
-        return long.TryParse(_Node.GetStrAttr(_Name, null), NumberStyles.Integer, CultureInfo.InvariantCulture, out __Result) ? __Result : _Default;
+        return ParseNumber(_Node, _Name, NumberStyles.Integer, _Default);
     }
 
     public static ulong GetULongAttr(this XElement _Node, string _Name) {
-        return Parse(_Node, _Name, __Value => ulong.Parse(__Value, NumberStyles.Integer, CultureInfo.InvariantCulture));
+        return ParseNumber<ulong>(_Node, _Name, NumberStyles.Integer);
     }
 
     public static ulong GetULongAttr(this XElement _Node, string _Name, ulong _Default) {
-        ulong __Result;
-        return ulong.TryParse(_Node.GetStrAttr(_Name, null), NumberStyles.Integer, CultureInfo.InvariantCulture, out __Result) ? __Result : _Default;
+        return ParseNumber(_Node, _Name, NumberStyles.Integer, _Default);
     }
 
     public static double GetDoubleAttr(this XElement _Node, string _Name) {
-        return Parse(_Node, _Name, __Value => double.Parse(__Value, NumberStyles.Float, CultureInfo.InvariantCulture));
+        return ParseNumber<double>(_Node, _Name, NumberStyles.Float);
     }
 
     public static double GetDoubleAttr(this XElement _Node, string _Name, double _Default) {
-        double __Result;
-        return double.TryParse(_Node.GetStrAttr(_Name, null), NumberStyles.Float, CultureInfo.InvariantCulture, out __Result) ? __Result : _Default;
+        return ParseNumber(_Node, _Name, NumberStyles.Float, _Default);
     }
 
     public static float GetFloatAttr(this XElement _Node, string _Name) {
-        return Parse(_Node, _Name, __Value => float.Parse(__Value, NumberStyles.Float, CultureInfo.InvariantCulture));
+        return ParseNumber<float>(_Node, _Name, NumberStyles.Float);
     }
 
     public static float GetFloatAttr(this XElement _Node, string _Name, float _Default) {
-        float __Result;
-        return float.TryParse(_Node.GetStrAttr(_Name, null), NumberStyles.Float, CultureInfo.InvariantCulture, out __Result) ? __Result : _Default;
+        return ParseNumber(_Node, _Name, NumberStyles.Float, _Default);
     }
 
     // Server flags come as 1/0 (any other integer counts as true) or true/false.
@@ -149,6 +145,15 @@ public static class XmlUtility {
         if (__Attr == null)
             throw new FormatException("Attribute " + _Name + " is missing in <" + _Node.Name + ">");
         return __Attr;
+    }
+
+    private static T ParseNumber<T>(XElement _Node, string _Name, NumberStyles _Style) where T : INumber<T> {
+        return Parse(_Node, _Name, __Value => T.Parse(__Value, _Style, CultureInfo.InvariantCulture));
+    }
+
+    private static T ParseNumber<T>(XElement _Node, string _Name, NumberStyles _Style, T _Default) where T : INumber<T> {
+        T __Result;
+        return T.TryParse(_Node.GetStrAttr(_Name, null), _Style, CultureInfo.InvariantCulture, out __Result) ? __Result : _Default;
     }
 
     private static T Parse<T>(XElement _Node, string _Name, Func<string, T> _Parse) {
