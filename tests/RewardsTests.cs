@@ -41,17 +41,23 @@ public class RewardsTests
         }
     }
 
+    // In the lobby, the day 1 card of the daily bonus takes a tap and pays its 500 chips.
+    static void ClaimTheFirstDailyBonus(Game _Game)
+    {
+        _Game.Press("main/button_lobby");
+        UIButton claim = null;
+        _Game.WaitFor(() => (claim = UnityEngine.Object.FindObjectsOfType(typeof(UIButton)).Cast<UIButton>().FirstOrDefault(b => b.gameObject.activeInHierarchy
+            && b.name == "content" && b.Parent.name == "day_1" && !b.IgnoreEvents)) != null, "the day 1 card to take a tap");
+        _Game.Press(claim);
+        _Game.WaitFor(() => Account.instance.Info.Amount == 10500, "the day 1 bonus of 500 chips");
+    }
+
     [Fact]
     public void DailyBonusIsClaimedInTheLobby()
     {
         using (var game = StoreTests.LoggedIn())
         {
-            game.Press("main/button_lobby");
-            UIButton claim = null;
-            game.WaitFor(() => (claim = UnityEngine.Object.FindObjectsOfType(typeof(UIButton)).Cast<UIButton>().FirstOrDefault(b => b.gameObject.activeInHierarchy
-                && b.name == "content" && b.Parent.name == "day_1" && !b.IgnoreEvents)) != null, "the day 1 card to take a tap");
-            game.Press(claim);
-            game.WaitFor(() => Account.instance.Info.Amount == 10500, "the day 1 bonus of 500 chips");
+            ClaimTheFirstDailyBonus(game);
             Assert.Contains(game.Server.Received, c => c.StartsWith("CLAIMDAILYBONUS"));
         }
     }
@@ -61,12 +67,7 @@ public class RewardsTests
     {
         using (var game = StoreTests.LoggedIn())
         {
-            game.Press("main/button_lobby");
-            UIButton claim = null;
-            game.WaitFor(() => (claim = UnityEngine.Object.FindObjectsOfType(typeof(UIButton)).Cast<UIButton>().FirstOrDefault(b => b.gameObject.activeInHierarchy
-                && b.name == "content" && b.Parent.name == "day_1" && !b.IgnoreEvents)) != null, "the day 1 card to take a tap");
-            game.Press(claim);
-            game.WaitFor(() => Account.instance.Info.Amount == 10500, "the day 1 bonus of 500 chips");
+            ClaimTheFirstDailyBonus(game);
 
             game.Start(game.DataFolder);
             game.WaitForText("EVERYDAY LOTTERY");
