@@ -32,6 +32,18 @@ public class LoginTests
     }
 
     [Fact]
+    public void TheRemoteConfigLoadsAtStart()
+    {
+        using (var game = new Game())
+        {
+            game.WaitFor(() => game.Log.ToString().Contains("Finish request (isProxy = False) for remote config"), "the remote config");
+            game.Step(2);
+            Assert.DoesNotContain("[RemoteConfig]", game.Log.ToString());
+            Assert.Equal("127.0.0.1", RemoteConfig.ServerAltAddress);
+        }
+    }
+
+    [Fact]
     public void GuestLoginOpensTheMainMenu()
     {
         using (var game = new Game())

@@ -92,8 +92,20 @@ public class ProfileTests
         }
     }
 
+    // Waits for a live avatar of player _ID to show its loaded picture, and checks that picture's size and pixels.
+    static void ShowsAvatar(Game _Game, ulong _ID, UnityEngine.Texture2D _Picture)
+    {
+        UIAtlasRect sprite = null;
+        _Game.WaitFor(() => (sprite = UnityEngine.Object.FindObjectsOfType(typeof(UIPlayerAvatarBase)).Cast<UIPlayerAvatarBase>()
+            .Where(a => a.Player != null && a.Player.ID == _ID && a.ImageRequest != null)
+            .Select(a => AtlasManager.Instance.GetLoadedSprite(null, a.ImageRequest.StateNormal.SpriteRequest)).FirstOrDefault(r => r != null && r.Valid)) != null, "the avatar's picture");
+        Assert.Equal(new UISize(_Picture.width, _Picture.height), sprite.PixelSize);
+        UnityEngine.Rect rect = sprite.GetPixelRect();
+        Assert.Equal(_Picture.GetPixel(_Picture.width / 2, _Picture.height / 2), ((UnityEngine.Texture2D)sprite.Atlas.Texture).GetPixel((int)rect.center.x, (int)rect.center.y));
+    }
+
     [Fact]
-    public void ABuiltInAvatarIsUploadedAndSaved()
+    public void ABuiltInAvatarIsKeptAndShownAfterANewStartAndToAnotherPlayer()
     {
         using (var game = LoggedIn())
         {
@@ -101,6 +113,17 @@ public class ProfileTests
             game.Press(game.WaitForButton(Language.Get("PROFILE_DIALOG_SELECT_CATEGORY_BUTTON_DEFAULT")));
             game.Press("grid/button_avatar_1");
             game.WaitFor(() => game.Server.Received.Any(c => c.StartsWith("SAVE_AVATAR")), "SAVE_AVATAR");
+            var picture = (UnityEngine.Texture2D)UnityEngine.Resources.Load("Avatars/default_1", typeof(UnityEngine.Texture2D));
+            ulong id = Account.instance.ID;
+
+            game.Start(game.DataFolder);
+            game.Press("menu_bar/button_profile");
+            ShowsAvatar(game, id, picture);
+
+            game.Start(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "poker-tests", Guid.NewGuid().ToString("N")));
+            FriendsTests.LogIn(game);
+            FriendsTests.OpenProfile(game, Utility.GetConvertedUserID(id.ToString()));
+            ShowsAvatar(game, id, picture);
         }
     }
 

@@ -63,10 +63,23 @@ public class StoreTests
     }
 
     [Fact]
+    public void TheTermsTabShowsThePlaceholderPage()
+    {
+        using (var game = LoggedIn())
+        {
+            OpenStore(game);
+            game.Press(game.WaitForButton(Language.Get("STORE_TERMS_PAGE")));
+            game.WaitForText("A placeholder: the game server stand-in serves this page");
+        }
+    }
+
+    [Fact]
     public void UnreachableStoreHostOffersARetry()
     {
-        using (var game = LoggedIn(s => s.HttpPort = 0))
+        using (var game = LoggedIn())
         {
+            // The web side goes (the game connection stays): the store's tiers find no host.
+            ((GameServer.WebEndpoints)typeof(GameServer.Server).GetField("m_Web", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(game.Server)).Stop();
             game.Press("menu_bar/button_store");
             game.WaitForNode("page_chips/content/retry");
             Assert.Null(game.Find("page_chips/group_view/movable/page_0"));

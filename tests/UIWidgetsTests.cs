@@ -115,10 +115,8 @@ public class UIWidgetsTests
         byte[] png = new Texture2D(30, 20).EncodeToPNG();
         int requests = 0;
         var listener = new HttpListener();
-        var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        // The web stand-in's port, which is also the HTTP proxy of the test command: every request comes here.
+        int port = 20080;
         listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
         listener.Start();
         new Thread(() =>
@@ -138,7 +136,7 @@ public class UIWidgetsTests
         }) { IsBackground = true }.Start();
         try
         {
-            using (var game = new Game())
+            using (var game = new Game(s => s.HttpPort = 0))
             {
                 UIStyle request = AtlasManager.Instance.PrefetchGenericImage("http://127.0.0.1:" + port + "/pic.png", WebImageScale.HALF, false, int.MaxValue, true, true);
                 UIWebImage image = UIWebImage.Create(UICoreTests.Root("widgets"), "picture", new Rect(10, 10, 100, 100), request, true);

@@ -1,8 +1,8 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Text.Json;
 using UnityEngine;
 
 // Server-driven flags and values. Defaults come from the PROJECT settings; Load fetches
@@ -99,68 +99,60 @@ public static class RemoteConfig
 	// Sets each property the JSON object names; an unknown key or a bad value is skipped.
 	private static void Apply(string _Json)
 	{
-		try
+		IDictionary<string, object> config = MiniJSON.Deserialize(_Json) as IDictionary<string, object>;
+		if (config == null)
 		{
-			using (JsonDocument doc = JsonDocument.Parse(_Json))
-			{
-				if (doc.RootElement.ValueKind != JsonValueKind.Object)
-				{
-					Print.LogWarning("[RemoteConfig] Not a JSON object");
-					return;
-				}
-				foreach (JsonProperty item in doc.RootElement.EnumerateObject())
-				{
-					PropertyInfo property = typeof(RemoteConfig).GetProperty(item.Name, BindingFlags.Public | BindingFlags.Static);
-					if (property == null)
-					{
-						continue;
-					}
-					try
-					{
-						property.SetValue(null, Convert(item.Value, property.PropertyType));
-					}
-					catch (Exception _Exception)
-					{
-						Print.LogWarning("[RemoteConfig] Bad value for " + item.Name + ": " + _Exception.Message);
-					}
-				}
-			}
+			Print.LogWarning("[RemoteConfig] Bad response: not a JSON object");
+			return;
 		}
-		catch (JsonException _Exception)
+		foreach (KeyValuePair<string, object> item in config)
 		{
-			Print.LogWarning("[RemoteConfig] Bad response: " + _Exception.Message);
+			PropertyInfo property = typeof(RemoteConfig).GetProperty(item.Key, BindingFlags.Public | BindingFlags.Static);
+			if (property == null)
+			{
+				continue;
+			}
+			try
+			{
+				property.SetValue(null, Convert(item.Value, property.PropertyType));
+			}
+			catch (Exception _Exception)
+			{
+				Print.LogWarning("[RemoteConfig] Bad value for " + item.Key + ": " + _Exception.Message);
+			}
 		}
 	}
 
-	private static object Convert(JsonElement _Value, Type _Type)
+	// MiniJSON gives numbers as double, arrays as List<object>.
+	private static object Convert(object _Value, Type _Type)
 	{
 		if (_Type == typeof(bool))
 		{
-			return _Value.ValueKind == JsonValueKind.Number ? _Value.GetInt32() != 0 : _Value.GetBoolean();
+			return _Value is double ? (double)_Value != 0 : (bool)_Value;
 		}
 		if (_Type == typeof(int))
 		{
-			return _Value.GetInt32();
+			return (int)(double)_Value;
 		}
 		if (_Type == typeof(double))
 		{
-			return _Value.GetDouble();
+			return (double)_Value;
 		}
 		if (_Type == typeof(string))
 		{
-			return _Value.GetString() ?? string.Empty;
+			return (string)_Value ?? string.Empty;
 		}
 		if (_Type == typeof(string[]))
 		{
-			return _Value.EnumerateArray().Select(_Item => _Item.GetString()).ToArray();
+			return ((IList)_Value).Cast<string>().ToArray();
 		}
 		if (_Type == typeof(Project.SendChipsMode))
 		{
-			return Enum.Parse(typeof(Project.SendChipsMode), _Value.GetString(), true);
+			return Enum.Parse(typeof(Project.SendChipsMode), (string)_Value, true);
 		}
 		if (_Type == typeof(ICollection<AccountType>))
 		{
-			return ParseLoginTypes(_Value.EnumerateArray().Select(_Item => _Item.GetString()));
+			return ParseLoginTypes(((IList)_Value).Cast<string>());
 		}
 		throw new NotSupportedException(_Type.Name);
 	}

@@ -13,7 +13,8 @@ namespace GameServer
         public string Email = string.Empty;
         public string Password = string.Empty;
         public string Token = string.Empty;
-        public string Avatar = string.Empty;
+        public string Avatar = string.Empty;   // the hash of the saved picture; the client refetches when it changes
+        public byte[] AvatarPicture;           // the last picture uploaded to set_avatar.php
         public string Status = string.Empty;
         public string Location = string.Empty;
         public int Level = 1;

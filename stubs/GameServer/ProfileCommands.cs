@@ -34,7 +34,7 @@ namespace GameServer
             });
             _Server.On("SAVE_AVATAR", (c, cmd) =>
             {
-                c.Account.Avatar = c.Account.ID.ToString();
+                c.Account.Avatar = Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(c.Account.AvatarPicture));
                 c.Reply(cmd);
                 _Server.PushProfile(c.Account);
             });

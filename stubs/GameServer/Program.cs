@@ -27,7 +27,7 @@ namespace GameServer
             }
             server.Start();
             Console.WriteLine("game server on 127.0.0.1:" + server.Port + (server.CmPort > 0 ? ", CM resolver on 127.0.0.1:" + server.CmPort : string.Empty) +
-                (server.HttpPort > 0 ? ", web endpoints on 127.0.0.1:" + server.HttpPort : string.Empty) +
+                (server.HttpPort > 0 ? ", web endpoints (any host name, also the HTTP proxy) on port " + server.HttpPort : string.Empty) +
                 (server.Secret.Length > 0 ? " (secret set)" : " (empty secret)") + "; Ctrl+C stops");
             ManualResetEvent stop = new ManualResetEvent(false);
             Console.CancelKeyPress += (sender, e) => { e.Cancel = true; stop.Set(); };

@@ -1,14 +1,21 @@
-// Stand-in for the game server's web side on 127.0.0.1: the CM resolver (port 20011) and the game's HTTP endpoints
-// (port 20080, the hosts of PROJECT.xml). Every reply carries P-Magic-Token: i-am-here, which HttpManager checks.
+// Stand-in for the game server's web side: the CM resolver (127.0.0.1:20011) and the game's HTTP endpoints (port 20080,
+// any host name: the hosts of PROJECT.xml, and those built from AUTOMATION_DOMAIN_NAME, which come through the HTTP
+// proxy). Every reply carries P-Magic-Token: i-am-here, which HttpManager checks.
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Text;
+using System.Text.Json;
 using System.Threading;
 
 namespace GameServer
 {
     public class WebEndpoints
     {
+        // A blank 64x64 picture for the game's art that is not in the repository.
+        private static readonly byte[] BlankPng = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAEAAAABACAYAAACqaXHeAAAAJ0lEQVR42u3BAQ0AAADCoPdPbQ43oAAAAAAAAAAAAAAAAAAAAIB3A0BAAAGveg7oAAAAAElFTkSuQmCC");
+
         private readonly Server m_Server;
         private HttpListener m_Cm, m_Web;
 
@@ -20,9 +27,9 @@ namespace GameServer
         public void Start()
         {
             if (m_Server.CmPort > 0)
-                m_Cm = Listen(m_Server.CmPort, Resolve);
+                m_Cm = Listen("http://127.0.0.1:" + m_Server.CmPort + "/", Resolve);
             if (m_Server.HttpPort > 0)
-                m_Web = Listen(m_Server.HttpPort, Web);
+                m_Web = Listen("http://+:" + m_Server.HttpPort + "/", Web);
         }
 
         public void Stop()
@@ -32,10 +39,11 @@ namespace GameServer
                     try { listener.Close(); } catch (Exception) { }
         }
 
-        private HttpListener Listen(int _Port, Func<HttpListenerRequest, string> _Answer)
+        // An answer is a text, a picture (bytes) or null for a path not found.
+        private HttpListener Listen(string _Prefix, Func<HttpListenerRequest, object> _Answer)
         {
             HttpListener listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + _Port + "/");
+            listener.Prefixes.Add(_Prefix);
             listener.Start();
             new Thread(() =>
             {
@@ -46,12 +54,14 @@ namespace GameServer
                     catch (Exception) { break; }
                     try
                     {
-                        string body = _Answer(context.Request);
+                        object answer = _Answer(context.Request);
+                        string body = answer as string ?? (answer == null ? "Not found" : string.Empty);
                         if (m_Server.Verbose)
-                            m_Server.Log("http " + context.Request.Url + " -> " + (body.Length > 80 ? body.Substring(0, 80) : body));
-                        byte[] bytes = Encoding.UTF8.GetBytes(body);
+                            m_Server.Log("http " + context.Request.Url + " -> " + (answer == null ? "404" : answer is byte[] ? "picture" : body.Length > 80 ? body.Substring(0, 80) : body));
+                        byte[] bytes = answer as byte[] ?? Encoding.UTF8.GetBytes(body);
+                        context.Response.StatusCode = answer == null ? 404 : 200;
                         context.Response.AddHeader("P-Magic-Token", "i-am-here");
-                        context.Response.ContentType = body.StartsWith("{") ? "application/json" : "text/plain";
+                        context.Response.ContentType = answer is byte[] ? "image/png" : body.StartsWith("{") ? "application/json" : "text/plain";
                         context.Response.ContentLength64 = bytes.Length;
                         context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                         context.Response.Close();
@@ -61,7 +71,7 @@ namespace GameServer
                         m_Server.Log("http: " + e.Message);
                     }
                 }
-            }) { IsBackground = true, Name = "GameServer http " + _Port }.Start();
+            }) { IsBackground = true, Name = "GameServer http " + _Prefix }.Start();
             return listener;
         }
 
@@ -71,10 +81,25 @@ namespace GameServer
             return "OK:1:127.0.0.1:" + m_Server.Port;
         }
 
-        // Metrics and statistics are accepted and dropped; invite programmes are empty; the rest answers OK.
-        private string Web(HttpListenerRequest _Request)
+        // Each path the client calls has its own answer; metrics and statistics are accepted and dropped; any other path is
+        // not found.
+        private object Web(HttpListenerRequest _Request)
         {
             string path = _Request.Url.AbsolutePath;
+            if (path == "/Poker")
+                return Resolve(_Request);
+            if (path.EndsWith("/remote_config.php"))
+                return Config();
+            if (path.StartsWith("/metrics") || path.StartsWith("/statistic"))
+                return "OK";
+            if (path.EndsWith("/set_avatar.php"))
+                return SetAvatar(_Request);
+            if (path.StartsWith("/poker/data/avatars/"))
+                return Avatar(path);
+            if (path.StartsWith("/poker/data/"))
+                return BlankPng;
+            if (path.StartsWith("/ingame/terms-of-use"))
+                return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Pages", "terms-of-use.html"));
             if (path.EndsWith("invite_info.php"))
                 return InvitePrograms();
             if (path.EndsWith("/client/form"))
@@ -88,10 +113,50 @@ namespace GameServer
                 return HelpPage(path.Trim('/').Substring("unity".Length).Trim('/'));
             if (path.EndsWith("pay_android.php"))
                 return "{\"status\":\"ERROR\"}";
-            string tiers = StoreTiers(path, _Request.QueryString["type"]);
-            if (tiers != null)
-                return tiers;
+            return StoreTiers(path, _Request.QueryString["type"]);
+        }
+
+        // remote_config.php?json=1&guest=0|1: every value RemoteConfig reads, the addresses this stand-in's own. It serves no
+        // HTTP proxy route, so the client's proxy stays off.
+        private string Config()
+        {
+            string domain = "http://127.0.0.1:" + m_Server.HttpPort;
+            return JsonSerializer.Serialize(new Dictionary<string, object>
+            {
+                { "DomainName", domain }, { "ProxyURL", domain + "/proxy/" }, { "IgnoreProxy", true }, { "HttpPredictionDisabled", false },
+                { "ScreenshotUrl", "127.0.0.1:" + m_Server.HttpPort }, { "ServerAltAddress", "127.0.0.1" }, { "ServerAltForce", false },
+                { "SupportEmail", "support@localhost" }, { "OldVersionUrl", string.Empty }, { "Logging", true }, { "LogInstalledApps", false },
+                { "DailyBonusUnavailable", false }, { "DailyQuestsAvaliable", true }, { "LotteryUnavailable", false }, { "SupportStoreOther", true },
+                { "MATDisabled", true }, { "MATLevelTracking", 10 }, { "MultiscreenLevelRestriction", 0 }, { "PendingAndBannedAvatarsEnabled", true },
+                { "UploadAvatarSize", 256 }, { "SocialInviteTimeout", 86400 }, { "AvaibleLoginTypes", new[] { "Guest", "Roulette" } },
+                { "FBReadPermissionList", new string[0] }, { "FBWritePermissionList", new string[0] }, { "SendChipsMode", "SendAndBuy" }
+            });
+        }
+
+        // POST /poker/set_avatar.php?userId=..: the picture (PNG bytes) is kept on the account; SAVE_AVATAR then gives it a new hash.
+        private string SetAvatar(HttpListenerRequest _Request)
+        {
+            MemoryStream picture = new MemoryStream();
+            _Request.InputStream.CopyTo(picture);
+            lock (m_Server.Sync)
+            {
+                Account account = m_Server.FindAccount(ulong.Parse(_Request.QueryString["userId"]));
+                if (account == null)
+                    return null;
+                account.AvatarPicture = picture.ToArray();
+            }
             return "OK";
+        }
+
+        // GET /poker/data/avatars/<id>[_hd|_qd].png: the player's uploaded picture, at every definition.
+        private byte[] Avatar(string _Path)
+        {
+            ulong id;
+            lock (m_Server.Sync)
+            {
+                Account account = ulong.TryParse(Path.GetFileNameWithoutExtension(_Path).Split('_')[0], out id) ? m_Server.FindAccount(id) : null;
+                return account == null ? null : account.AvatarPicture;
+            }
         }
 
         // GET /unity/{hands|bets|actions|rounds}/?lang=..: the help center's page of that tab (UIHelpCenterPage); /unity/rules/ the rules page.

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine's WWW: a real HTTP request (GET, or POST with a body) run on a background task.
+// Stand-in for the Unity engine's WWW: a real HTTP request (GET, or POST with a body) run on a background task,
+// through the machine's HTTP proxy setting (http_proxy) as Unity's player does.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,7 +17,6 @@ namespace UnityEngine
     {
         private static readonly HttpClient s_Client = new HttpClient(new HttpClientHandler
         {
-            UseProxy = false,
             AutomaticDecompression = DecompressionMethods.All
         });
 
