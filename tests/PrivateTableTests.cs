@@ -13,6 +13,15 @@ public class PrivateTableTests
         return table;
     }
 
+    static void OpenNewTableForm(Game _Game)
+    {
+        LobbyTests.OpenLobby(_Game);
+        _Game.WaitForNode("private_table/new_table_button");
+        // The carousel has a new-table tile at each end: the one on screen.
+        _Game.Press(UnityEngine.Object.FindObjectsOfType(typeof(UIButton)).Cast<UIButton>()
+            .Where(b => b.name == "new_table_button" && b.gameObject.activeInHierarchy && b.RectInWCS.xMin >= 0f && b.RectInWCS.xMax <= UICamera.width).First());
+    }
+
     [Fact]
     public void InviteAFriendFromTheTableMenu()
     {
@@ -64,17 +73,32 @@ public class PrivateTableTests
     {
         using (var game = new Game())
         {
-            LobbyTests.OpenLobby(game);
-            game.WaitForNode("private_table/new_table_button");
-            // The carousel has a new-table tile at each end: the one on screen.
-            game.Press(UnityEngine.Object.FindObjectsOfType(typeof(UIButton)).Cast<UIButton>()
-                .Where(b => b.name == "new_table_button" && b.gameObject.activeInHierarchy && b.RectInWCS.xMin >= 0f && b.RectInWCS.xMax <= UICamera.width).First());
+            OpenNewTableForm(game);
             game.Press("places_2"); // 2, 4, 6 or 9 seats: 6
             game.Press("button_create");
             game.Press("UIDialogChipsBuyInGame/window_chips/frame_chips/button_confirm");
             PokerBase view = WaitForTable(game);
             Assert.Contains(game.Server.Received, c => c.StartsWith("CREATEPRIVATEDESK -b2 -n6 "));
             Assert.Equal(6, view.Session.Table.Places);
+            GameServer.PokerTable table = game.Server.Tables[view.Session.Table.ID];
+            game.WaitFor(() => { lock (game.Server.Sync) return table.SeatOf(game.Me) != null; }, "the seat");
+        }
+    }
+
+    // By difficulty no stake is chosen: the table opens with the buy-in range the server gives for the new desk.
+    [Fact]
+    public void CreateAPrivateTableByDifficulty()
+    {
+        using (var game = new Game())
+        {
+            OpenNewTableForm(game);
+            game.Press("mode_1");
+            game.Press("difficulty_2"); // hard
+            game.Press("button_create");
+            game.Press("UIDialogChipsBuyInGame/window_chips/frame_chips/button_confirm");
+            PokerBase view = WaitForTable(game);
+            Assert.Contains(game.Server.Received, c => c.StartsWith("CREATEPRIVATEDESK -a3 -n9 "));
+            Assert.Equal(4000, view.Session.Table.Buyin.MinBuyin);
             GameServer.PokerTable table = game.Server.Tables[view.Session.Table.ID];
             game.WaitFor(() => { lock (game.Server.Sync) return table.SeatOf(game.Me) != null; }, "the seat");
         }

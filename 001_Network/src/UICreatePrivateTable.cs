@@ -163,7 +163,11 @@ public class UICreatePrivateTable : UINode
 
             if (m_Success != null)
                 m_Success();
-            TableManager.instance.Create(table, null);
+            // By difficulty the desk's buy-in range comes from the server's desk info.
+            if (desk == null)
+                TableManager.instance.RequestInfo(table, _Table => TableManager.instance.Create(_Table, null), null);
+            else
+                TableManager.instance.Create(table, null);
         }, _Message =>
         {
             UIProcessing.DestroyInstance();
