@@ -28,6 +28,12 @@ public class TournamentTests
             Assert.Contains(game.Server.Received, c => c.StartsWith("TN_PLAYNOW -b1000 "));
             Assert.True(game.Shows("3,000 chips"));
             Assert.Equal(chips - 1100 + 3000, game.Me.Chips);
+            // Leaving the finished tournament goes back to the main menu.
+            game.Press("Window_NotificationDialog/button_close");
+            game.Press("slidedown_menu/menu.button");
+            game.Step(30);
+            game.Press(game.WaitForButton(Language.Get("GAME_MENU_LEAVE")));
+            game.WaitFor(() => MultiviewManager.instance.CurrentView is MenuMain, "the main menu");
         }
     }
 

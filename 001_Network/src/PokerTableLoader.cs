@@ -158,7 +158,7 @@ public class PokerTableLoader : SceneTableLoader
 		if (TableManager.instance != null && TableManager.instance.SwitchToTableViewIfAvaliable(table => table.Session != null && table.Session.Table != null && table.Session.Table.ID == _Args.TableInfo.ID))
 			return;
 		ShowLoader();
-		LoadTable(new Session(_Args.TableInfo, false, true, false, null));
+		LoadTable(new Session(_Args.TableInfo, false, true, false, () => MenuMain.Instantiate()));
 	}
 
 	private void Join(TableInfo _Table, int _Place, long _Amount, Action _Return, bool _PlayNow)
