@@ -176,7 +176,7 @@ public class PlayerInfo
 
     // Updates this object in place with the server fields of _Other; the locally loaded lists
     // (properties, achievements) are kept.
-    public void CopyFrom(PlayerInfo _Other)
+    public virtual void CopyFrom(PlayerInfo _Other)
     {
         if (_Other == null)
             return;

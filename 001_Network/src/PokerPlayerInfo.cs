@@ -34,6 +34,14 @@ public class PokerPlayerInfo : PlayerInfo
         VipExpires = _Player.GetDoubleAttr("VIP_EXPIRES", 0);
     }
 
+    public override void CopyFrom(PlayerInfo _Other)
+    {
+        base.CopyFrom(_Other);
+        PokerPlayerInfo poker = _Other as PokerPlayerInfo;
+        if (poker != null)
+            ShootOutLevel = poker.ShootOutLevel;
+    }
+
     public override string ToString()
     {
         return string.Format("{0} (ID={1}) place={2} money={3} stake={4} folded={5} cards={6}", Nick, ID, Place, MoneyLeft, TableAmount, Folded, CardsCount);

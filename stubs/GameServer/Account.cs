@@ -22,6 +22,7 @@ namespace GameServer
         public long Gold;
         public int LotteryTickets = 1;
         public int Games;
+        public int ShootoutLevel;   // SO_LEVEL: 3 + the shootout rounds passed in a row, so 4 opens round 2 and 5 round 3
         public bool IsBot;
         public string PushToken;
         public DateTime LastLogin = DateTime.UtcNow;
@@ -84,6 +85,7 @@ namespace GameServer
                 "LOCATION", Location, "LEVEL", Level, "VIP", Vip, "AMOUNT", Chips + _DeskAmount, "D_AMOUNT", _DeskAmount,
                 "GOLD", Gold, "ONLINE", Online, "INGAME", _InGame, "INVITEABLE", Online && !IsBot,
                 "LAST_LOGIN", Xml.UnixSeconds(LastLogin), "GIFT", ShownGift, "LOTTERY_TICKETS", LotteryTickets,
+                "SO_LEVEL", ShootoutLevel,
                 Xml.El("PLSTATS", "GAMES", Games));
             if (_Viewer == this)
                 element.SetAttributeValue("EMAIL", Email);

@@ -111,7 +111,7 @@ namespace GameServer
             {
                 long[] t = Shootout[i];
                 group.Add(Xml.El("DESKTYPE", "ID", i, "TN_BUYIN", t[0], "GOLD_BUYIN", t[1], "AWARD_1", t[2],
-                    "AWARD_1_TEXT", t[2] + " chips", "AWARD_2_TEXT", i < 2 ? "Next round" : (t[2] / 5) + " chips",
+                    "AWARD_1_TEXT", t[2] + (i < 2 ? " chips, next round" : " chips"), "AWARD_2_TEXT", i < 2 ? "Next round" : (t[2] / 5) + " chips",
                     "AWARD_3_TEXT", "-", "AWARD_4_TEXT", "-", "AWARD_5_TEXT", "-"));
             }
             return new XElement("TN_SO_DESKTYPES", group);

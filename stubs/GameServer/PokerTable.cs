@@ -29,7 +29,7 @@ namespace GameServer
         public int Speed;
         public bool Vip, Private;
         public ulong OwnerID;
-        public long TnBuyin, TnFee;          // > 0 on a sit'n'go or shootout table
+        public long TnBuyin, TnFee;          // the entry of a sit'n'go or shootout table (0 for the shootout rounds bought with gold)
         public int TnRound;                  // shootout round 1..3; 0 = sit'n'go
         public Account TnPlayer;             // the person a tournament table was made for
         public readonly HashSet<Connection> Observers = new HashSet<Connection>();
@@ -632,14 +632,18 @@ namespace GameServer
                 long[] row = Catalog.SitNGo.FirstOrDefault(r => r[0] == TnBuyin) ?? Catalog.SitNGo[0];
                 prize = _Place <= 3 ? row[1 + _Place] : 0;
             }
-            else if (_Place == 1)
-                prize = Catalog.Shootout[TnRound - 1][2];
+            else
+            {
+                // As the shootout panel says: the first two go on from rounds 1 and 2; the winner takes the prize, the second a fifth of it in round 3.
+                prize = _Place == 1 ? Catalog.Shootout[TnRound - 1][2] : _Place == 2 && TnRound == 3 ? Catalog.Shootout[TnRound - 1][2] / 5 : 0;
+                _Account.ShootoutLevel = _Place <= 2 && TnRound < 3 ? TnRound + 3 : 0;
+            }
             if (prize > 0)
             {
                 _Account.Chips += prize;
                 m_Server.PushEvent(_Account, Xml.El("EVENT", "TYPE", "tournament_win", "DATE", Xml.UnixSeconds(DateTime.UtcNow), "AMOUNT", prize));
-                m_Server.PushBalance(_Account);
             }
+            m_Server.PushBalance(_Account);
             m_Server.Log("tournament " + ID + ": " + _Account.Nick + " finished " + _Place);
         }
 

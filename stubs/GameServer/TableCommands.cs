@@ -230,6 +230,11 @@ namespace GameServer
             if (_Command.Has('t'))
             {
                 round = Math.Max(0, Math.Min(Catalog.Shootout.Length - 1, _Command.Int('t'))) + 1;
+                if (round > 1 && account.ShootoutLevel != round + 2)
+                {
+                    _Connection.Error(_Command, "Only those who went on from round " + (round - 1) + " play this round");
+                    return;
+                }
                 buyIn = Catalog.Shootout[round - 1][0];
                 gold = Catalog.Shootout[round - 1][1];
             }
@@ -255,7 +260,7 @@ namespace GameServer
             table.SmallBlind = 10;
             table.BigBlind = 20;
             table.MinBuyin = table.MaxBuyin = _Server.TournamentChips;
-            table.TnBuyin = Math.Max(buyIn, 1);
+            table.TnBuyin = buyIn;
             table.TnFee = fee;
             table.TnRound = round;
             table.TnPlayer = account;
