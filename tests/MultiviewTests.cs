@@ -94,4 +94,35 @@ public class MultiviewTests
             Assert.Equal(tableSlot, MultiviewManager.instance.CurrentSlot);
         }
     }
+
+    // Multiview on: a sit'n'go opened beside the play-now table gets a slot of its own, and the player stays seated at both.
+    [Fact]
+    public void TwoTablesSitSideBySide()
+    {
+        using (var game = new Game())
+        {
+            game.LogInAsGuest();
+            game.Press("menu_bar/button_settings");
+            game.Press("movable/multiview/toggle");
+            game.WaitFor(() => Account.instance.EnableMultiview, "multiview to be on");
+            game.Press("menu_bar/button_settings");
+            game.Press("main/button_play_now");
+            game.Press("tutorial_balloon/button_back"); // a novice skips the tutorial hand
+            Table cash = null;
+            game.WaitFor(() => (cash = MultiviewManager.instance.CurrentView as Table) != null && cash.IsRegularTable, "the table");
+            ulong cashID = cash.Session.Table.ID;
+            game.Press("GUIPokerMenu/multiview.Button");
+            game.Step(15);
+            game.Touch(MultiviewManager.instance.SlotCenter(MultiviewSlot.TopLeft), TouchPhase.Began);
+            game.Touch(MultiviewManager.instance.SlotCenter(MultiviewSlot.TopLeft), TouchPhase.Ended);
+            game.Press("main/button_tournaments");
+            game.Press("tournamentButtons/tournaments_sit_button");
+            game.Press("sitnGo_content/playButton");
+            game.WaitFor(() => MultiviewManager.instance.CurrentView is PokerBase && ((PokerBase)MultiviewManager.instance.CurrentView).IsSitngoTable, "the sit'n'go table");
+            Assert.NotEqual(cash.Slot, MultiviewManager.instance.CurrentSlot);
+            Assert.Equal(cashID, ((Table)MultiviewManager.instance.GetViewInSlot(cash.Slot)).Session.Table.ID);
+            lock (game.Server.Sync)
+                Assert.NotNull(game.Server.Tables[cashID].SeatOf(game.Me));
+        }
+    }
 }

@@ -415,7 +415,7 @@ public abstract class MenuLobby : MultiviewNode, IUIFriendsFilter, IUITableDispl
 
 	protected abstract void CreateWheel(UINode _ParentNode);
 
-	private static MultiviewSlot GetSlot(MultiviewSlot _Slot)
+	public static MultiviewSlot GetSlot(MultiviewSlot _Slot)
 	{
 		MultiviewSlot slot = MultiviewSlot.BottomRight;
 

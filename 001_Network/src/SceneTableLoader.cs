@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -16,8 +17,8 @@ public abstract class SceneTableLoader : TableLoader
     protected void LoadTable(Session _Info)
     {
         UpdateProgress(LOAD_TABLE_PROGRESS_MIN);
-        // With multiview on the table takes the table slot (SD: bottom right, HD: bottom), keeping the menus.
-        MultiviewSlot slot = !Account.instance.EnableMultiview ? MultiviewSlot.TopLeft : AppConfig.IS_HD ? MultiviewSlot.Bottom : MultiviewSlot.BottomRight;
+        // With multiview on the table takes a table slot (SD: where the lobby goes, beside a table in Mode2; HD: bottom), keeping the menus.
+        MultiviewSlot slot = !Account.instance.EnableMultiview ? MultiviewSlot.TopLeft : AppConfig.IS_HD ? MultiviewSlot.Bottom : MenuLobby.GetSlot(MultiviewSlot.All);
         MultiviewManager.instance.DetachViewFromSlot(slot);
         // The slot is emptied and resources freed before the new scene starts loading.
         FreeResources();
@@ -51,9 +52,8 @@ public abstract class SceneTableLoader : TableLoader
             yield return new WaitForEndOfFrame();
         }
 
-        // Assumes the loaded scene contains a SceneTable; the cast throws on a different type and
-        // a missing one causes a null reference.
-        SceneTable scene = (SceneTable)FindObjectOfType(typeof(SceneTable));
+        // The loaded scene's table is the one not in a slot yet (other tables may be open beside it).
+        SceneTable scene = FindObjectsOfType(typeof(SceneTable)).Cast<SceneTable>().First(_Table => _Table.Slot == MultiviewSlot.All);
         scene.name = MenuUtils.CreateViewName(_Slot, scene.GetType());
         MultiviewManager.instance.AttachViewToSlot(_Slot, scene, false);
         MultiviewManager.instance.SwitchToView(_Slot);
