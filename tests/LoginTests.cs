@@ -192,13 +192,18 @@ public class LoginTests
         using (var game = new Game())
         {
             game.Press("move_group/button_register");
+            // Return on the e-mail moves to the password; the nick is then tapped, typed, and Register tapped.
             game.Type("register/register_email", EMAIL);
-            game.Type("register/register_password", PASSWORD);
-            game.Type("register/register_nick", "Alice");
+            UnityEngine.Input.TypeText(PASSWORD);
+            game.Step();
+            game.Press("register/register_nick");
+            UnityEngine.Input.TypeText("Alice");
+            game.Step();
             game.Press("register/button_register_send");
             WaitLogged(game);
             Assert.Equal("Alice", Account.instance.Info.Nick);
             Assert.Contains(game.Server.Received, c => c.StartsWith("CREATEPROFILE -ualice%40example.com -psecret -nAlice"));
+            Assert.Equal(1, Count(game, "CREATEPROFILE"));
             Assert.Equal(1, Count(game, "LOGIN"));
         }
     }
@@ -230,10 +235,13 @@ public class LoginTests
         {
             Register(game, "Alice", EMAIL, PASSWORD);
             game.Press("move_group/button_forgot");
-            game.Type("reset_email", EMAIL);
+            game.Press("reset_email");
+            UnityEngine.Input.TypeText(EMAIL);
+            game.Step();
             game.Press("button_reset_send");
             game.WaitFor(() => game.Find("button_reset_send") == null, "the reset dialog to close");
             Assert.Contains(game.Server.Received, c => c.StartsWith("RESETPASSWORD -ualice%40example.com"));
+            Assert.Equal(1, Count(game, "RESETPASSWORD"));
             Assert.NotNull(game.WaitForNode("text_page/button_0"));
         }
     }

@@ -72,14 +72,10 @@ public class MenuRegister : MenuLogin
 		m_NickTF.OnCommitChanges += _Text => { m_Nick = _Text; UpdateCondition(); };
 		m_EmailTF.ConfirmChanges += () => { m_EmailTF.StopEditing(); m_PassTF.BeginEditing(); };
 		m_PassTF.ConfirmChanges += () => { m_PassTF.StopEditing(); m_NickTF.BeginEditing(); };
-		m_NickTF.ConfirmChanges += () =>
-		{
-			m_NickTF.StopEditing();
-			if (m_Register.Condition)
-			{
-				Register();
-			}
-		};
+		// One keyboard serves the form: a field that begins editing ends the others' editing.
+		m_EmailTF.BeginChanges += () => { m_PassTF.StopEditing(); m_NickTF.StopEditing(); };
+		m_PassTF.BeginChanges += () => { m_EmailTF.StopEditing(); m_NickTF.StopEditing(); };
+		m_NickTF.BeginChanges += () => { m_EmailTF.StopEditing(); m_PassTF.StopEditing(); };
 
 		m_Error = UIText.Create(m_Form, "register_error", new Rect(x, 315, 480, 60), string.Empty, UIRender.GetStyle("error_label"));
 

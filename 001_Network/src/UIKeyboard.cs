@@ -50,6 +50,9 @@ public class UIKeyboard : MonoBehaviour
 
 	public bool Done { get { return m_Done; } }
 
+	// The field that showed the keyboard last (fields of one focus scope share its owner id).
+	public UITextField Field { get; private set; }
+
 	public bool WasCancelled { get { return m_WasCancelled; } }
 
 	/// <summary>
@@ -98,6 +101,7 @@ public class UIKeyboard : MonoBehaviour
 	public void Show(UITextField _Owner, UIKeyboardType _Type, string _Text, string _Placeholder, int _MaxLength)
 	{
 		m_Owner = m_LastOwner = _Owner != null ? _Owner.ControlFocusID : 0;
+		Field = _Owner;
 		m_Type = _Type;
 		m_MaxLength = _MaxLength;
 		m_Text = _Text ?? string.Empty;

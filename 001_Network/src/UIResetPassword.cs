@@ -49,14 +49,6 @@ public class UIResetPassword : UINode
 		m_EmailTF = UITextField.Create(this, "reset_email", new Rect(20, 100, width - 40, 53), m_Email, Language.Get("LOGIN_EMAIL"),
 			UIRender.GetStyle("textfield_email"), 255, true, UIKeyboardType.Email);
 		m_EmailTF.OnCommitChanges += _Text => { m_Email = _Text; UpdateCondition(); };
-		m_EmailTF.ConfirmChanges += () =>
-		{
-			m_EmailTF.StopEditing();
-			if (m_Send.Condition)
-			{
-				Send();
-			}
-		};
 		m_EmailTF.KeyboardRectChanged += _KeyboardRect =>
 		{
 			if (_OnKeyboardRectChanged != null)

@@ -319,8 +319,8 @@ public class UITextField : UIButton {
 
 		// End editing
 		if (!_KeepEditing) {
-			// Only the field that was editing closes the keyboard; another field of the same focus scope may have just opened it.
-			if (IsEditing && UIKeyboard.Instance.NodeIsOwnerOrKbOrphan(ControlFocusID) && IsTopFocusController()) {
+			// Only the field that was editing with the keyboard closes it; another field of the same focus scope may have just opened it.
+			if (IsEditing && UIKeyboard.Instance.Field == this && UIKeyboard.Instance.NodeIsOwnerOrKbOrphan(ControlFocusID) && IsTopFocusController()) {
 				UIKeyboard.Instance.Hide();
 				// Clear HotControl
 				UIRender.HotControl = 0;
