@@ -42,6 +42,23 @@ public class DialogTests
     }
 
     [Fact]
+    public void EscapeOnTheReconnectPromptQuits()
+    {
+        using (var game = new Game())
+        {
+            game.LogInAsGuest();
+            game.Server.Stop();
+            game.WaitForNode("dialog/window/text_page/button_0");
+            Input.PressKey(KeyCode.Escape);
+            game.Step();
+            Input.ReleaseKey(KeyCode.Escape);
+            game.Step();
+            Assert.True(PlayerLoop.QuitRequested);
+            Assert.Empty(Open("EXIT_FROM_GAME"));
+        }
+    }
+
+    [Fact]
     public void BuddyAddDialogOpensOnceSendsTheRequestAndClosesByItsButton()
     {
         using (var game = new Game())

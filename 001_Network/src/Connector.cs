@@ -78,6 +78,6 @@ public class Connector : MonoBehaviour
         if (this == null || _Attempt != m_Attempt)
             return;
         Print.LogWarning("[Connector] Reconnect failed: " + _Error);
-        UIDialogDisconnected.Instantiate(Reconnect, MenuUtils.TryExitFromApp);
+        UIDialogDisconnected.Instantiate(Reconnect, Application.Quit);
     }
 }
