@@ -62,6 +62,40 @@ public class FriendsTests
         }
     }
 
+    // The names on the friends page's list, one per row.
+    static string[] ListedNames()
+    {
+        return UnityEngine.Object.FindObjectsOfType(typeof(UIText)).Cast<UIText>()
+            .Where(t => t.gameObject.activeInHierarchy && t.name == "name" && t.transform.parent.parent.parent.parent.name == "movable").Select(t => t.Text).ToArray();
+    }
+
+    [Fact]
+    public void ARemovedFriendLeavesTheFriendsList()
+    {
+        using (var game = new Game())
+        {
+            var alice = LoginTests.Register(game, "Alice", "alice@example.com", "secret");
+            var bob = CreatePlayer(game, "Bob", true);
+            lock (game.Server.Sync)
+                foreach (var friend in new[] { bob, CreatePlayer(game, "Carl", true) })
+                {
+                    alice.Buddies.Add(friend.ID);
+                    friend.Buddies.Add(alice.ID);
+                }
+            game.Type("move_group/fields_login", "alice@example.com");
+            game.Type("move_group/fields_password", "secret");
+            LoginTests.WaitLogged(game);
+            game.Press("menu_bar/button_friends");
+            game.WaitFor(() => ListedNames().Length == 2, "Bob and Carl listed");
+
+            game.Press(game.Find("page_friends/area/list/list/movable/player"));
+            game.Press("page_friends/area/profile/view/info/actions/remove_friend");
+            game.Press("window_buddy/frame_buddy/ok");
+            game.WaitFor(() => ListedNames().Length == 1, "one row left");
+            Assert.Equal(new[] { Friends(game, bob) ? "Bob" : "Carl" }, ListedNames());
+        }
+    }
+
     [Fact]
     public void AnUnknownIdFindsNobody()
     {

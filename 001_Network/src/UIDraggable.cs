@@ -204,7 +204,7 @@ public class UIDraggable : UINode
 	}
 
 	/// <summary>
-	/// Stops any move and puts the content back at its start.
+	/// Stops any move, removes the content and puts Movable back at its start.
 	/// </summary>
 	public void Reset()
 	{
@@ -214,6 +214,7 @@ public class UIDraggable : UINode
 		m_Target = null;
 		if (ExtensionUINode.IsNULL(m_Movable))
 			return;
+		m_Movable.RemoveAllNodes();
 		m_Movable.Offset = m_StartOffset;
 		RaiseUpdate(true);
 		Finish(true);
