@@ -43,6 +43,7 @@ public sealed class Game : IDisposable
             Prime31.AbstractManager.initialize(typeof(AtlasManager));
         if (FriendManager.instance == null)
             Prime31.AbstractManager.initialize(typeof(FriendManager));
+        Prime31.AbstractManager.initialize(typeof(RemoteNotificationManager));
         Step(2);
     }
 

@@ -110,6 +110,14 @@ public class SettingsTests
             Assert.Contains("GCM registraion failed", game.Log.ToString());
             Assert.DoesNotContain(game.Server.Received, c => c.StartsWith("SET_PUSH_TOKEN"));
             Assert.Equal(AccountStatus.Logged, Account.instance.Status);
+
+            // A later run has no token either: none goes out when its 120 s are up.
+            game.Start(game.DataFolder);
+            LoginTests.WaitLogged(game);
+            for (int i = 0; i < 30; i++)
+                PlayerLoop.Step(5f);
+            game.Step(30);
+            Assert.DoesNotContain(game.Server.Received, c => c.StartsWith("SET_PUSH_TOKEN"));
         }
     }
 

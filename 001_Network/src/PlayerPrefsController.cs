@@ -33,9 +33,13 @@ public static class PlayerPrefsController
 		PlayerPrefs.SetFloat(_Key, _Value);
 	}
 
+	// The engine keeps null as ""; null drops the key instead, so it reads back as the caller's default.
 	public static void SetString(string _Key, string _Value)
 	{
-		PlayerPrefs.SetString(_Key, _Value);
+		if (_Value == null)
+			PlayerPrefs.DeleteKey(_Key);
+		else
+			PlayerPrefs.SetString(_Key, _Value);
 	}
 
 	public static bool HasKey(string _Key)
