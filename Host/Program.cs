@@ -4,7 +4,7 @@ using UnityEngine;
 
 // The start of the game client: does the Unity player's part. It points the data folder at a place on
 // this machine, builds the scene and runs frames until the game quits.
-//   Host [--data FOLDER] [--secret SECRET] [--width W] [--height H] [--dpi DPI] [LAUNCH_URL]
+//   Host [--data FOLDER] [--secret SECRET] [--width W] [--height H] [--dpi DPI] [--location LAT,LON] [LAUNCH_URL]
 public static class Program
 {
 	public static void Main(string[] _Args)
@@ -22,6 +22,7 @@ public static class Program
 				case "--width": width = int.Parse(_Args[++i]); break;
 				case "--height": height = int.Parse(_Args[++i]); break;
 				case "--dpi": dpi = float.Parse(_Args[++i], System.Globalization.CultureInfo.InvariantCulture); break;
+				case "--location": LocationManager.Position = _Args[++i]; break;
 			}
 		}
 		PlayerLoop.DataFolder = data;

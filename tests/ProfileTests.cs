@@ -93,6 +93,25 @@ public class ProfileTests
     }
 
     [Fact]
+    public void TheHostsLocationIsSentAndShown()
+    {
+        using (var game = LoggedIn())
+        {
+            LocationManager.Position = "52.52,13.405";   // as Host --location 52.52,13.405 gives it
+            try
+            {
+                game.Press("movable/location");
+                game.WaitFor(() => game.Me.Location == "52.52, 13.405", "the server to keep the location");
+                game.WaitForText("52.52, 13.405");
+            }
+            finally
+            {
+                LocationManager.Position = null;
+            }
+        }
+    }
+
+    [Fact]
     public void ABuiltInAvatarIsUploadedAndSaved()
     {
         using (var game = LoggedIn())
