@@ -146,6 +146,11 @@ public class ProfileTests
             game.WaitFor(() => game.Server.Received.Any(c => c.StartsWith("GETACHIEVEMENTS")), "GETACHIEVEMENTS");
             game.WaitForNode("achives/section_view/achievement_0");
             Assert.Null(game.Find("achives/section_view/achievement_1"));
+
+            // Its popup names it in words.
+            game.Press("achives/section_view/achievement_0/button");
+            game.WaitForText("First hand");
+            Assert.True(game.Shows("Play your first hand"));
         }
     }
 }

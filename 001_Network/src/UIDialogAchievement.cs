@@ -32,7 +32,7 @@ public class UIDialogAchievement
 			{
 				return UIWindowFrame.Create( null, "Window_NotificationDialog", _DialogRect, ( _Frame, _FrameRect ) =>
 				{
-					return UIDialogNotificationContent.Create( _Frame, _FrameRect, Language.Get( "ACHIEVEMENT" ).ToUpperInvariant(), null, _Achievement.DefName, false, _Achievement.Descr, UIDialogNotificationContent.BannerColor.Cyan, AtlasManager.Instance.PrefetchAchievementIcon( _Achievement.Icon.ToString() ), Language.Get( "GENERAL_OK" ).ToUpperInvariant(), close, GetSecondButtonText( _Achievement.GameID ), () =>
+					return UIDialogNotificationContent.Create( _Frame, _FrameRect, Language.Get( "ACHIEVEMENT" ).ToUpperInvariant(), null, _Achievement.Name, false, _Achievement.Descr, UIDialogNotificationContent.BannerColor.Cyan, AtlasManager.Instance.PrefetchAchievementIcon( _Achievement.Icon.ToString() ), Language.Get( "GENERAL_OK" ).ToUpperInvariant(), close, GetSecondButtonText( _Achievement.GameID ), () =>
 					{
 						PlayIn( _Achievement.GameID );
 						close();
