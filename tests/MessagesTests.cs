@@ -40,8 +40,11 @@ public class MessagesTests
             game.WaitForText("Hello Ann");
 
             lock (game.Server.Sync)
-                GameServer.MessageCommands.Post(game.Server, ann, game.Me, "Hi there");
+                GameServer.MessageCommands.Post(game.Server, ann, game.Me, "Hi there \U0001F600");
             game.WaitForText("Hi there");
+            // The emoji is recognised from Resources/EmojiSymbols: the line draws it as an emoji, not as letters.
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType(typeof(UIText)).Cast<UIText>(), t => t.gameObject.activeInHierarchy
+                && t.Text.StartsWith("Hi there") && t.RenderedText.CharHunks.Any(h => h.IsEmoji && h.Hunk == "\U0001F600"));
 
             // The keyboard stays up for the next message: a first tap beside it puts it away.
             game.Press("chat_node/profile");
