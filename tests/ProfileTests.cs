@@ -105,6 +105,25 @@ public class ProfileTests
     }
 
     [Fact]
+    public void TheHostsLocationIsSentAndShown()
+    {
+        using (var game = LoggedIn())
+        {
+            LocationManager.Position = "52.52,13.405";   // as Host --location 52.52,13.405 gives it
+            try
+            {
+                game.Press("movable/location");
+                game.WaitFor(() => game.Me.Location == "52.52, 13.405", "the server to keep the location");
+                game.WaitForText("52.52, 13.405");
+            }
+            finally
+            {
+                LocationManager.Position = null;
+            }
+        }
+    }
+
+    [Fact]
     public void ABuiltInAvatarIsKeptAndShownAfterANewStartAndToAnotherPlayer()
     {
         using (var game = LoggedIn())
@@ -150,6 +169,11 @@ public class ProfileTests
             game.WaitFor(() => game.Server.Received.Any(c => c.StartsWith("GETACHIEVEMENTS")), "GETACHIEVEMENTS");
             game.WaitForNode("achives/section_view/achievement_0");
             Assert.Null(game.Find("achives/section_view/achievement_1"));
+
+            // Its popup names it in words.
+            game.Press("achives/section_view/achievement_0/button");
+            game.WaitForText("First hand");
+            Assert.True(game.Shows("Play your first hand"));
         }
     }
 }
