@@ -158,6 +158,8 @@ public sealed class Game : IDisposable
         WaitForNode("main/button_play_now");
         // The first login's play-now tutorial lets only the play button be tapped until it has run.
         WaitFor(() => Find("playnow_tutorial") == null, "the play-now tutorial to end", 30f);
+        // The day's first login brings the casino's gift offer, queued with the other server events; the guest declines it.
+        Press(WaitForButton("DECLINE"));
     }
 
     // The server's record of the player signed in here.

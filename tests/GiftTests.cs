@@ -32,4 +32,28 @@ public class GiftTests
             Assert.Contains(game.Server.Received, c => c.StartsWith("GIFT") && c.Contains("-p" + target.Info.ID));
         }
     }
+
+    // The casino offers a gift at a day's first login: declined (LogInAsGuest declines it), the offer is dropped; the next
+    // day's, accepted, is given and shows among the player's gifts in the profile.
+    [Fact]
+    public void TheCasinosGiftOfferIsDroppedWhenDeclinedAndGivenWhenAccepted()
+    {
+        using (var game = new Game())
+        {
+            game.LogInAsGuest();
+            GameServer.Account me = game.Me;
+            game.WaitFor(() => { lock (game.Server.Sync) return me.GiftOffers.Count == 0; }, "the declined offer to be dropped");
+            lock (game.Server.Sync)
+            {
+                Assert.Empty(me.Gifts);
+                me.GiftOfferDay = me.GiftOfferDay.AddDays(-1);
+            }
+            game.Start(game.DataFolder);
+            game.Press(game.WaitForButton("ACCEPT"));
+            game.Press(game.WaitForButton("OK"));
+            game.Press("menu_bar/button_profile");
+            game.Press("property/section_toggle");
+            game.WaitForNode("property_0/property_image_0");
+        }
+    }
 }

@@ -261,6 +261,7 @@ public class LoginTests
             game.Type("move_group/fields_login", EMAIL);
             game.Type("move_group/fields_password", PASSWORD);
             WaitLogged(game);
+            game.Press(game.WaitForButton("DECLINE"));   // the casino's gift offer of the day's first login
 
             game.Press("menu_bar/button_sign");
             game.Press("EXIT_FROM_GAME/window/text_page/button_0");

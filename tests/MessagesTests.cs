@@ -71,7 +71,11 @@ public class MessagesTests
             game.Press(game.WaitForButton(Language.Get("SIGNALS_EVENTS_PAGE")));
             game.Step(30);   // the page slides in
             game.WaitForText(Language.Get("NOTIFICATION_MESSAGE_PLAYER_FRIENDSHIP_REQUEST").StringFormat("Ann"));
-            game.Press("page_events/area/events/list/movable/event_1/content/button_1");   // accept (button_0 declines)
+            // The casino's gift offer that LogInAsGuest declined is listed too, in a row of its own with one button.
+            UIButton accept = null;   // button_1 accepts (button_0 declines)
+            game.WaitFor(() => (accept = UnityEngine.Object.FindObjectsOfType(typeof(UIButton)).Cast<UIButton>().FirstOrDefault(b => b.gameObject.activeInHierarchy
+                && b.name == "button_1" && b.Parent.Parent.name.StartsWith("event_"))) != null, "the friend request's accept button");
+            game.Press(accept);
             game.WaitFor(() => { lock (game.Server.Sync) return game.Me.Buddies.Contains(ann.ID); }, "Ann to be a friend");
             game.WaitForText(Language.Get("NOTIFICATION_BOX_ACCEPTED").ToUpperInvariant());
         }

@@ -41,15 +41,15 @@ public class RewardsTests
         }
     }
 
-    // In the lobby, the day 1 card of the daily bonus takes a tap and pays its 500 chips.
-    static void ClaimTheFirstDailyBonus(Game _Game)
+    // In the lobby, the daily bonus opens by itself; the card of _Day takes a tap and pays its bonus (day 1: 500 chips).
+    static void ClaimTheDailyBonus(Game _Game, int _Day, long _Balance)
     {
         _Game.Press("main/button_lobby");
         UIButton claim = null;
         _Game.WaitFor(() => (claim = UnityEngine.Object.FindObjectsOfType(typeof(UIButton)).Cast<UIButton>().FirstOrDefault(b => b.gameObject.activeInHierarchy
-            && b.name == "content" && b.Parent.name == "day_1" && !b.IgnoreEvents)) != null, "the day 1 card to take a tap");
+            && b.name == "content" && b.Parent.name == "day_" + _Day && !b.IgnoreEvents)) != null, "the day " + _Day + " card to take a tap");
         _Game.Press(claim);
-        _Game.WaitFor(() => Account.instance.Info.Amount == 10500, "the day 1 bonus of 500 chips");
+        _Game.WaitFor(() => Account.instance.Info.Amount == _Balance, "the day " + _Day + " bonus");
     }
 
     [Fact]
@@ -57,8 +57,22 @@ public class RewardsTests
     {
         using (var game = StoreTests.LoggedIn())
         {
-            ClaimTheFirstDailyBonus(game);
+            ClaimTheDailyBonus(game, 1, 10500);
             Assert.Contains(game.Server.Received, c => c.StartsWith("CLAIMDAILYBONUS"));
+        }
+    }
+
+    // A login on the next day offers that day's bonus: day 2 pays 1 000 chips.
+    [Fact]
+    public void NextDaysBonusIsOfferedAtLogin()
+    {
+        using (var game = StoreTests.LoggedIn())
+        {
+            ClaimTheDailyBonus(game, 1, 10500);
+            lock (game.Server.Sync)
+                game.Me.BonusDate = game.Me.BonusDate.AddDays(-1);
+            game.Start(game.DataFolder);
+            ClaimTheDailyBonus(game, 2, 11500);
         }
     }
 
@@ -67,7 +81,7 @@ public class RewardsTests
     {
         using (var game = StoreTests.LoggedIn())
         {
-            ClaimTheFirstDailyBonus(game);
+            ClaimTheDailyBonus(game, 1, 10500);
 
             game.Start(game.DataFolder);
             game.WaitForText("EVERYDAY LOTTERY");
@@ -126,6 +140,25 @@ public class RewardsTests
             Assert.Contains(game.Server.Received, c => c.StartsWith("TRANSFER -i" + bob.ID + " -m3000"));
             lock (game.Server.Sync)
                 Assert.Equal(GameServer.Catalog.StartChips + 3000, bob.Chips);
+        }
+    }
+
+    // Chips bought for coins as a gift (the store opened by "Buy and send") go to the friend; the buyer pays the coins.
+    [Fact]
+    public void ChipsBoughtForCoinsAsAGiftGoToTheFriend()
+    {
+        using (var game = StoreTests.LoggedIn())
+        {
+            GameServer.Account bob = OpenOthersProfile(game, 100000, 5000);
+            game.Press("profile/view/info/actions/add_chips");
+            game.Press(game.WaitForButton("Buy and send"));
+            game.Press("page_chips/group_view/movable/page_0/ResizableNode/tap_area");
+            game.Press(game.WaitForButton("Buy as a gift for 10 coins"));
+            game.WaitForText("Thank you for your purchase!");
+            game.WaitFor(() => Account.instance.Info.Gold == 10, "the 10 coins paid");
+            Assert.Equal(100000, Account.instance.Info.Amount);
+            lock (game.Server.Sync)
+                Assert.Equal(GameServer.Catalog.StartChips + 10000, bob.Chips);
         }
     }
 

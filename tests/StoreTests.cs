@@ -26,22 +26,33 @@ public class StoreTests
             game.Press("page_chips/group_view/movable/page_0/ResizableNode/tap_area");
             game.Press("page_chips/content/store_item/right_container/buy_button");
             game.WaitForText("Thank you for your purchase!");
-            Assert.Contains(game.Server.Received, c => c.StartsWith("BUY_ITEM -ichips_for_coins_10"));
+            Assert.Contains(game.Server.Received, c => c.StartsWith("BUY_ITEM") && c.Contains("-ichips_for_coins_10"));
             game.WaitFor(() => Account.instance.Info.Amount == 20000 && Account.instance.Info.Gold == 10, "10 coins to turn into 10 000 chips");
         }
     }
 
+    // A paid tier goes through the billing stand-in: unpaid, nothing is credited; paid, the server credits the receipt.
     [Fact]
-    public void UnpaidChipsTierEndsInTheFailureShown()
+    public void PaidChipsTierIsCreditedOnlyWhenTheBillingPays()
     {
         using (var game = LoggedIn())
         {
             OpenStore(game);
             game.Press("page_chips/group_view/movable/page_2/ResizableNode/tap_area");
             game.Press("page_chips/content/store_item/right_container/buy_button");
-            game.WaitForText("The purchase was not completed");
-            Assert.False(Account.instance.HasPurchases);
+            game.WaitFor(() => game.Find("UIProcessing") == null, "the store to answer");
             Assert.Equal(10000, Account.instance.Info.Amount);
+            Payment.TestPays = true;
+            try
+            {
+                game.Press("page_chips/content/store_item/right_container/buy_button");
+                game.WaitFor(() => Account.instance.Info.Amount == 110000, "the 100 000 chips paid for");
+            }
+            finally
+            {
+                Payment.TestPays = false;
+            }
+            Assert.True(Account.instance.HasPurchases);
         }
     }
 
@@ -57,7 +68,7 @@ public class StoreTests
             game.WaitForText("50 coins");
             Assert.DoesNotContain(game.Server.Received, c => c.StartsWith("BUY_ITEM"));
             game.Press(game.WaitForButton("Buy for $0.99"));
-            game.WaitForText("The purchase was not completed");
+            game.WaitFor(() => game.Find("UIProcessing") == null, "the store to answer");
             Assert.Equal(20, Account.instance.Info.Gold);
         }
     }

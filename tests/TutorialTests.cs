@@ -14,6 +14,7 @@ public class TutorialTests
             game.Press("login_buttons/button_guest");
             game.WaitForNode("main/button_play_now");
             game.WaitForNode("playnow_tutorial");
+            game.Press(game.WaitForButton("DECLINE"));   // the casino's gift offer of the day's first login
             game.Press("main/button_lobby");
             game.Step(30);
             Assert.NotNull(game.Find("playnow_tutorial"));

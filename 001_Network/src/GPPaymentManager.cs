@@ -245,7 +245,7 @@ public class GPPaymentManager : MobilePaymentManager
 
         yield return HttpManager.POSTCoroutine(
             "Android complete trasaction",
-            string.Format("https://base.{0}/poker/automation/pay_android.php?json=1", AppConfig.AUTOMATION_DOMAIN_NAME),
+            string.Format("{0}/poker/automation/pay_android.php?json=1", RemoteConfig.DomainName),
             postData,
             result =>
 		    {

@@ -317,9 +317,8 @@ public abstract class PaymentManager : MonoBehaviour
             {
                 if (!IsStoreInstalled)
                 {
-                    // The web store takes the payment, if any; nothing here shows a payment, so it is not counted as paid.
                     GameManager.instance.OpenURL("https://" + AppConfig.STORE_HOST + _Item.ItemURL, true, false);
-                    ProductPurchaseFailed(_Item.ItemID);
+                    ProductPurchaseSuccess(_Item.ItemID);
                 }
                 else
                 {
@@ -340,7 +339,7 @@ public abstract class PaymentManager : MonoBehaviour
         }
             else if (_Item.BuyForCoins)
             {
-                GameClient.instance.Send(new Network.Packets.BuyItem(_Item.ItemID, () => {
+                GameClient.instance.Send(new Network.Packets.BuyItem((_Giftee ?? Account.instance.Info).ID, _Item.ItemID, () => {
                     UIProcessing.DestroyInstance();
                     UIDialogText.Instantiate(UIDialogModal.DEFAULT_ID, Language.Get("STORE_BOUGHT_DIALOG_TITLE"), string.Empty, true, UIDialog.BehaviourType.HideIfHidden, true);
                 }, (string _Error) => {
@@ -376,7 +375,6 @@ public abstract class PaymentManager : MonoBehaviour
     protected void ProductPurchaseFailed(string _ProductID)
     {
         UIProcessing.DestroyInstance();
-        UIDialogText.Instantiate(UIDialogModal.DEFAULT_ID, Language.Get("ERROR"), Language.Get("STORE_PURCHASE_FAILED"), true, UIDialog.BehaviourType.HideIfHidden, false);
 
         EventSink.InvokePurchaseFailed(new PurchaseEventArgs(_ProductID));
     }

@@ -38,6 +38,8 @@ namespace GameServer
         public int BonusDay = 1;
         public bool BonusClaimed;
         public DateTime EverydayPrizeDay;   // the day the everyday lottery prize was last paid
+        public DateTime GiftOfferDay;       // the day the casino last offered a gift
+        public readonly Dictionary<ulong, string> GiftOffers = new Dictionary<ulong, string>();   // offer id -> gift type
         public long TransferredToday;
         public DateTime TransferDay = DateTime.UtcNow.Date;
         public string ShownGift = string.Empty;

@@ -136,6 +136,11 @@ namespace GameServer
                 _Account.Chips += prize;
             }
             _Connection.Reply(_Command, LoginPayload(_Server, _Account, _Created, prize));
+            if (_Account.GiftOfferDay != DateTime.UtcNow.Date)
+            {
+                _Account.GiftOfferDay = DateTime.UtcNow.Date;
+                ShopCommands.OfferGift(_Server, _Account);
+            }
             BuddyCommands.NotifyStatus(_Server, _Account);
         }
 
@@ -149,6 +154,7 @@ namespace GameServer
                 quests.Add(quest.ToXml());
             XElement code = Xml.El("CODE", "AUTH_TOKEN", _Account.Token, "SERVERID", "1", "VALUE", 1, "ESSENTIAL", 0, "UPDATE_URL", "",
                 "LOTPRIZE", _LotteryPrize, "FBPRIZE", 0, "MAX_LOTTERY_VALUE", 10000, quests);
+            ShopCommands.RollBonusDay(_Account);
             if (!_Account.BonusClaimed)
                 code.Add(catalog.DailyBonusXml(_Account));
             XElement desks = new XElement("DESKS");

@@ -1,4 +1,4 @@
-// Stand-in for the game server: gifts and gift offers, items bought with coins, chip transfers with a daily limit,
+// Stand-in for the game server: gifts and the casino's gift offers, items bought with coins, chip transfers with a daily limit,
 // daily bonus, quests and their rewards, lottery tickets. No real payments.
 using System;
 using System.Linq;
@@ -13,7 +13,7 @@ namespace GameServer
         public static void Register(Server _Server)
         {
             _Server.On("GIFT", (c, cmd) => BuyGift(_Server, c, cmd));
-            _Server.On("ACCEPT_GIFT", (c, cmd) => { }); // gift offers are not made here; an answer to one is dropped
+            _Server.On("ACCEPT_GIFT", (c, cmd) => AcceptGift(_Server, c, cmd));
             _Server.On("BUY_ITEM", (c, cmd) => BuyItem(_Server, c, cmd));
             _Server.On("GETTRANSFERLIMIT", (c, cmd) => c.Reply(cmd, Xml.El("LIMIT", "VALUE", TransferLeft(c.Account))));
             _Server.On("TRANSFER", (c, cmd) => Transfer(_Server, c, cmd));
@@ -62,7 +62,30 @@ namespace GameServer
                 table.Broadcast(Xml.El("GIFT", "TYPEID", type.TypeID, "FROMID", self.ID, "PID", other.ID));
         }
 
-        // BUY_ITEM -i{item}: "chips_for_coins_N" turns N coins into N * 1000 chips.
+        // The casino's gift offer (FROM_ID 0) at the first login of a day; it waits for the player's ACCEPT_GIFT.
+        public static void OfferGift(Server _Server, Account _Account)
+        {
+            ulong id = _Server.NextID();
+            string typeID = _Server.Catalog.Gifts[0].TypeID;
+            _Account.GiftOffers[id] = typeID;
+            _Server.SendToAccount(_Account, Xml.Push("gift_offer", 0, new object[] { Xml.El("GIFT_OFFER", "OFFER_ID", id, "TYPE_ID", typeID,
+                "FROM_ID", 0, "FROM_NICK", "", "FROM_AVATAR", "") }));
+        }
+
+        // ACCEPT_GIFT -o{offer} -a{1|0} (no reply asked): an accepted offer gives its gift, told by the "gift" push and kept among
+        // the player's gifts; a declined one is dropped.
+        private static void AcceptGift(Server _Server, Connection _Connection, Command _Command)
+        {
+            Account self = _Connection.Account;
+            string typeID;
+            if (!self.GiftOffers.Remove(_Command.ULong('o'), out typeID) || _Command.Raw('a') != "1")
+                return;
+            self.Gifts.Add(new Account.Gift { ID = _Server.NextID(), TypeID = typeID });
+            _Server.SendToAccount(self, Xml.Push("gift", 0, new object[] { Xml.El("GIFT", "TYPEID", typeID, "FROMID", 0, "FROM_NICK", "",
+                "AVATAR", "", "BONUS", 1) }));
+        }
+
+        // BUY_ITEM -p{player} -i{item}: "chips_for_coins_N" turns N of the buyer's coins into N * 1000 chips for the player.
         private static void BuyItem(Server _Server, Connection _Connection, Command _Command)
         {
             string item = _Command.Text('i');
@@ -79,11 +102,14 @@ namespace GameServer
                 _Connection.Error(_Command, "Not enough coins");
                 return;
             }
+            Account receiver = _Server.FindAccount(_Command.ULong('p')) ?? self;
             self.Gold -= gold;
-            self.Chips += gold * Catalog.ChipsPerGold;
+            receiver.Chips += gold * Catalog.ChipsPerGold;
             _Connection.Reply(_Command);
             _Server.PushProfile(self);
             _Server.PushBalance(self);
+            if (receiver != self)
+                _Server.PushBalance(receiver);
         }
 
         private static long TransferLeft(Account _Account)
@@ -122,7 +148,7 @@ namespace GameServer
         }
 
         // A new day after a claim moves the marathon on (or back to day 1 after a missed day).
-        private static void RollBonusDay(Account _Account)
+        internal static void RollBonusDay(Account _Account)
         {
             DateTime today = DateTime.UtcNow.Date;
             if (!_Account.BonusClaimed || _Account.BonusDate >= today)

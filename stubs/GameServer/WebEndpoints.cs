@@ -1,9 +1,12 @@
 // Stand-in for the game server's web side on 127.0.0.1: the CM resolver (port 20011) and the game's HTTP endpoints
 // (port 20080, the hosts of PROJECT.xml). Every reply carries P-Magic-Token: i-am-here, which HttpManager checks.
 using System;
+using System.Collections.Specialized;
 using System.Net;
 using System.Text;
+using System.Text.Json;
 using System.Threading;
+using System.Web;
 
 namespace GameServer
 {
@@ -87,11 +90,41 @@ namespace GameServer
             if (path.StartsWith("/unity/"))
                 return HelpPage(path.Trim('/').Substring("unity".Length).Trim('/'));
             if (path.EndsWith("pay_android.php"))
-                return "{\"status\":\"ERROR\"}";
+                return Pay(_Request);
             string tiers = StoreTiers(path, _Request.QueryString["type"]);
             if (tiers != null)
                 return tiers;
             return "OK";
+        }
+
+        // POST pay_android.php: a receipt of the billing stand-in (signedData, url-escaped once more by the client). Its product
+        // ("chips_N", "coins_N", "tickets_N", "vip_N") goes to targetUid, else to the buyer of the payload's pid=. The stand-in
+        // has no key to check a signature with; only the billing stand-in makes receipts, and only when a test pays.
+        private string Pay(HttpListenerRequest _Request)
+        {
+            NameValueCollection form;
+            using (var reader = new System.IO.StreamReader(_Request.InputStream, Encoding.UTF8))
+                form = HttpUtility.ParseQueryString(reader.ReadToEnd());
+            JsonElement receipt = JsonDocument.Parse(HttpUtility.UrlDecode(form["signedData"] ?? "{}")).RootElement;
+            string[] product = receipt.GetProperty("productId").GetString().Split('_');
+            ulong buyer = ulong.Parse(HttpUtility.ParseQueryString(receipt.GetProperty("developerPayload").GetString())["pid"]);
+            lock (m_Server.Sync)
+            {
+                Account account = m_Server.FindAccount(string.IsNullOrEmpty(form["targetUid"]) ? buyer : ulong.Parse(form["targetUid"]));
+                if (account == null)
+                    return "{\"status\":\"ERROR\"}";
+                long amount = long.Parse(product[1]);
+                switch (product[0])
+                {
+                    case "chips": account.Chips += amount; break;
+                    case "coins": account.Gold += amount; break;
+                    case "tickets": account.LotteryTickets += (int)amount; break;
+                    case "vip": account.Vip = true; break;
+                    default: return "{\"status\":\"ERROR\"}";
+                }
+                m_Server.PushBalance(account);
+            }
+            return "{\"status\":\"OK\"}";
         }
 
         // GET /unity/{hands|bets|actions|rounds}/?lang=..: the help center's page of that tab (UIHelpCenterPage); /unity/rules/ the rules page.

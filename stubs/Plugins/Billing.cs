@@ -1,4 +1,5 @@
-// Stand-in for the Google Play billing plugin (Payment, Purchase, Product): billing is supported but nothing is ever paid.
+// Stand-in for the Google Play billing plugin (Payment, Purchase, Product): billing is supported, the store sells the
+// products below, and nothing is paid unless a test sets TestPays.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -34,7 +35,7 @@ public static class Payment
     public static event Action<string, string> PurchaseProductFailed;
     public static event Action ServiceDisconnected;
 
-    // Supported, so the store opens; every purchase then fails.
+    // Supported, so the store opens.
     public static void initialize()
     {
         if (BillingSupported != null)
@@ -83,10 +84,18 @@ public static class Payment
     {
     }
 
-    // The store knows no products.
+    // The products the store sells, as set up in its console: the paid tiers of the game server stand-in, in US dollars.
+    private static readonly Dictionary<string, double> s_Prices = new Dictionary<string, double> {
+        { "chips_100000", 1.99 }, { "chips_1000000", 9.99 }, { "coins_50", 0.99 }, { "coins_300", 4.99 }, { "vip_030", 4.99 },
+        { "vip_090", 11.99 }, { "vip_180", 19.99 }, { "tickets_5", 0.99 }, { "tickets_20", 2.99 } };
+
     public static void requestProducts(string[] skus, Action<Product[]> success, Action<string> failure)
     {
+        var products = new List<Product>();
+        foreach (string sku in skus)
+            if (s_Prices.ContainsKey(sku))
+                products.Add(new Product { ID = sku, Price = s_Prices[sku], LocalizedPrice = "$" + s_Prices[sku].ToString(System.Globalization.CultureInfo.InvariantCulture), Currency = "USD" });
         if (success != null)
-            success(new Product[0]);
+            success(products.ToArray());
     }
 }

@@ -7,7 +7,7 @@ namespace Network.Packets
         /// <summary>
         /// Buys an item for a player. On success it hands back the requested item id.
         /// </summary>
-        public BuyItem(string _ItemID, Action _Success, Action<string> _Failed, Action _Cancel)
+        public BuyItem(ulong _PlayerID, string _ItemID, Action _Success, Action<string> _Failed, Action _Cancel)
             : base(PacketType.BUY_ITEM, delegate {
                 if (_Success != null)
                     _Success();
@@ -19,6 +19,7 @@ namespace Network.Packets
             )
         {
             Cancel = _Cancel;
+            packet.Add("plID", _PlayerID);
             packet.Add("itemID", _ItemID);
         }
     }
