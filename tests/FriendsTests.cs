@@ -85,6 +85,7 @@ public class FriendsTests
             game.Type("move_group/fields_login", "alice@example.com");
             game.Type("move_group/fields_password", "secret");
             LoginTests.WaitLogged(game);
+            game.Press(game.WaitForButton("DECLINE"));   // the casino's gift offer of the day's first login
             game.Press("menu_bar/button_friends");
             game.WaitFor(() => ListedNames().Length == 2, "Bob and Carl listed");
 
