@@ -1074,8 +1074,7 @@ public class GameManager : MonoBehaviour
 		path.Append("&mac=" + HWUtils.getMacAddr());
 		// Ticks vary on every call, so each upload URL differs.
 		path.Append("&time=" + DateTime.Now.Ticks);
-		// escapeURL is false because the query is assembled above. Success needs both the HTTP
-		// upload and the SaveAvatar packet; each path closes the overlay.
+		// Success needs both the HTTP upload and the SaveAvatar packet; each path closes the overlay.
 		HttpManager.POST("save avatar to server", path.ToString(), _Avatar, delegate(WWW request)
 		{
 			if (!string.IsNullOrEmpty(request.error))

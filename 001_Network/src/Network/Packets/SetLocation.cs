@@ -3,13 +3,10 @@ using System;
 namespace Network.Packets
 {
     /// <summary>
-    /// Sends city, state and country. Success always reports true.
+    /// Sends the latitude and longitude.
     /// </summary>
     public class SetLocation : Packet
     {
-        /// <summary>
-        /// The location must not be null; its fields are read in the constructor.
-        /// </summary>
         public SetLocation(float _Latitude, float _Longitude, Action _Success, Action<string> _Failed, Action _Cancel)
             : base(PacketType.SET_LOCATION, delegate { 
                         if (_Success != null)
