@@ -55,6 +55,18 @@ public class MultiviewTests
         _Game.Step(2);
     }
 
+    // Logs in, turns multiview on in the settings and plays now; a novice skips the tutorial hand.
+    static void PlayNowWithMultiview(Game _Game)
+    {
+        _Game.LogInAsGuest();
+        _Game.Press("menu_bar/button_settings");
+        _Game.Press("movable/multiview/toggle");
+        _Game.WaitFor(() => Account.instance.EnableMultiview, "multiview to be on");
+        _Game.Press("menu_bar/button_settings");
+        _Game.Press("main/button_play_now");
+        _Game.Press("tutorial_balloon/button_back");
+    }
+
     // Multiview on in the settings: play now opens the table in its own slot beside the main menu; the table's
     // multiview button shows the overview, a tap on a slot opens that view, and while locked the button does nothing.
     [Fact]
@@ -62,13 +74,7 @@ public class MultiviewTests
     {
         using (var game = new Game())
         {
-            game.LogInAsGuest();
-            game.Press("menu_bar/button_settings");
-            game.Press("movable/multiview/toggle");
-            game.WaitFor(() => Account.instance.EnableMultiview, "multiview to be on");
-            game.Press("menu_bar/button_settings");
-            game.Press("main/button_play_now");
-            game.Press("tutorial_balloon/button_back"); // a novice skips the tutorial hand
+            PlayNowWithMultiview(game);
             game.WaitFor(() => MultiviewManager.instance.CurrentView is Table, "the table");
             MultiviewSlot tableSlot = MultiviewManager.instance.CurrentSlot;
             Assert.True(MultiviewManager.instance.GetViewInSlot(MultiviewSlot.TopLeft) is MenuMain);
@@ -101,13 +107,7 @@ public class MultiviewTests
     {
         using (var game = new Game())
         {
-            game.LogInAsGuest();
-            game.Press("menu_bar/button_settings");
-            game.Press("movable/multiview/toggle");
-            game.WaitFor(() => Account.instance.EnableMultiview, "multiview to be on");
-            game.Press("menu_bar/button_settings");
-            game.Press("main/button_play_now");
-            game.Press("tutorial_balloon/button_back"); // a novice skips the tutorial hand
+            PlayNowWithMultiview(game);
             Table cash = null;
             game.WaitFor(() => (cash = MultiviewManager.instance.CurrentView as Table) != null && cash.IsRegularTable, "the table");
             ulong cashID = cash.Session.Table.ID;
