@@ -163,6 +163,24 @@ public sealed class Game : IDisposable
         Press(WaitForButton("DECLINE"));
     }
 
+    // A new game with a guest logged in and the menu bar's _Button pressed, once _Node shows; disposed if that fails.
+    public static Game LoggedInAt(string _Button, string _Node, Action<GameServer.Server> _Setup = null)
+    {
+        var game = new Game(_Setup);
+        try
+        {
+            game.LogInAsGuest();
+            game.Press(_Button);
+            game.WaitForNode(_Node);
+            return game;
+        }
+        catch
+        {
+            game.Dispose();
+            throw;
+        }
+    }
+
     // The server's record of the player signed in here.
     public GameServer.Account Me
     {

@@ -6,19 +6,7 @@ public class HelpTests
 {
     static Game Help()
     {
-        var game = new Game();
-        try
-        {
-            game.LogInAsGuest();
-            game.Press("menu_bar/button_help");
-            game.WaitForNode("help/tabbed_window");
-            return game;
-        }
-        catch
-        {
-            game.Dispose();
-            throw;
-        }
+        return Game.LoggedInAt("menu_bar/button_help", "help/tabbed_window");
     }
 
     [Fact]

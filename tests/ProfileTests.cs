@@ -6,19 +6,7 @@ public class ProfileTests
 {
     static Game LoggedIn(Action<GameServer.Server> _Setup = null)
     {
-        var game = new Game(_Setup);
-        try
-        {
-            game.LogInAsGuest();
-            game.Press("menu_bar/button_profile");
-            game.WaitForNode("profile/content2/movable/data/button_edit_name");
-            return game;
-        }
-        catch
-        {
-            game.Dispose();
-            throw;
-        }
+        return Game.LoggedInAt("menu_bar/button_profile", "profile/content2/movable/data/button_edit_name", _Setup);
     }
 
     // Opens the nick field with the edit button, clears it and types the new nick.

@@ -7,19 +7,7 @@ public class SettingsTests
 {
     static Game Settings()
     {
-        var game = new Game();
-        try
-        {
-            game.LogInAsGuest();
-            game.Press("menu_bar/button_settings");
-            game.WaitForNode("general/drag/movable/block_chat/toggle");
-            return game;
-        }
-        catch
-        {
-            game.Dispose();
-            throw;
-        }
+        return Game.LoggedInAt("menu_bar/button_settings", "general/drag/movable/block_chat/toggle");
     }
 
     // Drags the general page's list up until the row's button is inside the visible area.
