@@ -118,7 +118,7 @@ public class SettingsTests
             game.LogInAsGuest();
             Assert.Null(game.Find("toggle_vip_skin_node/vip_skin_toggle"));
             lock (game.Server.Sync)
-                game.Me.Vip = true;
+                game.Me.VipEnds = System.DateTime.UtcNow.AddDays(30);
             game.Start(game.DataFolder);
             game.Press("profile/toggle_vip_skin_node/vip_skin_toggle");
             int logins = game.Server.Received.Count(c => c.StartsWith("LOGIN"));

@@ -56,6 +56,48 @@ public class StoreTests
         }
     }
 
+    // A paid VIP tier: the server adds its days, the game restarts with the VIP skin, the store tab counts the days left
+    // and the store opens again (no busy overlay is left over from the purchase); a second tier adds its days.
+    [Fact]
+    public void PaidVipTierMakesThePlayerVipForItsDays()
+    {
+        using (var game = LoggedIn())
+        {
+            OpenStore(game);
+            game.Press(game.WaitForButton(Language.Get("STORE_VIP_PAGE")));
+            int logins = game.Server.Received.Count(c => c.StartsWith("LOGIN"));
+            Payment.TestPays = true;
+            try
+            {
+                game.Press("page_vip/BuyButton0");
+                game.WaitFor(() => game.Server.Received.Count(c => c.StartsWith("LOGIN")) > logins, "the restarted game to log in again");
+            }
+            finally
+            {
+                Payment.TestPays = false;
+            }
+            game.WaitForNode("main/button_play_now");
+            double left = ((PokerPlayerInfo)Account.instance.Info).VipExpires;
+            Assert.InRange(left, 29 * Account.SECONDS_IN_DAY, 30 * Account.SECONDS_IN_DAY);
+            Assert.True(Account.instance.EnableVipSkin);
+            game.Press("menu_bar/button_store");
+            game.Press(game.WaitForButton(Language.Get("STORE_VIP_PAGE")));
+            game.WaitForText(Utility.StringFormat(Language.Get("STORE_VIP_STATUS_VIP"), (int)(left / Account.SECONDS_IN_DAY)));
+
+            // A VIP buys 30 days more: no restart, the profile update brings the new days left.
+            Payment.TestPays = true;
+            try
+            {
+                game.Press("page_vip/BuyButton0");
+                game.WaitFor(() => ((PokerPlayerInfo)Account.instance.Info).VipExpires > 59 * Account.SECONDS_IN_DAY, "60 days of VIP");
+            }
+            finally
+            {
+                Payment.TestPays = false;
+            }
+        }
+    }
+
     [Fact]
     public void TooFewCoinsOfferTheCoinsTierAtOnce()
     {

@@ -164,7 +164,8 @@ public class TableTests
         }
     }
 
-    // The table's help button opens the help; its screenshot button shows the screenshot dialog; the menu opens the settings.
+    // The table's help button opens the help; its screenshot button shows the screenshot dialog; the menu opens the settings,
+    // also on the player's turn, when its last entry lies over the action bar.
     [Fact]
     public void TheTableChromeOpensHelpScreenshotAndSettings()
     {
@@ -175,8 +176,10 @@ public class TableTests
             game.WaitFor(() => MenuHelp.HasDialog(), "the help");
             game.Press("help/tabbed_window/button_close");
             game.WaitFor(() => !MenuHelp.HasDialog(), "the help closed");
+            game.WaitFor(() => MyTurn(game), "the player's turn", 30f);
             PressMenu(game, "Settings");
             game.WaitFor(() => MenuSettings.HasDialog(), "the settings");
+            Assert.DoesNotContain(game.Server.Received, c => c.StartsWith("CALL") || c.StartsWith("CHECK") || c.StartsWith("FOLD"));
             game.Press("tabbed_window/button_close");
             game.WaitFor(() => !MenuSettings.HasDialog(), "the settings closed");
             game.Press("ScreenshotButton");

@@ -61,6 +61,7 @@ public class MenuLogin : MultiviewNode
         UIDialogShop.DestroyInstance();
 
         UIBlurredLoader.DestroyInstance();
+        UIProcessing.DestroyInstance();
 
         // This can only turn auto login off. Passing true keeps whatever value is already set.
         Account.AutoLogin &= _AutoLogin;

@@ -39,7 +39,10 @@ public class PokerPlayerInfo : PlayerInfo
         base.CopyFrom(_Other);
         PokerPlayerInfo poker = _Other as PokerPlayerInfo;
         if (poker != null)
+        {
             ShootOutLevel = poker.ShootOutLevel;
+            VipExpires = poker.VipExpires;
+        }
     }
 
     public override string ToString()

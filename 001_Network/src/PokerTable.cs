@@ -33,10 +33,10 @@ public class PokerTable : PokerEventBased
 		_LoadProgressUpdate(1f);
 	}
 
-	// The table's own controls and the seated player's action bar.
+	// The seated player's action bar, then the table's own controls: the open table menu lies over the bar and takes its taps.
 	protected override void CreateControls()
 	{
-		base.CreateControls();
 		GUIControlBarPoker.Create(this);
+		base.CreateControls();
 	}
 }

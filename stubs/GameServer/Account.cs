@@ -18,7 +18,7 @@ namespace GameServer
         public string Status = string.Empty;
         public string Location = string.Empty;
         public int Level = 1;
-        public bool Vip;
+        public DateTime VipEnds;    // when the VIP status ends; a paid VIP tier adds its days
         public long Chips;          // money off the tables; AMOUNT adds what sits on desks
         public long Gold;
         public int LotteryTickets = 1;
@@ -45,6 +45,8 @@ namespace GameServer
         public long TransferredToday;
         public DateTime TransferDay = DateTime.UtcNow.Date;
         public string ShownGift = string.Empty;
+
+        public bool Vip { get { return VipEnds > DateTime.UtcNow; } }
 
         public bool Online { get { return IsBot || (Connection != null && !Connection.Closed); } }
 
@@ -91,7 +93,10 @@ namespace GameServer
                 "SO_LEVEL", ShootoutLevel,
                 Xml.El("PLSTATS", "GAMES", Games));
             if (_Viewer == this)
+            {
                 element.SetAttributeValue("EMAIL", Email);
+                element.SetAttributeValue("VIP_EXPIRES", Vip ? (long)(VipEnds - DateTime.UtcNow).TotalSeconds : 0);
+            }
             return element;
         }
     }

@@ -183,7 +183,7 @@ namespace GameServer
                     case "chips": account.Chips += amount; break;
                     case "coins": account.Gold += amount; break;
                     case "tickets": account.LotteryTickets += (int)amount; break;
-                    case "vip": account.Vip = true; break;
+                    case "vip": account.VipEnds = (account.Vip ? account.VipEnds : DateTime.UtcNow).AddDays(amount); break;
                     default: return "{\"status\":\"ERROR\"}";
                 }
                 m_Server.PushBalance(account);
