@@ -382,10 +382,11 @@ public class AbstractAtlasManager : UIRuntimeAtlas, IUIRepackagingAtlas
 		ImageRequest imageRequest = m_Registry.ContainsKey(_SpriteName) ? m_Registry[_SpriteName].ImageRequest : null;
 
 		BakeTexture texture = null;
+		bool queued = m_TryBakeQueue.ContainsKey(_SpriteName);
 
 		if (imageRequest == null)
 		{
-			texture = !m_TryBakeQueue.ContainsKey(_SpriteName) ? LoadSpriteTex(_SpriteName) : m_TryBakeQueue[_SpriteName];
+			texture = !queued ? LoadSpriteTex(_SpriteName) : m_TryBakeQueue[_SpriteName];
 		}
 		
 		// Taken as default
@@ -413,7 +414,8 @@ public class AbstractAtlasManager : UIRuntimeAtlas, IUIRepackagingAtlas
 			
 			if (texture != null && texture.Tex != null)
 			{
-				if (tempSprite != null)
+				// A texture already waiting to be packed was sized when it was loaded.
+				if (tempSprite != null && !queued)
 				{
 					float scale = texture.Scale;
 					tempSprite.Scale *= scale;
@@ -426,6 +428,7 @@ public class AbstractAtlasManager : UIRuntimeAtlas, IUIRepackagingAtlas
 				}
 				else
 				{
+					m_TryBakeQueue[_SpriteName] = texture;
 					_SpriteRequest.Fulfill(tempSprite);
 				}
 			}
@@ -764,6 +767,7 @@ public class AbstractAtlasManager : UIRuntimeAtlas, IUIRepackagingAtlas
 		// runs; the counter is still decremented at the end.
 		if (!String.IsNullOrEmpty(_DataHash) ||  !_RemoteHashRequired)
 		{
+			string sourcePath = _Path;
 			// Check for HD.
 			if (_WebImageScale == WebImageScale.DOUBLE)
 			{
@@ -844,7 +848,7 @@ public class AbstractAtlasManager : UIRuntimeAtlas, IUIRepackagingAtlas
 					}
 					else
 					{
-						texture = asset.textureNonReadable;
+						texture = _AsReadable ? asset.texture : asset.textureNonReadable;
 						targetFormat = asset.bytes.GetImageFormat();
 					}
 					
@@ -906,7 +910,7 @@ public class AbstractAtlasManager : UIRuntimeAtlas, IUIRepackagingAtlas
 				if (failed && cacheUrl != null)
 				{
 					CacheManager.RemoveFromLocalCache(cacheKey);
-					StartCoroutine(LoadImage(_Key, _Image, _Path, _WebImageScale, _AsReadable, _DataHash, _RemoteHashRequired, _MaxWidth, _ClearUrl, _OnSuccess, _IgnoreProxy));
+					StartCoroutine(LoadImage(_Key, _Image, sourcePath, _WebImageScale, _AsReadable, _DataHash, _RemoteHashRequired, _MaxWidth, _ClearUrl, _OnSuccess, _IgnoreProxy));
 				}
 				else if (failed && canDowngradeDefinition && cacheUrl == null)
 				{
@@ -927,7 +931,7 @@ public class AbstractAtlasManager : UIRuntimeAtlas, IUIRepackagingAtlas
 			else if (cacheUrl != null)
 			{
 				CacheManager.RemoveFromLocalCache(cacheKey);
-				StartCoroutine(LoadImage(_Key, _Image, _Path, _WebImageScale, _AsReadable, _DataHash, _RemoteHashRequired, _MaxWidth, _ClearUrl, _OnSuccess, _IgnoreProxy));
+				StartCoroutine(LoadImage(_Key, _Image, sourcePath, _WebImageScale, _AsReadable, _DataHash, _RemoteHashRequired, _MaxWidth, _ClearUrl, _OnSuccess, _IgnoreProxy));
 			}
 			else
 			{
