@@ -1580,6 +1580,11 @@ public class Account
 				? MutualPlayerPrefs.GetPokerTableFull(m_ShowFullTables ? 1 : 0)
 				: PlayerPrefsController.GetInt("DefaultKey", m_ShowFullTables ? 1 : 0);
 		m_ShowFullTables = (showFull == 1);
+		if (AppConfig.IS_POKER) {
+			m_ShowEmptyTables = PlayerPrefsController.GetInt(POKER_TABLE_EMPTY, m_ShowEmptyTables ? 1 : 0) == 1;
+		} else if (AppConfig.IS_ROULETTE) {
+			m_ShowEmptyTables = PlayerPrefsController.GetInt(ROULETTE_TABLE_EMPTY, m_ShowEmptyTables ? 1 : 0) == 1;
+		}
 		m_UseBonus = MutualPlayerPrefs.GetUseBonus(m_UseBonus ? 1 : 0) == 1;
 
 		m_PokerTableSeats = (PokerTableSeats) MutualPlayerPrefs.GetPokerTableSeats(0);
