@@ -84,7 +84,7 @@ public abstract class BetDeskInfo : MonoBehaviour
         // ReadPixels reads from the active render texture, so it must be set before the read and
         // cleared afterwards.
         RenderTexture.active = tex;
-        mScreenShot.ReadPixels(new Rect(0, 0, UICamera.GetScreenWidth(), UICamera.GetScreenHeight()), 0, 0);
+        mScreenShot.ReadPixels(new Rect(0, 0, tex.width, tex.height), 0, 0);
         // Apply uploads the pixels read on the CPU side; without it the material would show an
         // empty texture.
         mScreenShot.Apply();
