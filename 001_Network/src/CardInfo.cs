@@ -44,9 +44,8 @@ public class CardInfo : ICloneable
 
 	public override int GetHashCode()
 	{
-		// Hash is reference-based while Equals compares suit and value, so equal cards may hash
-		// differently in dictionaries.
-		return base.GetHashCode();
+		// Hash is built from suit and value, matching Equals, so equal cards hash alike.
+		return (Suite.GetHashCode() * 397) ^ Value.GetHashCode();
 	}
 
 	public override string ToString()
