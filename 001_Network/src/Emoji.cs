@@ -59,8 +59,8 @@ public class Emoji : SingleAtlas
 			m_MuteRebuildEvent = true;
 		
 		foreach ( CharHunk c in _Hunks)
-			if ( !StyleIsLoaded( c.Hunk) && GenerateStyle( c) == null) {
-				// If any style fails to load, every remembered style is generated again and the
+			if ( !StyleIsLoaded( c.Hunk) && GenerateStyle( c) == null && _Root) {
+				// If any style fails to load, every remembered style is generated again, once, and the
 				// current list is abandoned.
 				GenerateStyles( m_Styles, false);
 				break; }
