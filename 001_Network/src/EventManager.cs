@@ -100,10 +100,10 @@ class EventManager : UnityEngine.MonoBehaviour
 		instance = null;
 	}
 	
-	void Start()
+	void OnEnable()
 	{
-		// Subscribed in Start but removed in OnDisable, so after disabling and re-enabling the
-		// component these handlers stay detached.
+		// Subscribed in OnEnable and removed in OnDisable, so the handlers follow the
+		// component's enabled state.
 		EventSink.Crosslogin += new CrossloginEventHandler(EventSink_Crosslogin);
 		EventSink.Broadcast += new BroadcastEventHandler(EventSink_ServerEvent);
 		EventSink.ServerMessage += new ServerMessageEventHandler(EventSink_ServerEvent);
