@@ -162,7 +162,7 @@ public abstract class GUIControlBarWithRaiseBase : UINode
                             // up; an open slider switches to the fast state, and otherwise the
                             // held bet is dropped.
                             UIRender.HotControl = 0;
-                            if (RaiseControlSlider.IsNotNULL())
+                            if (RaiseControlSlider.IsNotNULL() && RaiseControlSlider.IsActiveSelf)
                                 RaiseControlSlider.CurrentState = UIRaiseBet.State.Fast;
                             else
                                 m_PreparedBet = null;
