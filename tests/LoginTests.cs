@@ -52,6 +52,9 @@ public class LoginTests
             game.WaitFor(() => Account.instance != null && Account.instance.Status == AccountStatus.Logged, "the guest to be logged in");
             game.WaitForNode("main/button_play_now");
             Assert.Contains(game.Server.Received, c => c.StartsWith("LOGINGUEST"));
+            // The device's ids go out over https only, the resend after the first try fails too.
+            game.WaitFor(() => game.Log.ToString().Split("Device info sending").Length > 2, "the device info sent again");
+            Assert.DoesNotContain("Device info sending: \"http:", game.Log.ToString());
         }
     }
 

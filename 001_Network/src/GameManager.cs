@@ -197,6 +197,10 @@ public class GameManager : MonoBehaviour
 
 	private void OnDestroy()
 	{
+		if (instance != this)
+		{
+			return;
+		}
 		instance = null;
 		// Removes the resume handlers. MobileAppTracker.didBecomeActive is removed even when it
 		// was never added.
@@ -1022,11 +1026,11 @@ public class GameManager : MonoBehaviour
 		HttpManager.GET("Device info", url, delegate(WWW www)
 		{
 			// Any incomplete request, error or body other than exactly "OK" triggers one resend of
-			// the same fields over plain http. The resend has no callback, so its result is
+			// the same fields over https. The resend has no callback, so its result is
 			// ignored.
 			if (!www.isDone || !string.IsNullOrEmpty(www.error) || !(www.text == "OK"))
 			{
-				string text = $"http://ads.{AppConfig.AUTOMATION_DOMAIN_NAME}/ad/?c=track&{Utility.GetRequestParams()}&vendor=";
+				string text = $"https://ads.{AppConfig.AUTOMATION_DOMAIN_NAME}/ad/?c=track&{Utility.GetRequestParams()}&vendor=";
 				foreach (KeyValuePair<string, string> item2 in form)
 				{
 					text = text + "&" + item2.Key + "=" + item2.Value;
