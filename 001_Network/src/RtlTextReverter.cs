@@ -80,6 +80,7 @@ public class RtlTextReverter {
 			else if (direction == CharHunkDirection.LeftToRight)
 				break;
 		}
+		bool isFirstRtl = m_IsFirstRtl;
 		
 		// left collects the output from right to left, right holds the current left-to-right run,
 		// and buffer holds neutrals until the next strong character picks their side.
@@ -189,7 +190,7 @@ public class RtlTextReverter {
 		// then the first strong direction, and otherwise stay left-to-right.
 		if (prevBuf && prevRTL) { // it is important because right part has not yet been processed
 			left.Prepend(buffer.Revert());
-		} else if (prevBuf && m_IsFirstRtl) {
+		} else if (prevBuf && isFirstRtl) {
 			right.Prepend(buffer.Revert());
 			left.Prepend(right);
 		} else if (prevBuf) {
