@@ -27,10 +27,10 @@ public class SpeechManager : MonoBehaviour {
 
 
     /// <summary>
-    /// Handlers are added in Start but removed in OnDisable, so re-enabling the object does not
-    /// subscribe them again.
+    /// Handlers are added in OnEnable and removed in OnDisable, so re-enabling the object
+    /// subscribes them again.
     /// </summary>
-    void Start() {
+    void OnEnable() {
         SpeechKit.BeginRecording += SpeechKit_BeginRecording;
         SpeechKit.FinishRecording += SpeechKit_FinishRecording;
         SpeechKit.SuccessRecognize += SpeechKit_SuccessRecognize;
