@@ -48,6 +48,8 @@ public class TapjoyVideoProvider : VideoProvider, ITapjoyEvent
 		
 		Print.Log(string.Format("Request tapjoy video event: {0}, parameter: {1}", event_name, event_parameter));
 		
+		m_TapjoyContentAvailable = false;
+		m_TapjoyContentReady = false;
 		m_TapjoyEvent = new TapjoyEvent(event_name, event_parameter, this);
 		// Preloading is turned on so the content is downloaded before ShowVideo; ContentIsReady
 		// reports when it is done.
