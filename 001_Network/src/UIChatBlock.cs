@@ -38,6 +38,7 @@ public class UIChatBlock : UINode
    };
    
    private Rect[] m_PlayerRects;
+   private float? m_RowOffset;
 
    // Fields
    private Table m_Table;
@@ -295,6 +296,10 @@ public class UIChatBlock : UINode
          {
             return 0f;
          }
+         if (m_RowOffset.HasValue)
+         {
+            return m_RowOffset.Value;
+         }
          
          int placesCount = m_Table.Session.Table.Places + 1; // plus 1 for dealer
          PlayerBase first = m_Table.Players.FirstOrDefault((PlayerBase _Player) => _Player.Info.IsAccount);
@@ -302,7 +307,8 @@ public class UIChatBlock : UINode
 
          int count = isPlayerHere ? placesCount - 1 : placesCount;
          bool isOneRow = count <= ROW_CELLS_COUNT;
-         return isOneRow ? ALL_PLAYERS_TOGGLE_LABEL_HEIGHT : 0;
+         m_RowOffset = isOneRow ? ALL_PLAYERS_TOGGLE_LABEL_HEIGHT : 0;
+         return m_RowOffset.Value;
       }
    }
    
