@@ -401,7 +401,7 @@ public class UIChips : UINode
 		m_PreviousMaxOver = m_OverMax();
 		m_PreviousAmountText = AmountText;
 
-		UpdateVal();
+		UpdateVal(ValueGUI);
 
 		if(m_Slider.IsNotNULL())
 		{
