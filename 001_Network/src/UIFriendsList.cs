@@ -420,16 +420,16 @@ internal class UIFriendsList : UINode
             SocialFriend player = _Player as SocialFriend;
             UISocialFriendProfile friend = m_ProfileInfo as UISocialFriendProfile;
 
-            bool pictureChanged = false;
+            bool friendChanged = false;
 
             if (IsNotNULL(friend))
             {
-                // A social profile is rebuilt only if none is shown or the picture URL differs,
-                // which is used here as the sign of a different friend.
-                pictureChanged = friend.Friend.PictureUrl != player.PictureUrl;
+                // A social profile is rebuilt only if none is shown or a different friend entry
+                // is selected.
+                friendChanged = !ReferenceEquals(friend.Friend, player);
             }
 
-            if (IsNULL(friend) || pictureChanged)
+            if (IsNULL(friend) || friendChanged)
             {
                 if (IsNotNULL(m_ProfileView))
                 {
