@@ -82,11 +82,18 @@ namespace UIHtml
         }
 
         /// <summary>
-        /// Expects RRGGBB or RRGGBBAA after the '#' is stripped; six digits give full alpha.
+        /// Expects RRGGBB or RRGGBBAA after the '#' is stripped; six digits give full alpha, and the
+        /// short forms RGB and RGBA double each digit. Anything else, a colour name say, gives the
+        /// attribute's default, white.
         /// </summary>
         private static Color HexToColor(string hex)
         {
             hex = hex.Replace ("#", string.Empty);
+            if (hex.Length == 3 || hex.Length == 4)
+                hex = string.Concat(Array.ConvertAll(hex.ToCharArray(), c => new string(c, 2)));
+            uint value;
+            if ((hex.Length != 6 && hex.Length != 8) || !uint.TryParse(hex, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out value))
+                return Color.white;
             byte r = byte.Parse(hex.Substring(0,2), System.Globalization.NumberStyles.HexNumber);
             byte g = byte.Parse(hex.Substring(2,2), System.Globalization.NumberStyles.HexNumber);
             byte b = byte.Parse(hex.Substring(4,2), System.Globalization.NumberStyles.HexNumber);
