@@ -178,8 +178,8 @@ namespace UIHtml
         }
 
         /// <summary>
-        /// Rows are stacked top down and cells placed left to right; a row with no cells would
-        /// leave tdWidthMaxHeight null.
+        /// Rows are stacked top down and cells placed left to right; a row with no cells adds
+        /// no height.
         /// </summary>
         protected override void UpdateChildNodesPlacementsInternal()
         {
@@ -201,7 +201,8 @@ namespace UIHtml
                     x += td.Width;
                 }
 
-                y += tdWidthMaxHeight.Height;
+                if(!tdWidthMaxHeight.IsNULL())
+                    y += tdWidthMaxHeight.Height;
             }
 
             AdjustAlign();
