@@ -164,14 +164,19 @@ namespace UIHtml
                 // this line are sliced out of it.
                 while(linkIterator < m_Links.Count && m_Links[linkIterator].Position < curPos + lines[l].Length)
                 {
-                    tlines.Add(lines[l].Substring(offset, m_Links[linkIterator].Position - curPos - offset));
+                    int linkStart = Mathf.Max(m_Links[linkIterator].Position - curPos, offset);
+                    tlines.Add(lines[l].Substring(offset, linkStart - offset));
                     offset += tlines[tlines.Count-1].Length;
                     tlineReference.Add(-1);
 
-                    tlines.Add(lines[l].Substring(offset, m_Links[linkIterator].Length));
+                    int linkEnd = m_Links[linkIterator].Position + m_Links[linkIterator].Length - curPos;
+                    int lineEnd = Mathf.Min(linkEnd, lines[l].Length);
+                    tlines.Add(lines[l].Substring(offset, lineEnd - offset));
                     tlineReference.Add(linkIterator);
 
-                    offset = offset + m_Links[linkIterator].Length;
+                    offset = lineEnd;
+                    if(lineEnd < linkEnd)
+                        break;
                     linkIterator++;
                 }
 
