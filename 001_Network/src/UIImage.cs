@@ -662,6 +662,7 @@ public class UIImage : UINode
         }
       }
     }
+    this.m_MeshFilter.mesh.Clear();
     this.m_MeshFilter.mesh.vertices = _Vertices;
     this.m_MeshFilter.mesh.uv = this.BuildUVs(this.m_sUVs, this.GetUV());
     this.m_MeshFilter.mesh.colors = this.m_Colors;
