@@ -177,6 +177,11 @@ public abstract class UILobbyController : MonoBehaviour
 	
 	public void RefreshTables()
 	{
+		if( !gameObject.activeInHierarchy )
+		{
+			m_RefreshPending = true;
+			return;
+		}
 		foreach( var tableCollection in TableCollections )
 		{
 			if( tableCollection == null )
@@ -186,6 +191,17 @@ public abstract class UILobbyController : MonoBehaviour
 		StartCoroutine( RefreshTableCoroutine() );
 	}
 		
+	private bool m_RefreshPending;
+
+	private void OnEnable()
+	{
+		if( m_RefreshPending )
+		{
+			m_RefreshPending = false;
+			RefreshTables();
+		}
+	}
+
 	private void OnDisable()
 	{
 		CancelInvoke( "RefreshTableDelay" );
