@@ -97,6 +97,45 @@ public class FriendsTests
         }
     }
 
+    static int MainMenuFriendTiles(Game _Game)
+    {
+        return UnityEngine.Object.FindObjectsOfType(typeof(UIMenuFriendListFriend)).Length;
+    }
+
+    // The main menu's friend tiles are rebuilt from the friend list each time the menu shows again.
+    [Fact]
+    public void TheMainMenuShowsEachFriendOnceAfterComingBack()
+    {
+        using (var game = new Game())
+        {
+            var alice = LoginTests.Register(game, "Alice", "alice@example.com", "secret");
+            lock (game.Server.Sync)
+                foreach (var friend in new[] { CreatePlayer(game, "Bob", true), CreatePlayer(game, "Carl", true) })
+                {
+                    alice.Buddies.Add(friend.ID);
+                    friend.Buddies.Add(alice.ID);
+                }
+            game.Type("move_group/fields_login", "alice@example.com");
+            game.Type("move_group/fields_password", "secret");
+            LoginTests.WaitLogged(game);
+            game.Press(game.WaitForButton("DECLINE"));
+            Action comeBack = () =>
+            {
+                game.Press("menu_bar/button_profile");
+                game.WaitFor(() => MultiviewManager.instance.CurrentView is MenuProfile, "the profile");
+                game.Press("menu_bar/button_profile");
+                game.WaitFor(() => MultiviewManager.instance.CurrentView is MenuMain, "the main menu again");
+                game.Step(30);
+            };
+            comeBack();
+            int tiles = MainMenuFriendTiles(game);
+            Assert.True(tiles > 0);
+            comeBack();
+            Assert.Equal(tiles, MainMenuFriendTiles(game));
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(UIMenuFriendListInvite)));
+        }
+    }
+
     [Fact]
     public void AnUnknownIdFindsNobody()
     {

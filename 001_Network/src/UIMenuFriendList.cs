@@ -519,9 +519,13 @@ public class UIMenuFriendList : UINode
 
 	private IEnumerable<PlayerInfo> GetFriendsList()
 	{
+		if (m_Top.IsNotNULL() && m_Top.Player != null)
+			yield return m_Top.Player;
+
 		foreach (var page in m_Pages)
 			foreach (var p in page)
-				yield return p;
+				if (p != null)
+					yield return p;
 	}
 
 	private UIMenuFriendListPage FindPlayersPage(PlayerInfo _Player)
