@@ -593,6 +593,7 @@ public class UIMessageTextField : UINode
                     // The text field is reactivated here since speech mode may have left it
                     // hidden.
                     m_TextField.gameObject.SetActive(true);
+                    m_TextField.VisibilityOfTextAndCursor = true;
                 }
                 flag3 = true;
             }
