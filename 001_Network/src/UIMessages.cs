@@ -686,6 +686,8 @@ internal class UIMessages : UINode
 		// New local threads get INVALID_ID and are inserted first. Existing threads are matched by
 		// player set, not id. _Changed is only ever set here, never cleared.
 		const bool t_ChangedValue = true;
+		if (m_Threads == null)
+			return null;
 		MessageThread t_MessageThread = GetThread(_Players);
 		if (t_MessageThread == null)
 		{
