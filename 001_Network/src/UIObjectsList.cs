@@ -112,6 +112,7 @@ public class UIObjectsList : UINode
         {
             // Old views may already be removed by the list, so none is kept across a result
             // update.
+            if (ExtensionUINode.IsNotNULL(m_SelectedView)) m_SelectedView.Enabled = false;
             m_SelectedView = null;
             if (!_Reset)
             {
