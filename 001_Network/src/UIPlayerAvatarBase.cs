@@ -69,6 +69,7 @@ public abstract class UIPlayerAvatarBase : UIWebImage {
             // Polls the avatar key each frame and only requests a new image when it changes.
             if ((m_Profile.IsAccount ? Account.instance.Info.Avatar : m_Profile.Avatar) != m_PrevAvatar) {
 				m_PrevAvatar = m_Profile.IsAccount ? Account.instance.Info.Avatar : m_Profile.Avatar;
+				SetType(m_Profile);
 				ChangeImageRequest(GetImageRequest());
 			}
 
@@ -120,9 +121,9 @@ public abstract class UIPlayerAvatarBase : UIWebImage {
         if (RemoteConfig.PendingAndBannedAvatarsEnabled &&
             _Profile != null &&
             _Profile.IsAccount) {
-            if (_Profile.Avatar.ToLowerInvariant() == "banned") {
+            if (Account.instance.Info.Avatar.ToLowerInvariant() == "banned") {
                 m_AvatarType = AvatarType.Banned;
-            } else if (_Profile.Avatar.ToLowerInvariant() == "pending") {
+            } else if (Account.instance.Info.Avatar.ToLowerInvariant() == "pending") {
                 m_AvatarType = AvatarType.Pending;
             }
         }
@@ -131,7 +132,7 @@ public abstract class UIPlayerAvatarBase : UIWebImage {
     protected override void ChangeImageRequest(UIStyle _Style) {
         base.ChangeImageRequest(_Style);
 
-        // The caption node is created once and then relabeled, never duplicated; it is not removed
+        // The caption node is created once and then relabeled, never duplicated; it is removed
         // when the type returns to Default.
         if (m_AvatarType!=AvatarType.Default) {
             string caption = Language.Get("AVATAR_TEXT_"+(m_AvatarType==AvatarType.Banned?"BANNED":"PENDING"));
@@ -140,6 +141,8 @@ public abstract class UIPlayerAvatarBase : UIWebImage {
             } else {
                 m_AvatarTypeText.Text = caption;
             }
+        } else if (m_AvatarTypeText.IsNotNULL()) {
+            m_AvatarTypeText.Remove();
         }
     }
 }
