@@ -253,13 +253,20 @@ public class UIPlayerProperty : UIPlayerSectionTiled
 							NumItemsPerLine * 2,
 							(int _Start, int _Count, Property[] _Property) =>
 							{
-								Player.AddProperty(_Property);
-								Player.PropertiesQty = _Count;
+								if (IsNULL(this))
+									return;
+								if (Player.Properties != null)
+								{
+									Player.AddProperty(_Property);
+									Player.PropertiesQty = _Count;
+								}
 								Loading = false;
 								UpdateSection(false);
 							},
 							(string _Message) =>
 							{
+								if (IsNULL(this))
+									return;
 								Loading = false;
 								UpdateSection(false);
 							}
