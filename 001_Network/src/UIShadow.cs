@@ -93,9 +93,9 @@ public class UIShadow : UIImage
 			var currentRenderTexture = RenderTexture.active;
 			RenderTexture.active = m_Camera.targetTexture;
 			var texture2D = new Texture2D(_TexWidth, _TexHeight, TextureFormat.RGB24, false);
-			// Reads the viewport rectangle from the active target, so the target is assumed to
-			// cover it; the previous active target is restored afterwards.
-			texture2D.ReadPixels(UICamera.viewPort, 0, 0);
+			// Reads the whole active target, which has the texture's size; the previous active
+			// target is restored afterwards.
+			texture2D.ReadPixels(new Rect(0, 0, _TexWidth, _TexHeight), 0, 0);
 			texture2D.Apply();
 			RenderTexture.active = currentRenderTexture;
 			
