@@ -91,8 +91,8 @@ public class UISplineMesh : UISpline
         // spline has no points
         UISplinePoint[] sp = SplineLocal.ToArray();
         // Both end branches read sp[1] or sp[sp.Length - 2], so a single point would index out of
-        // range; only the empty case returns early.
-        if (sp.Length == 0)
+        // range; fewer than two points return early.
+        if (sp.Length < 2)
             return;
 
         // spline control points
@@ -120,7 +120,12 @@ public class UISplineMesh : UISpline
             Vector3 dir_v2next = (sp[1].Position - sp[0].Position).normalized;
             // The start vertex of a closed spline offsets along the bisector of its two
             // neighbours, so the join with the last segment stays seamless.
-            Vector3 dir = (dir_v2prev + dir_v2next).normalized * Width;
+            Vector3 dir = dir_v2prev + dir_v2next;
+            if (Mathf.Approximately(dir.sqrMagnitude, 0.0f))
+                dir = Vector3.Cross(dir_v2next, Vector3.forward);
+            else if (Vector3.Cross(dir_v2prev, dir_v2next).z < 0f)
+                dir *= -1;
+            dir = dir.normalized * Width;
             Vector3 dir_neg = dir * -1;
 
             vertex[0] = sp[0].Position + dir;
@@ -215,7 +220,12 @@ public class UISplineMesh : UISpline
             // end vertices
             Vector3 dirPrev = (sp[sp.Length - 2].Position - sp[sp.Length - 1].Position).normalized;
             Vector3 dirNext = (sp[0].Position - sp[sp.Length - 1].Position).normalized;
-            Vector3 dir = (dirPrev + dirNext).normalized * Width;
+            Vector3 dir = dirPrev + dirNext;
+            if (Mathf.Approximately(dir.sqrMagnitude, 0.0f))
+                dir = Vector3.Cross(dirNext, Vector3.forward);
+            else if (Vector3.Cross(dirPrev, dirNext).z < 0f)
+                dir *= -1;
+            dir = dir.normalized * Width;
             Vector3 dir_neg = dir * -1;
 
             vertex[vertex_num - 2] = sp[sp.Length - 1].Position + dir;
@@ -357,8 +367,10 @@ public class UISplineMesh : UISpline
             // right border
             return _DstRect.xMax - _Border.right + (_SrcX - _SrcRect.width + _Border.right);
 
-        // The divisor is zero when the source width equals the horizontal border sum.
-        float h_scale = (_DstRect.width - _Border.horizontal) / (_SrcRect.width - _Border.horizontal);
+        float src_band = _SrcRect.width - _Border.horizontal;
+        if (src_band == 0f)
+            return _SrcX;
+        float h_scale = (_DstRect.width - _Border.horizontal) / src_band;
         return _Border.left + (_SrcX - _Border.left) * h_scale;   
     }
 
@@ -372,7 +384,10 @@ public class UISplineMesh : UISpline
             // bottom border
             return _DstRect.yMax - _Border.bottom + (_SrcY - _SrcRect.height + _Border.bottom);
 
-        float v_scale = (_DstRect.height - _Border.vertical) / (_SrcRect.height - _Border.vertical);
+        float src_band = _SrcRect.height - _Border.vertical;
+        if (src_band == 0f)
+            return _SrcY;
+        float v_scale = (_DstRect.height - _Border.vertical) / src_band;
         return _Border.top + (_SrcY - _Border.top) * v_scale;
     }
 
