@@ -59,11 +59,14 @@ public class UIStoreItemList : UIDraggable
             }
             else if (difference > size * 0.75f)
             {
-                offset = Mathf.FloorToInt(
-                    (RectInLCS.width + size +
-                    _GetWidth(i - 1) * 0.25f -
-                    spare_width) / (i - 1)
-                );
+                if (i > 1)
+                {
+                    offset = Mathf.FloorToInt(
+                        (RectInLCS.width + size +
+                        _GetWidth(i - 1) * 0.25f -
+                        spare_width) / (i - 1)
+                    );
+                }
 
                 break;
             }
