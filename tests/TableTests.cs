@@ -211,6 +211,8 @@ public class TableTests
             game.WaitForText("Hello table");
             Say(game, table, other.Account, "Nice to meet you");
             game.WaitForText("Nice to meet you");
+            Say(game, table, other.Account, "\u068D");   // a Sindhi letter, shaped to its presentation form
+            game.WaitForText("\u068D");
             game.Press("chat_content/button_close");
 
             game.Press("PlayersAnimator/player_" + other.Place + "/player/show_profile");

@@ -221,6 +221,7 @@ public class UIString : IEnumerable, IEnumerable<CharHunk>
 		CharDic.Add( '\u0687', '\uFB7E' );
 		CharDic.Add( '\u0688', '\uFB88' );
 		CharDic.Add( '\u068C', '\uFB84' );
+		CharDic.Add( '\u068D', '\uFB82' );
 		CharDic.Add( '\u068E', '\uFB86' );
 		CharDic.Add( '\u06A4', '\uFB6A' );
 		CharDic.Add( '\u06A6', '\uFB6E' );
