@@ -727,7 +727,7 @@ public class UIStyle
 
             foreach (var hunk in _Text)
             {
-                var isDelimiter     = (hunk.Hunk.Length == 1 && hunk.Hunk[0] == delimiter) || hunk.IsGlyph || hunk.IsEmoji;
+                var isDelimiter     = (hunk.Hunk.Length == 1 && hunk.Hunk[0] == delimiter && delimiter != '\n') || hunk.IsGlyph || hunk.IsEmoji;
                 var isNewLineSymbol = hunk.Hunk.Length == 1 && hunk.Hunk[0] == '\n';
 
                 if(isDelimiter || isNewLineSymbol)
