@@ -220,6 +220,9 @@ public class UITabbedWindow : UINode {
     if ( del != null ) {
       del(this.m_Inactive, this.m_Active);
     }
+    if ( this.m_Active == this.m_Inactive ) {
+      this.m_Inactive = null;
+    }
   }
 
   private IEnumerator SwitchToPageCoroutine () {
