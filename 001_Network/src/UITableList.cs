@@ -114,12 +114,14 @@ public class UITableList : UITableCollection
             foreach (TableInfo table in tables)
             {
                 // Second pass: a view is matched by ID, otherwise a fresh one is created. If the
-                // game type is unknown, CreateTableView returns null and the assignment below
-                // fails.
+                // game type is unknown, CreateTableView returns null and the table is skipped.
                 UIBaseTableView table_view = GetTableView(RequestID, table, false);
 
                 if (this.IsNULL(table_view))
                     table_view = CreateTableView(table);
+
+                if (this.IsNULL(table_view))
+                    continue;
 
                 table_view.RequestID = RequestID;
                 table_view.TableInfo = table;
