@@ -150,6 +150,14 @@ public class LogManager : MonoBehaviour {
 		RemoteConfig.OnUpdateConfig -= this.RemoteConfigUpdated;
 	}
 
+	private void OnEnable()
+	{
+		if (RemoteConfig.Logging)
+		{
+			this.EnableLogging();
+		}
+	}
+
 	private void OnDisable()
 	{
 		this.DisableLogging();
