@@ -4,9 +4,9 @@ using System.Xml.Linq;
 // A seat's money changed outside a bet, e.g. after a buy-in (R/P/C/M CODE 153).
 public class AmountChangedEventArgs : PokerEventArgs {
     public AmountChangedEventArgs(XContainer _Node) : base(_Node) {
-        XElement __M = _Node.SelectSingleElement(COMMON);
-        Who = __M.GetIntAttr("PLACE");
-        Amount = __M.GetDoubleAttr("AMOUNT");
+        XElement common = _Node.SelectSingleElement(COMMON);
+        Who = common.GetIntAttr("PLACE");
+        Amount = common.GetDoubleAttr("AMOUNT");
     }
 
     public AmountChangedEventArgs(AmountChangedEventArgs _Original) : base(_Original) {

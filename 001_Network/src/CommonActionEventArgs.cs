@@ -5,14 +5,14 @@ using System.Xml.Linq;
 // PLACE is required; the other attributes are sent only by the actions that have them.
 public abstract class CommonActionEventArgs : PokerEventArgs {
     public CommonActionEventArgs(XContainer _Node) : base(_Node) {
-        XElement __M = _Node.SelectSingleElement(COMMON);
-        Who = __M.GetIntAttr("PLACE");
-        Nick = __M.GetStrAttr("NICK", string.Empty);
-        LastBet = __M.GetDoubleAttr("BET", 0.0);
-        TotalBetAmount = __M.GetDoubleAttr("T_S_AMOUNT", 0.0);
-        MoneyLeft = __M.GetDoubleAttr("D_AMOUNT", 0.0);
-        Status = __M.GetIntAttr("STATUS", 0);
-        Time = __M.GetFloatAttr("TIME", 0f);
+        XElement common = _Node.SelectSingleElement(COMMON);
+        Who = common.GetIntAttr("PLACE");
+        Nick = common.GetStrAttr("NICK", string.Empty);
+        LastBet = common.GetDoubleAttr("BET", 0.0);
+        TotalBetAmount = common.GetDoubleAttr("T_S_AMOUNT", 0.0);
+        MoneyLeft = common.GetDoubleAttr("D_AMOUNT", 0.0);
+        Status = common.GetIntAttr("STATUS", 0);
+        Time = common.GetFloatAttr("TIME", 0f);
     }
 
     public CommonActionEventArgs(CommonActionEventArgs _Original) : base(_Original) {

@@ -4,9 +4,9 @@ using System.Xml.Linq;
 // The hand is over (R/P/C/M CODE 0): the winners and the total amount played for.
 public class GameEndedEventArgs : PokerEventArgs {
     public GameEndedEventArgs(XContainer _Node) : base(_Node) {
-        XElement __M = _Node.SelectSingleElement(COMMON);
-        Winners = Network.PokerNetUtils.ParsePokerWinners(__M.SelectElements("WINNERS/WINNER"));
-        GameAmount = __M.GetDoubleAttr("GAME_AMOUNT", 0.0);
+        XElement common = _Node.SelectSingleElement(COMMON);
+        Winners = Network.PokerNetUtils.ParsePokerWinners(common.SelectElements("WINNERS/WINNER"));
+        GameAmount = common.GetDoubleAttr("GAME_AMOUNT", 0.0);
     }
 
     public GameEndedEventArgs(GameEndedEventArgs _Original) : base(_Original) {

@@ -4,10 +4,10 @@ using System.Xml.Linq;
 // A player takes a seat (R/P/C/M CODE 60); M carries the seated player's PLAYER element.
 public class PlayerEnterGameEventArgs : PokerEventArgs {
     public PlayerEnterGameEventArgs(XContainer _Node) : base(_Node) {
-        XElement __M = _Node.SelectSingleElement(COMMON);
-        Who = __M.GetIntAttr("PLACE");
-        Nick = __M.GetStrAttr("NICK", string.Empty);
-        Player = (PokerPlayerInfo)PlayerInfo.Parse(__M.SelectSingleElement("PLAYER"), GameID.POKER);
+        XElement common = _Node.SelectSingleElement(COMMON);
+        Who = common.GetIntAttr("PLACE");
+        Nick = common.GetStrAttr("NICK", string.Empty);
+        Player = (PokerPlayerInfo)PlayerInfo.Parse(common.SelectSingleElement("PLAYER"), GameID.POKER);
     }
 
     public PlayerEnterGameEventArgs(PlayerEnterGameEventArgs _Original) : base(_Original) {

@@ -4,9 +4,9 @@ using System.Xml.Linq;
 // A player leaves a seat (R/P/C/M CODE 30).
 public class PlayerLeaveGameEventArgs : PokerEventArgs {
     public PlayerLeaveGameEventArgs(XContainer _Node) : base(_Node) {
-        XElement __M = _Node.SelectSingleElement(COMMON);
-        Who = __M.GetIntAttr("PLACE");
-        Nick = __M.GetStrAttr("NICK", string.Empty);
+        XElement common = _Node.SelectSingleElement(COMMON);
+        Who = common.GetIntAttr("PLACE");
+        Nick = common.GetStrAttr("NICK", string.Empty);
     }
 
     public PlayerLeaveGameEventArgs(PlayerLeaveGameEventArgs _Original) : base(_Original) {

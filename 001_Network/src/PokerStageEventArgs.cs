@@ -4,10 +4,10 @@ using System.Xml.Linq;
 // Flop, turn or river (R/P/C/M CODE 7/8/9): the whole board so far and the pot.
 public class PokerStageEventArgs : PokerEventArgs {
     public PokerStageEventArgs(XContainer _Node, PokerStage _Stage) : base(_Node) {
-        XElement __M = _Node.SelectSingleElement(COMMON);
+        XElement common = _Node.SelectSingleElement(COMMON);
         Stage = _Stage;
-        Cards = Network.NetUtils.ParseAllCards(__M.SelectElements("CARDS/CARD"));
-        PotAmount = __M.GetDoubleAttr("AMOUNT", 0.0);
+        Cards = Network.NetUtils.ParseAllCards(common.SelectElements("CARDS/CARD"));
+        PotAmount = common.GetDoubleAttr("AMOUNT", 0.0);
     }
 
     public PokerStageEventArgs(PokerStageEventArgs _Original) : base(_Original) {
