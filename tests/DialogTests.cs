@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Step 9: first-commit dialogs opened over the running game and pressed through the event pump; the help
+// Dialogs opened over the running game and pressed through the event pump; the help
 // center's HTML laid out into nodes.
 public class DialogTests
 {

@@ -5,7 +5,7 @@ using Network;
 using Network.Packets;
 using Xunit;
 
-// Step 3: the login reply, desk frames and request matching as the client's network code reads them.
+// The login reply, desk frames and request matching as the client's network code reads them.
 public class NetworkTests
 {
     static LoginGuest Guest(Action<Login.ResponseArgs> _Success, Action<string> _Failed)

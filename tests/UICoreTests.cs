@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Step 5: the node tree under first-commit widgets, built under a group of its own in a started game.
+// The node tree under widgets, built under a group of its own in a started game.
 public class UICoreTests
 {
     internal static UINode Root(string _ID, UIPriority _Priority = UIPriority.Dialog)

@@ -7,7 +7,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Steps 6-8: first-commit widgets driven by touches through the engine's Input and the UI event pump,
+// Widgets driven by touches through the engine's Input and the UI event pump,
 // and the atlas, web image and text they draw with.
 public class UIWidgetsTests
 {
@@ -29,7 +29,7 @@ public class UIWidgetsTests
         File.WriteAllBytes(Path.Combine(folder, _Name + ".png"), new Texture2D(_Width, _Height).EncodeToPNG());
     }
 
-    // Step 6
+    // Buttons and text fields pressed and typed into
 
     [Fact]
     public void ButtonRunsItsActionOnATapOnItsRectButNotWhenCoveredOrReleasedFarAway()
@@ -82,7 +82,7 @@ public class UIWidgetsTests
         }
     }
 
-    // Step 7
+    // What widgets draw with: atlas sprites, web images and text
 
     [Fact]
     public void AtlasRegistersASpriteFromItsTextureInResources()
@@ -170,7 +170,7 @@ public class UIWidgetsTests
         }
     }
 
-    // Step 8
+    // Scrolled lists, the buy-in wheel and toggles
 
     static UIObjectsList Rows(UINode _Root, int _Count)
     {
