@@ -345,23 +345,23 @@ public class TableSetupAnimator : MonoBehaviour {
 
     private String GetPostFixAnimName() {
         if (!AppConfig.IS_HD) {
-            const String _43 = "";
-            const String _3216 = "_3d2";
-            const String _54 = "_4d3";
+            const String SUFFIX_16_9 = "";
+            const String SUFFIX_3_2 = "_3d2";
+            const String SUFFIX_4_3 = "_4d3";
 
             // The delta moves the thresholds down by 0.05. For example, an aspect of 1.73 becomes
             // 1.78 and gets the "" clips, and 1.46 becomes 1.51 and gets "_3d2". HD builds ignore
             // the aspect.
             var Aspect = UICamera.aspect + ASPECT_DETECT_DELTA;
             if (Aspect > 1.775f)
-                return _43;
+                return SUFFIX_16_9;
             else if (Aspect > 1.5f)
-                return _3216;
+                return SUFFIX_3_2;
             else
-                return _54;
+                return SUFFIX_4_3;
         } else {
-            const String _169 = "_hd";
-            return _169;
+            const String SUFFIX_HD = "_hd";
+            return SUFFIX_HD;
         }
     }
 }
