@@ -177,16 +177,16 @@ namespace Network
                                 }
                             case "achievement":
                                 {
-                                    XElement _Node2 = TryGetContentNode(_Node, "achievement", "/R/P/ACHIEVEMENT");
-                                    Achievement ach = NetUtils.ParseAchievement(_Node2);
+                                    XElement content = TryGetContentNode(_Node, "achievement", "/R/P/ACHIEVEMENT");
+                                    Achievement ach = NetUtils.ParseAchievement(content);
                                     var args = new AchievementGotEventArgs(false, ach);
                                     return () => EventSink.InvokeAchievementGot(args);
                                 }
                             case "quest_updated":
                                 {
-                                    XElement _Node2 = TryGetContentNode(_Node, "quest_updated", "/R/P/QUEST");
-                                    QuestInfo ach = NetUtils.ParseQuest(_Node2);
-                                    var args = new QuestUpdatedEventArgs(false, ach);
+                                    XElement content = TryGetContentNode(_Node, "quest_updated", "/R/P/QUEST");
+                                    QuestInfo quest = NetUtils.ParseQuest(content);
+                                    var args = new QuestUpdatedEventArgs(false, quest);
                                     return () => EventSink.InvokeQuestUpdated(args);
                                 }
                         }
