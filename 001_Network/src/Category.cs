@@ -64,7 +64,7 @@ public class Category
 			long val = chip.GetLongAttr("AMOUNT", 0);
 			// Zero amounts are dropped, and the rest are sorted ascending so the smallest chip
 			// comes first.
-			if (val != (long)0)
+			if (val != 0)
 			{
 				chips.Add(val);
 			}

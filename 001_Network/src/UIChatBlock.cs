@@ -85,7 +85,7 @@ public class UIChatBlock : UINode
       m_PlayerRects = new List<Rect>(m_AvailablePlayerRects).GetRange(0, placesCount).ToArray();
 
       var style = UIRender.GetStyle("block_chat_semibold_shadow");
-      var captionRect = new Rect(0f, 0f, this.RectInLCS.width, (float) 40);
+      var captionRect = new Rect(0f, 0f, this.RectInLCS.width, 40f);
       UIText.Create(this, "Caption", captionRect, Language.Get("CHAT_BLOCK_CAPTION", false, null), style, false, null);
       var innerFrame     = UIRender.GetStyle("menu_inner_frame");
       var innerFrameRect = new Rect(INNER_FRAME_HORIZONTAL_OFFSET, INNER_FRAME_VERTICAL_OFFSET, this.RectInLCS.width - 20f, this.RectInLCS.height - 110f);
@@ -120,7 +120,7 @@ public class UIChatBlock : UINode
 
       var playerToggleRect = new Rect(ALL_PLAYERS_TOGGLE_LEFT, ALL_PLAYERS_TOGGLE_TOP + RowOffset, 144f, 44f);
       var labelRect = new Rect(ALL_PLAYERS_TOGGLE_LEFT, 15f + RowOffset, 144f, ALL_PLAYERS_TOGGLE_LABEL_HEIGHT);
-      UIUtils.CreateToggle(innerFrameNode, playerToggleRect, (Boolean) this.m_Table.AllMuted, _Value =>
+      UIUtils.CreateToggle(innerFrameNode, playerToggleRect, this.m_Table.AllMuted, _Value =>
       {
          this.m_Table.AllMuted = _Value;
          // Every avatar toggle takes its state and Condition from AllMuted when it is built, so
@@ -173,7 +173,7 @@ public class UIChatBlock : UINode
          UIImage.Create(m_ObserveresNode, "ObserverImageRight", playersRectRight, imageRight);
          
          var observerBaseRect = new Rect(80, playersRowY, 500, AVATAR_SIZE);
-         UIToggle.Create(m_ObserveresNode, "ObserversToggleImage", observerBaseRect, (Boolean) this.m_Table.ObserversMuted, String.Empty, observerImage, _Value =>
+         UIToggle.Create(m_ObserveresNode, "ObserversToggleImage", observerBaseRect, this.m_Table.ObserversMuted, String.Empty, observerImage, _Value =>
          {
             this.m_Table.ObserversMuted = _Value;
             this.UpdateObserverLocks();
@@ -210,7 +210,7 @@ public class UIChatBlock : UINode
 
       var playerToggleRect = new Rect(ALL_PLAYERS_TOGGLE_LEFT, OBSERVERS_PLAYERS_TOGGLE_TOP, 144f, 44f);
       var labelRect = new Rect(ALL_PLAYERS_TOGGLE_LEFT, OBSERVERS_PLAYERS_TOGGLE_TOP-60f, 144f, ALL_PLAYERS_TOGGLE_LABEL_HEIGHT);
-      UIUtils.CreateToggle(m_ObserversLocks, playerToggleRect, (Boolean) this.m_Table.ObserversMuted, _Value =>
+      UIUtils.CreateToggle(m_ObserversLocks, playerToggleRect, this.m_Table.ObserversMuted, _Value =>
       {
          m_Table.ObserversMuted = _Value;
          UpdateObserverLocks();
@@ -221,8 +221,8 @@ public class UIChatBlock : UINode
       var togglesNode = UINode.Create(m_ObserversLocks, "Toggles", new Rect(0, 0, 0, 0), false);
       // The two lock icons are just indicators that show ObserversMuted. They have no callback,
       // and their parent ignores events so clicks reach the controls underneath.
-      var leftToggle =UIToggle.Create(togglesNode, "PlayerLockToggle", new Rect(110f,380f,ALL_PLAYERS_TOGGLE_LABEL_HEIGHT,80f), (Boolean) this.m_Table.ObserversMuted, String.Empty, UIRender.GetStyle("chat_block_locker_toggle"), null);
-      var rightToggle = UIToggle.Create(togglesNode, "PlayerLockToggle", new Rect(510f, 380f, 60f, 80f), (Boolean) this.m_Table.ObserversMuted, String.Empty, UIRender.GetStyle("chat_block_locker_toggle"), null);
+      var leftToggle =UIToggle.Create(togglesNode, "PlayerLockToggle", new Rect(110f,380f,ALL_PLAYERS_TOGGLE_LABEL_HEIGHT,80f), this.m_Table.ObserversMuted, String.Empty, UIRender.GetStyle("chat_block_locker_toggle"), null);
+      var rightToggle = UIToggle.Create(togglesNode, "PlayerLockToggle", new Rect(510f, 380f, 60f, 80f), this.m_Table.ObserversMuted, String.Empty, UIRender.GetStyle("chat_block_locker_toggle"), null);
       leftToggle.Condition = true;
       rightToggle.Condition = true;
       
@@ -250,7 +250,7 @@ public class UIChatBlock : UINode
       var dealerToggleRect = dealerRect;
       // The toggle shows locked when all players are muted or the dealer alone is muted. Its
       // callback changes only DealerMuted.
-      var toggle = UIToggle.Create(this.m_AvatarNode, "PlayerLockToggle", dealerToggleRect, (Boolean) (this.m_Table.AllMuted || this.m_Table.DealerMuted), String.Empty, UIRender.GetStyle("chat_block_locker_toggle"), _Value => this.m_Table.DealerMuted = _Value);
+      var toggle = UIToggle.Create(this.m_AvatarNode, "PlayerLockToggle", dealerToggleRect, this.m_Table.AllMuted || this.m_Table.DealerMuted, String.Empty, UIRender.GetStyle("chat_block_locker_toggle"), _Value => this.m_Table.DealerMuted = _Value);
       // While everyone is muted, Condition is false for the per-avatar toggles.
       toggle.Condition = !this.m_Table.AllMuted;
 
@@ -259,7 +259,7 @@ public class UIChatBlock : UINode
       
       // Only non-account players are listed here. Slot i+1 is used, so more such players than
       // Places would index past m_PlayerRects.
-      var observers = this.m_Table.Players.Where((Func<PlayerBase, Boolean>) (_Player => !_Player.Info.IsAccount)).ToArray();
+      var observers = this.m_Table.Players.Where(_Player => !_Player.Info.IsAccount).ToArray();
 
       for (int i = 0; i < observers.Length; i++)
       {

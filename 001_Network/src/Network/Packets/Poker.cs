@@ -154,10 +154,10 @@ namespace Network.Packets
             if (_DeskSelectionType == PokerDeskSelectionType.Difficulty) {
                 // The difficulty is sent shifted by one, so underlying value 0 goes out as -a1.
                 // The byte cast wraps values above 254.
-                text += "-a" + ((byte)(_Difficulty + 1)).ToString("D", (IFormatProvider)Culture.Numbers) + " ";
+                text += "-a" + ((byte)(_Difficulty + 1)).ToString("D", Culture.Numbers) + " ";
             }
             // No trailing space, because this is always the last flag.
-            text += "-v" + ((int)_Access).ToString("D", (IFormatProvider)Culture.Numbers);
+            text += "-v" + ((int)_Access).ToString("D", Culture.Numbers);
             return text;
         }
     }
