@@ -1239,14 +1239,13 @@ public class UIString : IEnumerable, IEnumerable<CharHunk>
 
 	public bool IsEqualTo( UIString _Obj )
 	{
-		UIString other = (UIString)_Obj;
 		// this is never null inside an instance method, so only a null argument hits this.
-		if( this == null || other == null )
+		if( this == null || _Obj == null )
 		{
 			return false;
 		}
 
-		if( this.Length != other.Length )
+		if( this.Length != _Obj.Length )
 		{
 			return false;
 		}
@@ -1254,7 +1253,7 @@ public class UIString : IEnumerable, IEnumerable<CharHunk>
 		for( int i = 0; i < this.Length; i++ )
 		{
 			// Compares code points per hunk, not styles.
-			if( this[i].ToInt32() != other[i].ToInt32() )
+			if( this[i].ToInt32() != _Obj[i].ToInt32() )
 			{
 				return false;
 			}
