@@ -39,7 +39,7 @@ public class UIClipArea : MonoBehaviour
 		m_ClipAreas = new List<UIClipArea>();
 		// Indices 1 to 255 fit an 8-bit stencil value; 0 is left as "no index", which OnDestroy
 		// uses to skip returning it to the pool.
-		for (int i = 1; i <= 255; i++)
+		for (int i = 1; i <= MAX_NUM_CLIP_AREAS; i++)
 		{
 			m_Indices.Enqueue(i);
 		}
