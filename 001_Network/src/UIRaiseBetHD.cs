@@ -27,9 +27,9 @@ public class UIRaiseBetHD : UIRaiseBet
 	/// </summary>
 	protected override Rect TransferUnpressedRect => new Rect(RectInLCS.center.x - 71f, SliderRect.y + ThumbHeight / 2f + SliderPadding.top + (SliderRect.height - ThumbHeight - SliderPadding.vertical) * (float)base.PercentValue + SliderThumbStyle.ContentOffset.y - 88f, 142f, 60f);
 
-	protected override Rect MinValueRect => new Rect(RectInLCS.x + 5f, RectInLCS.yMax - 25f, RectInLCS.width - 10f, LABEL_HEIGHT);
+	protected override Rect MinValueRect => new Rect(RectInLCS.x + LABEL_MARGIN, RectInLCS.yMax - 25f, RectInLCS.width - 10f, LABEL_HEIGHT);
 
-	protected override Rect MaxValueRect => new Rect(RectInLCS.x + 5f, RectInLCS.y + 5f + AllinButtonExtension, RectInLCS.width - 10f, LABEL_HEIGHT);
+	protected override Rect MaxValueRect => new Rect(RectInLCS.x + LABEL_MARGIN, RectInLCS.y + LABEL_MARGIN + AllinButtonExtension, RectInLCS.width - 10f, LABEL_HEIGHT);
 
 	protected override Rect ValueRectLeft => new Rect(TransferPressed.RectInLCS.x, TransferPressed.RectInLCS.y, TransferPressed.RectInLCS.width / 2f + 16f, TransferPressed.RectInLCS.height);
 
