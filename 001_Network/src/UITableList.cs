@@ -23,10 +23,10 @@ public class UITableList : UITableCollection
     {
         // Zero or negative sizes fall back to the base 600x447 table size.
         if (_TableWidth <= 0)
-            _TableWidth = 600;
+            _TableWidth = UIBaseTableView.STANDARD_WIDTH;
 
         if (_TableHeight <= 0)
-            _TableHeight = 447;
+            _TableHeight = UIBaseTableView.STANDARD_HEIGHT;
 
         if (_Controller == null)
         {
@@ -224,13 +224,13 @@ public class UITableList : UITableCollection
     {
         Create(_Rect, _Controller);
 
-        float scaleW   = _TableWidth / 600;
-        float scaleH   = _TableHeight / 447;
+        float scaleW   = _TableWidth / UIBaseTableView.STANDARD_WIDTH;
+        float scaleH   = _TableHeight / UIBaseTableView.STANDARD_HEIGHT;
 
         TableScale     = Mathf.Min(scaleW, scaleH);
         // The scale keeps the 600:447 aspect ratio, and the table is centred vertically in the
         // given height, e.g. 300x300 gives scale 0.5 and a y offset of 38.25.
-        TableRect      = new Rect(0, (_TableHeight - 447 * TableScale) * 0.5f, 600 * TableScale, 447 * TableScale);
+        TableRect      = new Rect(0, (_TableHeight - UIBaseTableView.STANDARD_HEIGHT * TableScale) * 0.5f, UIBaseTableView.STANDARD_WIDTH * TableScale, UIBaseTableView.STANDARD_HEIGHT * TableScale);
         TableMargin    = _TableMargin;
 
         ShowFriends    = Controller.ShowFriends;
