@@ -118,7 +118,7 @@ public class UIChatBlock : UINode
       // UpdateAvatars clears only this node's children.
       m_AvatarNode = UINode.Create(innerFrameNode, "AvatarNode", innerFrameNode.RectInLCS, false);
 
-      var playerToggleRect = new Rect(ALL_PLAYERS_TOGGLE_LEFT, ALL_PLAYERS_TOGGLE_TOP + RowOffset, 144f, 44f);
+      var playerToggleRect = new Rect(ALL_PLAYERS_TOGGLE_LEFT, ALL_PLAYERS_TOGGLE_TOP + RowOffset, UIToggle.DEFAULT_TOGGLE_WIDTH, UIToggle.DEFAULT_TOGGLE_HEIGHT);
       var labelRect = new Rect(ALL_PLAYERS_TOGGLE_LEFT, 15f + RowOffset, 144f, ALL_PLAYERS_TOGGLE_LABEL_HEIGHT);
       UIUtils.CreateToggle(innerFrameNode, playerToggleRect, this.m_Table.AllMuted, _Value =>
       {
@@ -208,7 +208,7 @@ public class UIChatBlock : UINode
       // ObserversMuted.
       this.m_ObserversLocks.RemoveAllNodes();
 
-      var playerToggleRect = new Rect(ALL_PLAYERS_TOGGLE_LEFT, OBSERVERS_PLAYERS_TOGGLE_TOP, 144f, 44f);
+      var playerToggleRect = new Rect(ALL_PLAYERS_TOGGLE_LEFT, OBSERVERS_PLAYERS_TOGGLE_TOP, UIToggle.DEFAULT_TOGGLE_WIDTH, UIToggle.DEFAULT_TOGGLE_HEIGHT);
       var labelRect = new Rect(ALL_PLAYERS_TOGGLE_LEFT, OBSERVERS_PLAYERS_TOGGLE_TOP-60f, 144f, ALL_PLAYERS_TOGGLE_LABEL_HEIGHT);
       UIUtils.CreateToggle(m_ObserversLocks, playerToggleRect, this.m_Table.ObserversMuted, _Value =>
       {
