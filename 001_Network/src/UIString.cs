@@ -84,7 +84,7 @@ public class UIString : IEnumerable, IEnumerable<CharHunk>
 
 			while( index < _String.Length )
 			{
-				int index1 = index;
+				int start = index;
 
 				int? symbol = ReadSymbol( _String, ref index );
 				// An unreadable symbol has already advanced index, so continue moves on rather
@@ -105,13 +105,13 @@ public class UIString : IEnumerable, IEnumerable<CharHunk>
 						// Pair style key packs the first code point in the low 32 bits and the
 						// second in the high 32 bits, matching how the emoji resource fills
 						// m_EmojiStyles.
-						Append( new CharHunk( _String.Substring( index1, index - index1 ), GetEmojiStyle( symbol.Value + ( ( (long)symbol2.Value ) << 32 ) ) ) );
+						Append( new CharHunk( _String.Substring( start, index - start ), GetEmojiStyle( symbol.Value + ( ( (long)symbol2.Value ) << 32 ) ) ) );
 					}
 					else
 					{
 						// The first symbol gets its own hunk when the second does not complete the
 						// pair; the second is still kept, so nothing read is dropped.
-						Append( new CharHunk( _String.Substring( index1, oldIndex - index1 ), GetEmojiStyle( symbol.Value ) ) );
+						Append( new CharHunk( _String.Substring( start, oldIndex - start ), GetEmojiStyle( symbol.Value ) ) );
 						if( symbol2 != null )
 						{
 							Append( new CharHunk( _String.Substring( oldIndex, index - oldIndex ), GetEmojiStyle( symbol2.Value ) ) );
@@ -120,11 +120,11 @@ public class UIString : IEnumerable, IEnumerable<CharHunk>
 				}
 				else
 				{
-					Append( new CharHunk( _String.Substring( index1, index - index1 ), GetEmojiStyle( symbol.Value ) ) );
+					Append( new CharHunk( _String.Substring( start, index - start ), GetEmojiStyle( symbol.Value ) ) );
 				}
 
 				// Guard against an endless loop should ReadSymbol ever return without advancing.
-				if( index1 == index )
+				if( start == index )
 				{
 					Print.LogError( "We're standing in place!" );
 					break;
