@@ -336,11 +336,9 @@ public class UIMessageTextField : UINode
         m_TextField.OnCommitChanges += UpdateTextField;
         if (_OnBeginChanges != null)
         {
-            UITextField uITextField = m_TextField;
-            uITextField.BeginChanges = (Action)Delegate.Combine(uITextField.BeginChanges, _OnBeginChanges);
+            m_TextField.BeginChanges = (Action)Delegate.Combine(m_TextField.BeginChanges, _OnBeginChanges);
         }
-        UITextField uITextField2 = m_TextField;
-        uITextField2.ConfirmChanges = (Action)Delegate.Combine(uITextField2.ConfirmChanges, new Action(SendMessage));
+        m_TextField.ConfirmChanges = (Action)Delegate.Combine(m_TextField.ConfirmChanges, new Action(SendMessage));
         m_TextField.OnRevertChanges += OnTextFieldRevertChanges;
         m_SendButton = UIButton.Create(this, "send_button", SendButtonRectZone, Language.Get("MESSAGES_SEND_MESSAGE_BUTTON"), UIStyle.none, SendMessageButtonAction);
         m_SendButtonImg = UILabel.Create(this, "send_button", SendButtonRect, Language.Get("MESSAGES_SEND_MESSAGE_BUTTON"), SendButtonBgStyle);
@@ -491,16 +489,16 @@ public class UIMessageTextField : UINode
 
     /// <summary>
     /// This runs every frame from Update; nodes are built or removed only on a state change, and
-    /// flag3 asks for a relayout only then.
+    /// childrenChanged asks for a relayout only then.
     /// </summary>
     private void CheckExtraButtons()
     {
-        bool flag = m_AddExtraButton;
+        bool showPictureButton = m_AddExtraButton;
         // The picture button and speech input share the icon slot, so speech is offered only when
         // the picture button is off.
-        bool flag2 = !m_AddExtraButton && Account.instance.EnableSpeechKit;
-        bool flag3 = false;
-        if (flag && ExtensionUINode.IsNULL(m_AddPictureButton))
+        bool showSpeech = !m_AddExtraButton && Account.instance.EnableSpeechKit;
+        bool childrenChanged = false;
+        if (showPictureButton && ExtensionUINode.IsNULL(m_AddPictureButton))
         {
             m_AddPictureButton = UIButton.Create(this, "addscreenshot_button", SpeechIconRect, string.Empty, UIRender.GetStyle("messages_attach_button"), delegate
             {
@@ -513,9 +511,9 @@ public class UIMessageTextField : UINode
                     Utility.ChooseScreenshotToAttach(AddScreenshotAttach, this);
                 }
             });
-            flag3 = true;
+            childrenChanged = true;
         }
-        else if (!flag)
+        else if (!showPictureButton)
         {
             if (!ExtensionUINode.IsNULL(m_AddPictureButton))
             {
@@ -525,27 +523,27 @@ public class UIMessageTextField : UINode
             {
                 DeleteScreenshotAttach();
             }
-            flag3 = true;
+            childrenChanged = true;
         }
-        if (flag2)
+        if (showSpeech)
         {
             if (ExtensionUINode.IsNULL(m_SpeechIcon))
             {
                 m_SpeechIcon = UIImage.Create(this, "speech_icon", SpeechIconRect, UIStyleStateType.Normal, SpeechStyle);
-                flag3 = true;
+                childrenChanged = true;
             }
             if (ExtensionUINode.IsNULL(m_SpeechProgress))
             {
                 m_SpeechProgress = UIMessageProgress.Create(this, "speech_progress", SpeechIconRect, UIStyleStateType.Normal, _IsFrame: false, UIRender.GetStyle("messages_progress"));
                 m_SpeechProgress.gameObject.SetActive(false);
                 m_SpeechProgress.Color = Utility.CreateColor(21, 120, 251);
-                flag3 = true;
+                childrenChanged = true;
             }
             if (ExtensionUINode.IsNULL(m_SpeechState))
             {
                 m_SpeechState = UILabel.Create(this, "speech_state", m_TextField.Rect, string.Empty, SpeechStateStyle);
                 m_SpeechState.gameObject.SetActive(false);
-                flag3 = true;
+                childrenChanged = true;
             }
             if (ExtensionUINode.IsNULL(m_SpeechButton))
             {
@@ -568,14 +566,14 @@ public class UIMessageTextField : UINode
                         m_Recognizer.Stop();
                     }
                 });
-                flag3 = true;
+                childrenChanged = true;
             }
             if ((bool)UIKeyboard.Instance)
             {
-                bool flag4 = !UIKeyboard.Instance.Done && UIKeyboard.Instance.NodeIsLasOwner(m_TextField.ControlFocusID);
+                bool fieldOwnsKeyboard = !UIKeyboard.Instance.Done && UIKeyboard.Instance.NodeIsLasOwner(m_TextField.ControlFocusID);
                 // While the field owns an open keyboard that has its own dictation, the mic button
                 // ignores taps.
-                m_SpeechButton.IgnoreEvents = flag4 && UIKeyboard.Instance.IsRecognitionAvailable;
+                m_SpeechButton.IgnoreEvents = fieldOwnsKeyboard && UIKeyboard.Instance.IsRecognitionAvailable;
             }
         }
         else
@@ -583,7 +581,7 @@ public class UIMessageTextField : UINode
             if (!ExtensionUINode.IsNULL(m_SpeechIcon))
             {
                 m_SpeechIcon.Remove();
-                flag3 = true;
+                childrenChanged = true;
             }
             if (!ExtensionUINode.IsNULL(m_SpeechState))
             {
@@ -595,22 +593,22 @@ public class UIMessageTextField : UINode
                     m_TextField.gameObject.SetActive(true);
                     m_TextField.VisibilityOfTextAndCursor = true;
                 }
-                flag3 = true;
+                childrenChanged = true;
             }
             if (!ExtensionUINode.IsNULL(m_SpeechButton))
             {
                 m_SpeechButton.Remove();
-                flag3 = true;
+                childrenChanged = true;
             }
             if (m_Recognizer != null)
             {
                 m_Recognizer.Remove();
-                flag3 = true;
+                childrenChanged = true;
             }
         }
         // Layout is redone with the current text whenever a child was added or removed, since the
         // left inset depends on the icon.
-        if (flag3)
+        if (childrenChanged)
         {
             UpdateTextField(m_TextField.Text);
         }
@@ -685,23 +683,23 @@ public class UIMessageTextField : UINode
         float width = m_MaxArea.width;
         float height = m_MaxArea.height;
         RectOffset padding = TextFieldStyle.Padding;
-        float num = width - (float)MsgAreaPadding.horizontal;
-        float width2 = num - (float)padding.horizontal;
+        float areaWidth = width - (float)MsgAreaPadding.horizontal;
+        float textWidth = areaWidth - (float)padding.horizontal;
         // Vertical space is the outer margins plus the text style's own padding, and both come out
         // of the max height.
-        float num2 = (float)(MsgAreaPadding.vertical + padding.vertical);
-        float num3 = height - num2;
-        UIStyle result = (!_buildStyle) ? TextFieldStyle : TextFieldStyle.GetFitStyle(_Text, width2, num3);
+        float verticalPadding = (float)(MsgAreaPadding.vertical + padding.vertical);
+        float maxTextHeight = height - verticalPadding;
+        UIStyle result = (!_buildStyle) ? TextFieldStyle : TextFieldStyle.GetFitStyle(_Text, textWidth, maxTextHeight);
         // The height of one line ("X") is the floor, so an empty field still keeps one text row.
-        float num4 = result.CalcSize("X", width2, true).y;
-        Vector2 vector = result.CalcSize(_Text, width2, true);
+        float lineHeight = result.CalcSize("X", textWidth, true).y;
+        Vector2 textSize = result.CalcSize(_Text, textWidth, true);
         // With _buildStyle false the base text-field style is measured, so the height follows the
         // unshrunk font rather than the fitted one.
-        float num5 = Mathf.Clamp(vector.y, num4, num3);
-        float num6 = num5 + num2;
+        float textHeight = Mathf.Clamp(textSize.y, lineHeight, maxTextHeight);
+        float totalHeight = textHeight + verticalPadding;
         // The bubble stays fixed to the bottom of m_MaxArea and grows upward: with yMax 500 and
         // total height 80 it runs from y 420 to 500.
-        RectInLCS = new Rect(m_MaxArea.xMin, m_MaxArea.yMax - num6, m_MaxArea.width, num6);
+        RectInLCS = new Rect(m_MaxArea.xMin, m_MaxArea.yMax - totalHeight, m_MaxArea.width, totalHeight);
         return result;
     }
 
@@ -740,7 +738,7 @@ public class UIMessageTextField : UINode
     {
         // Editing resumes after send if the field was editing, or if sending came from the
         // keyboard confirm.
-        bool flag = IsEditing || !_SendButton;
+        bool resumeEditing = IsEditing || !_SendButton;
         if (!m_ContinueEditingAfterSend)
         {
             StopEditing();
@@ -756,7 +754,7 @@ public class UIMessageTextField : UINode
             m_OnEndChanges(true);
         }
         Text = string.Empty;
-        if (m_ContinueEditingAfterSend && flag)
+        if (m_ContinueEditingAfterSend && resumeEditing)
         {
             m_TextField.BeginEditing();
         }
