@@ -10,8 +10,8 @@ public abstract class GUIPlayerViewLandscape : GUIPlayerView {
 	public static float DEFAULT_AVATAR_OFFSET { get { return 20.0f; } }
 	
 	protected override Rect NameRect { get { 
-			var aRt = AvatarRect;
-			return new Rect (aRt.xMax, 0.0f, RectInLCS.width - aRt.xMax, RectInLCS.height / 3.0f);
+			var avatarRect = AvatarRect;
+			return new Rect (avatarRect.xMax, 0.0f, RectInLCS.width - avatarRect.xMax, RectInLCS.height / 3.0f);
 		} }
 	
 	protected override Rect AvatarRect {
@@ -23,8 +23,8 @@ public abstract class GUIPlayerViewLandscape : GUIPlayerView {
 	}
 	
 	protected override Rect MoneyRect { get { 
-			var aRt = AvatarRect;
-			return new Rect (aRt.xMax, NameRect.yMax, RectInLCS.width - aRt.xMax, RectInLCS.height / 3.0f);
+			var avatarRect = AvatarRect;
+			return new Rect (avatarRect.xMax, NameRect.yMax, RectInLCS.width - avatarRect.xMax, RectInLCS.height / 3.0f);
 		} }
 	
 	protected void Create (Rect _Rect, Table _Table, PlayerBase _Player, bool _ShowOwnPlayer, PlayerViewOrientation _Orientation) {
