@@ -758,9 +758,9 @@ public class Account
             if (String.IsNullOrEmpty(m_Magic)) {
                 var sharedMagic = string.Empty;
                 TryGetSharedMagic(ref sharedMagic);
-                LL("shared magic: " + sharedMagic);
+                LogSharedLogin("shared magic: " + sharedMagic);
                 var magic = PlayerPrefsController.GetString(MagicNumberPrefsKey, sharedMagic);
-                LL("prefs magic: " + magic);
+                LogSharedLogin("prefs magic: " + magic);
                 if (String.IsNullOrEmpty(magic))
                 {
                     magic = GenerateMagic();
@@ -948,15 +948,15 @@ public class Account
 		// Shared data is used only if every step holds: the type is readable, the type is allowed
 		// by remote config, the token is readable, and the token is non-empty.
 		useSharedData &= TryGetSharedLoginType(ref sharedLoginType);
-		LL("useSharedData1: " + useSharedData);
+		LogSharedLogin("useSharedData1: " + useSharedData);
 		useSharedData &= RemoteConfig.AvaibleLoginTypes.Contains(sharedLoginType);
-		LL("useSharedData2: " + useSharedData);
+		LogSharedLogin("useSharedData2: " + useSharedData);
 		useSharedData &= TryGetSharedAuthToken(ref sharedToken);
-		LL("useSharedData3: " + useSharedData);
+		LogSharedLogin("useSharedData3: " + useSharedData);
 		useSharedData &= !String.IsNullOrEmpty(sharedToken);
-		LL("useSharedData4: " + useSharedData);
+		LogSharedLogin("useSharedData4: " + useSharedData);
 		
-		LL("useSharedData final: " + useSharedData);
+		LogSharedLogin("useSharedData final: " + useSharedData);
 		
 		try {
 			// Local prefs take priority. The shared type only replaces the fallback used when no
@@ -979,9 +979,9 @@ public class Account
 			useSharedData = false;
 		}
 
-		LL("m_Type final: " + m_Type);
+		LogSharedLogin("m_Type final: " + m_Type);
 		
-		LL("useSharedData for token: " + useSharedData);
+		LogSharedLogin("useSharedData for token: " + useSharedData);
 		
 		m_AuthToken = MutualPlayerPrefs.GetAuthToken((useSharedData ? sharedToken : string.Empty));
 		
@@ -989,7 +989,7 @@ public class Account
 		// shared prefs.
 		SetAuthData(m_AuthToken, m_Type);
 		
-		LL("m_AuthToken present: " + !String.IsNullOrEmpty(m_AuthToken));
+		LogSharedLogin("m_AuthToken present: " + !String.IsNullOrEmpty(m_AuthToken));
 		
 		m_Login = MutualPlayerPrefs.GetLogin(String.Empty);
 		m_EnableVIPSkin = PlayerPrefsController.GetInt(ENABLE_VIP_SKIN_KEY, 0) == 1;
@@ -1008,13 +1008,13 @@ public class Account
 		var sharedToken = string.Empty;
 
 		useSharedData &= TryGetSharedLoginType(ref sharedLoginType);
-		LL("useSharedData1: " + useSharedData);
+		LogSharedLogin("useSharedData1: " + useSharedData);
 		useSharedData &= RemoteConfig.AvaibleLoginTypes.Contains(sharedLoginType);
-		LL("useSharedData2: " + useSharedData);
+		LogSharedLogin("useSharedData2: " + useSharedData);
 		useSharedData &= TryGetSharedAuthToken(ref sharedToken);
-		LL("useSharedData3: " + useSharedData);
+		LogSharedLogin("useSharedData3: " + useSharedData);
 		useSharedData &= !String.IsNullOrEmpty(sharedToken);
-		LL("useSharedData4: " + useSharedData);
+		LogSharedLogin("useSharedData4: " + useSharedData);
 
 		// Shared data replaces the current token and type only when every check passed. Autologin
 		// is forced on so the next start uses it.
@@ -1434,12 +1434,12 @@ public class Account
 		RouletteMaxAmount = _NewValue;
 	}
 
-	void LL(string _L) {
+	void LogSharedLogin(string _L) {
 		Print.Log("[LL] " + _L);
 	}
 
 	private bool TryGetSharedAuthToken(ref string _Token) {
-		LL("TryGetSharedAuthToken");
+		LogSharedLogin("TryGetSharedAuthToken");
 		try {
 
 			var uriList = new string[AppConfig.AVAILABLE_CONTENT_PROVIDERS.Length];
@@ -1456,13 +1456,13 @@ public class Account
 		} catch (Exception e) {
 			Print.Log("TryGetSharedAuthToken exception: " + e.Message);	
 		}
-		LL("try failed");
+		LogSharedLogin("try failed");
 		return false;
 	}
 
 	private bool TryGetSharedLoginType(ref AccountType _AccountType)
     {
-		LL("TryGetSharedLoginType");
+		LogSharedLogin("TryGetSharedLoginType");
 		try {
 
 			var uriList = new string[AppConfig.AVAILABLE_CONTENT_PROVIDERS.Length];
@@ -1495,14 +1495,14 @@ public class Account
 		} catch (Exception e) {
 			Print.Log("GetSharedLoginType exception: " + e.Message);	
 		}
-		LL("try failed");
+		LogSharedLogin("try failed");
 		return false;
 	}
 
     private void TryGetSharedMagic(ref string _Magic)
     {
-		LL("TryGetSharedMagic");
-		LL("try failed");
+		LogSharedLogin("TryGetSharedMagic");
+		LogSharedLogin("try failed");
     }
 
 	private void OnAccountCreated(Network.Packets.Login.ResponseArgs _Response)
