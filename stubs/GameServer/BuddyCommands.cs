@@ -10,9 +10,9 @@ namespace GameServer
         public static void Register(Server _Server)
         {
             _Server.On("GETBUDDYLIST", (c, cmd) => c.Reply(cmd, new XElement("BLST",
-                c.Account.Buddies.Select(_Server.FindAccount).Where(a => a != null).Select(a => Bdy(_Server, a, c.Account)))));
+                c.Account.Buddies.Select(_Server.FindAccount).Where(a => a != null).Select(a => BuddyXml(_Server, a, c.Account)))));
             _Server.On("GETSTRANGERS", (c, cmd) => c.Reply(cmd, new XElement("STRANGERS",
-                c.Account.Recent.Where(id => !c.Account.Buddies.Contains(id)).Select(_Server.FindAccount).Where(a => a != null).Select(a => Bdy(_Server, a, c.Account)))));
+                c.Account.Recent.Where(id => !c.Account.Buddies.Contains(id)).Select(_Server.FindAccount).Where(a => a != null).Select(a => BuddyXml(_Server, a, c.Account)))));
             _Server.On("FINDUSERS", (c, cmd) => FindUsers(_Server, c, cmd));
             _Server.On("ADDBUDDY", (c, cmd) => AddBuddy(_Server, c, cmd));
             _Server.On("ACCEPTBUDDY", (c, cmd) => AcceptBuddy(_Server, c, cmd));
@@ -29,7 +29,7 @@ namespace GameServer
             _Server.On("ADDTANGOFRIENDS", (c, cmd) => { });
         }
 
-        public static XElement Bdy(Server _Server, Account _Account, Account _Viewer)
+        public static XElement BuddyXml(Server _Server, Account _Account, Account _Viewer)
         {
             return _Server.PlayerXml(_Account, "BDY", _Viewer);
         }
@@ -42,7 +42,7 @@ namespace GameServer
             {
                 Account account = _Server.FindAccount(_Command.ULong('i'));
                 if (account != null)
-                    players.Add(Bdy(_Server, account, _Connection.Account));
+                    players.Add(BuddyXml(_Server, account, _Connection.Account));
             }
             else
             {
@@ -50,7 +50,7 @@ namespace GameServer
                 if (query.Length > 0)
                     foreach (Account account in _Server.Accounts.Values.Where(a => a.Nick.IndexOf(query, StringComparison.OrdinalIgnoreCase) >= 0 ||
                         string.Equals(a.Email, query, StringComparison.OrdinalIgnoreCase)).Take(50))
-                        players.Add(Bdy(_Server, account, _Connection.Account));
+                        players.Add(BuddyXml(_Server, account, _Connection.Account));
             }
             _Connection.Reply(_Command, players);
         }
@@ -85,7 +85,7 @@ namespace GameServer
         // The friendship_request event (PLAYER, the one asking) to _Other; also how a player not at this client asks (tests).
         public static void RequestFriendship(Server _Server, Account _Self, Account _Other)
         {
-            _Server.PushEvent(_Other, Xml.El("EVENT", "TYPE", "friendship_request", "DATE", Xml.UnixSeconds(DateTime.UtcNow), Bdy(_Server, _Self, null).WithName("PLAYER")));
+            _Server.PushEvent(_Other, Xml.El("EVENT", "TYPE", "friendship_request", "DATE", Xml.UnixSeconds(DateTime.UtcNow), BuddyXml(_Server, _Self, null).WithName("PLAYER")));
         }
 
         // ACCEPTBUDDY -e{event id of the friendship request}
@@ -111,7 +111,7 @@ namespace GameServer
             _Friend.Buddies.Add(_Asker.ID);
             if (!_Asker.IsBot)
                 _Server.PushEvent(_Asker, Xml.El("EVENT", "TYPE", "accepted_as_buddy", "DATE", Xml.UnixSeconds(DateTime.UtcNow), "SOCIAL", false,
-                    Bdy(_Server, _Friend, null).WithName("PLAYER")));
+                    BuddyXml(_Server, _Friend, null).WithName("PLAYER")));
             ProfileCommands.CheckAchievements(_Server, _Asker);
             ProfileCommands.CheckAchievements(_Server, _Friend);
         }

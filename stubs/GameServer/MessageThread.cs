@@ -40,7 +40,7 @@ namespace GameServer
         {
             XElement thread = Xml.El("MSGTHREAD", "ID", ID, "READ_LIMIT", 0, "UNREAD", Unread(_Viewer.ID), "COMPLETE", _Messages && _After == 0,
                 "DATE", Xml.UnixSeconds(Date),
-                new XElement("PLAYERS", Players.Select(_Server.FindAccount).Where(a => a != null).Select(a => BuddyCommands.Bdy(_Server, a, _Viewer))));
+                new XElement("PLAYERS", Players.Select(_Server.FindAccount).Where(a => a != null).Select(a => BuddyCommands.BuddyXml(_Server, a, _Viewer))));
             if (_Messages)
                 thread.Add(new XElement("MSGS", Messages.Where(m => m.ID >= _After && !m.DeletedFor.Contains(_Viewer.ID)).Select(m => m.ToXml())));
             return thread;
