@@ -1164,10 +1164,10 @@ public abstract class PokerEventBased : PokerBase
 		m_Places = new List<UIPokerPlace>();
 
 		PlacePositionConfig[] places = DefaultPositions;
-		List<int> places1 = new List<int> { 0, 2, 4, 6, 8 };
+		List<int> usedSlots = new List<int> { 0, 2, 4, 6, 8 };
 		// Any seat count other than nine falls back to the five even slots.
 		if (State.SeatPlaces.Length == 9)
-			places1.AddRange(new List<int> { 1, 3, 5, 7 });
+			usedSlots.AddRange(new List<int> { 1, 3, 5, 7 });
 
 		int j = 0;
 		// Nine position slots are scanned; even slots are always used, odd slots only at a
@@ -1176,7 +1176,7 @@ public abstract class PokerEventBased : PokerBase
 		// index skips.
 		for (int i = 0; i < 9; i++)
 		{
-			if (!places1.Contains(i))
+			if (!usedSlots.Contains(i))
 				continue;
 
 			m_Places.Add(places[i].CreatePlace(m_RootForPokerPlaces, State.SeatPlaces, j, this, DisablePlaceButtons));
