@@ -354,10 +354,10 @@ internal class UIMessages : UINode
 						t_CurrentOffset += t_View.RectInLCS.height;
 					}
 					t_DatesAreEqual = t_NewDateTime;
-					var t_R = UIMessageView.Create(t_Draggable.Movable, "message_" + t_Message.ID, new Rect(0, t_CurrentOffset, t_Draggable.RectInLCS.width, 0), t_Message);
-					t_CurrentOffset += t_R.RectInLCS.height;
+					var t_MessageView = UIMessageView.Create(t_Draggable.Movable, "message_" + t_Message.ID, new Rect(0, t_CurrentOffset, t_Draggable.RectInLCS.width, 0), t_Message);
+					t_CurrentOffset += t_MessageView.RectInLCS.height;
 					if (t_Message.PlayerID != Account.instance.ID)
-						t_TheMessageWaitsRate = t_R;
+						t_TheMessageWaitsRate = t_MessageView;
 				}
 			}
 			CreateInputFieldView(t_InputFieldType);
