@@ -53,10 +53,10 @@ public class UIMenuSlidedown : UIMenu
 
         // The tap area is widened by a quarter of the button width on each side and extended down
         // by ANIM_TIME × height.
-        RectOffs RectOffs = new RectOffs(-0.25f * _MenubuttonRect.width, 0.25f * _MenubuttonRect.width, 0, ANIM_TIME * _MenubuttonRect.height);
+        RectOffs tapOffsets = new RectOffs(-0.25f * _MenubuttonRect.width, 0.25f * _MenubuttonRect.width, 0, ANIM_TIME * _MenubuttonRect.height);
             
         // закрытый текст
-        Rect ClosedTextRect = RectOffs.Add(_MenubuttonRect);
+        Rect ClosedTextRect = tapOffsets.Add(_MenubuttonRect);
         UIButton.Create(this, "menu.image", _MenubuttonRect, Language.Get("GAME_BUTTON_MENU"), _ButtonStyle);
 	    // Text and style are null, so the only visible part of the button is the image button
 	    // above it.
