@@ -846,7 +846,7 @@ public class AdvertisingManager : MonoBehaviour
         {
             // The scroll area moves only horizontally and takes its group from the first banner's
             // place ID.
-            UIDraggable drugable = UIDraggable.Create(
+            UIDraggable draggable = UIDraggable.Create(
                 _Handler(_Rect, Banners != null && Banners.Count > 0 ? Banners[0].PlaceID : string.Empty),
                 "drug",
                 _Rect,
@@ -860,7 +860,7 @@ public class AdvertisingManager : MonoBehaviour
                 banner.Create(
                     (_R,_P)=>
                     {
-                        return drugable.Movable;
+                        return draggable.Movable;
                     },
                     _ID + ".banner",
                     new Rect(advanceX, 0.0f, banner.BannerRect.width, banner.BannerRect.height),
@@ -870,10 +870,10 @@ public class AdvertisingManager : MonoBehaviour
                 advanceX += banner.BannerRect.width;
             }
 
-            drugable.EnableAttribute(UIAttributeClipping.ID, true);
+            draggable.EnableAttribute(UIAttributeClipping.ID, true);
             // The movable content is resized to its children so scrolling stops at the last
             // banner.
-            drugable.Movable.ApplyBoundChildRectToSelf();
+            draggable.Movable.ApplyBoundChildRectToSelf();
         }
 
         void CreateBanners( object _Type )
