@@ -168,14 +168,14 @@ public class UIButton : UILabel
 	{
 		get
 		{
-			UIEventType uIEventType = base.SupportEvents | UIEventType.MouseEvent;
+			UIEventType events = base.SupportEvents | UIEventType.MouseEvent;
 			// While pressed the button also asks for outside and pressed touches, so it still
 			// receives the release after the finger leaves its rect.
 			if (Pressed)
 			{
-				uIEventType |= UIEventType.TouchOutside | UIEventType.TouchPressed;
+				events |= UIEventType.TouchOutside | UIEventType.TouchPressed;
 			}
-			return uIEventType;
+			return events;
 		}
 	}
 
@@ -216,24 +216,24 @@ public class UIButton : UILabel
 
 	public static UIButton Create(UINode _Group, string _ID, Rect _Rect, string _Text, UIStyle _Style, UIStyleStateType _StyleState, Action _Action, UIButtonHoverModificator _HoverModificator = null)
 	{
-		UIButton uIButton = UITools.CreateObject<UIButton>(_Group, _ID);
-		uIButton.Create(_Rect, null, _Text, null, _StyleState, true, _Style, _Action, _HoverModificator);
-		return uIButton;
+		UIButton button = UITools.CreateObject<UIButton>(_Group, _ID);
+		button.Create(_Rect, null, _Text, null, _StyleState, true, _Style, _Action, _HoverModificator);
+		return button;
 	}
 
 	public static UIButton Create(UINode _Group, string _ID, Rect _Rect, string _Text, bool _Condition, UIStyle _Style, Action _Action, UIButtonHoverModificator _HoverModificator = null, UIStyle _FrameStyle = null, Action<UINode> _MoreView = null)
 	{
-		UIButton uIButton = Create(_Group, _ID, _Rect, null, _Text, null, _Condition, _Style, _Action, _HoverModificator);
-		uIButton.CreateFrame(_FrameStyle);
-		uIButton.CreateMoreView(_MoreView);
-		return uIButton;
+		UIButton button = Create(_Group, _ID, _Rect, null, _Text, null, _Condition, _Style, _Action, _HoverModificator);
+		button.CreateFrame(_FrameStyle);
+		button.CreateMoreView(_MoreView);
+		return button;
 	}
 
 	public static UIButton Create(UINode _Group, string _ID, Rect _Rect, Action<UINode> _PreContent, string _Text, Action<UINode> _PostContent, bool _Condition, UIStyle _Style, Action _Action, UIButtonHoverModificator _HoverModificator = null)
 	{
-		UIButton uIButton = UITools.CreateObject<UIButton>(_Group, _ID);
-		uIButton.Create(_Rect, _PreContent, _Text, _PostContent, UIStyleStateType.Normal, _Condition, _Style, _Action, _HoverModificator);
-		return uIButton;
+		UIButton button = UITools.CreateObject<UIButton>(_Group, _ID);
+		button.Create(_Rect, _PreContent, _Text, _PostContent, UIStyleStateType.Normal, _Condition, _Style, _Action, _HoverModificator);
+		return button;
 	}
 
 	public static UIButton Create(UINode _Group, string _ID, Rect _Rect, bool _Shadow, bool _Shine, bool _MiniTile, string _Text, UIStyle _Style, Action _Action, UIButtonHoverModificator _HoverModificator = null, UIStyle _ShineStyle = null)
@@ -248,12 +248,12 @@ public class UIButton : UILabel
 
 	public static UIButton Create(UINode _Group, string _ID, Rect _Rect, bool _Shadow, bool _Shine, bool _MiniTile, string _Text, Action<UINode> _MoreView, UIStyle _Style, Action _Action, UIButtonHoverModificator _HoverModificator, UIStyle _FrameStyle, UIStyle _ShineStyle)
 	{
-		UIStyle _Style2 = new UIStyle(_Style);
+		UIStyle contentStyle = new UIStyle(_Style);
 		// The copied style drops the normal and active images because the background is drawn by
 		// the resizable node in pre-content; the original _Style is still used for that background
 		// and for the frame.
-		_Style2.StateNormal.ImageName = (_Style2.StateActive.ImageName = null);
-		UIButton uIButton = Create(_Group, _ID, _Rect, (UINode _Node) => UIResizableNode.Create(_Node, "ResizableNode", _Node.RectInLCS, delegate(UINode _ResNode)
+		contentStyle.StateNormal.ImageName = (contentStyle.StateActive.ImageName = null);
+		UIButton button = Create(_Group, _ID, _Rect, (UINode _Node) => UIResizableNode.Create(_Node, "ResizableNode", _Node.RectInLCS, delegate(UINode _ResNode)
 		{
 			UIImage.Create(_ResNode, "background", _ResNode.RectInLCS, _Style);
 			UIImage.Create(_ResNode, "tile", _ResNode.RectInLCS, _MiniTile ? UIRender.GetStyle("button_tile") : UIRender.GetStyle("button_tile_2"));
@@ -267,10 +267,10 @@ public class UIButton : UILabel
 				}
 				UIImage.Create(_ResNode, "shinene", _ResNode.RectInLCS, _ShineStyle);
 			}
-		}), _Text, _MoreView, true, _Style2, _Action, _HoverModificator);
-		UIStyle uIStyle = (_FrameStyle == null) ? GetFrameStyle(_Style, _Shadow) : _FrameStyle;
-		uIButton.CreateFrame(uIStyle);
-		return uIButton;
+		}), _Text, _MoreView, true, contentStyle, _Action, _HoverModificator);
+		UIStyle frameStyle = (_FrameStyle == null) ? GetFrameStyle(_Style, _Shadow) : _FrameStyle;
+		button.CreateFrame(frameStyle);
+		return button;
 	}
 
 	public void SetState(bool _Enable)
@@ -316,8 +316,8 @@ public class UIButton : UILabel
 		case UIEventType.TouchDown:
 		case UIEventType.TouchDown | UIEventType.Check:
 		{
-			Vector2 localPosition2 = _Event.GetLocalPosition(base.transform);
-			if (RectInLCS.Contains(localPosition2))
+			Vector2 localPosition = _Event.GetLocalPosition(base.transform);
+			if (RectInLCS.Contains(localPosition))
 			{
 				SetHotControlAndFocusControl();
 				// A check event only claims hot and focus control; it never presses the button or
@@ -437,9 +437,9 @@ public class UIButton : UILabel
 		if (_PreContent != null)
 		{
 			// Extra content nodes ignore events so touches reach the button itself.
-			UINode uINode = UINode.Create(this, "pre_content", RectInLCS);
-			uINode.IgnoreEvents = true;
-			_PreContent(uINode);
+			UINode preContent = UINode.Create(this, "pre_content", RectInLCS);
+			preContent.IgnoreEvents = true;
+			_PreContent(preContent);
 		}
 		m_Condition = _Condition;
 		m_Style = _Style;
@@ -447,12 +447,12 @@ public class UIButton : UILabel
 		m_HoverModificator = _HoverModificator;
 		// Hover layers are built only when there is both a modificator and a hover state in the
 		// style; otherwise the plain label path is used.
-		bool flag = _Style != null && _Style.StateHover != null;
-		bool flag2 = m_HoverModificator != null;
-		if (flag2)
+		bool hasHoverState = _Style != null && _Style.StateHover != null;
+		bool hasHoverModificator = m_HoverModificator != null;
+		if (hasHoverModificator)
 		{
 			m_HoverPhase = new Smoother();
-			if (flag)
+			if (hasHoverState)
 			{
 				switch (_HoverModificator.HoverOrder)
 				{
@@ -492,9 +492,9 @@ public class UIButton : UILabel
 		}
 		if (_PostContent != null)
 		{
-			UINode uINode2 = UINode.Create(this, "post_content", RectInLCS);
-			uINode2.IgnoreEvents = true;
-			_PostContent(uINode2);
+			UINode postContent = UINode.Create(this, "post_content", RectInLCS);
+			postContent.IgnoreEvents = true;
+			_PostContent(postContent);
 		}
 	}
 
@@ -523,9 +523,9 @@ public class UIButton : UILabel
 	{
 		if (_MoreView != null)
 		{
-			UINode uINode = UINode.Create(this, "button_more_view", RectInLCS);
-			uINode.IgnoreEvents = true;
-			_MoreView(uINode);
+			UINode moreView = UINode.Create(this, "button_more_view", RectInLCS);
+			moreView.IgnoreEvents = true;
+			_MoreView(moreView);
 		}
 	}
 
@@ -594,25 +594,25 @@ public class UIButton : UILabel
 		{
 			// Each layer (normal or hover, image or text) maps the same phase through its own
 			// parameter, so the layers can cross-fade on different curves.
-			float phaseForParameter = m_HoverModificator.GetPhaseForParameter(_NewPhase, m_HoverModificator.NormalSpriteChangeParameter);
-			float phaseForParameter2 = m_HoverModificator.GetPhaseForParameter(_NewPhase, m_HoverModificator.HoverSpriteChangeParameter);
-			float phaseForParameter3 = m_HoverModificator.GetPhaseForParameter(_NewPhase, m_HoverModificator.NormalTextChangeParameter);
-			float phaseForParameter4 = m_HoverModificator.GetPhaseForParameter(_NewPhase, m_HoverModificator.HoverTextChangeParameter);
+			float normalImagePhase = m_HoverModificator.GetPhaseForParameter(_NewPhase, m_HoverModificator.NormalSpriteChangeParameter);
+			float hoverImagePhase = m_HoverModificator.GetPhaseForParameter(_NewPhase, m_HoverModificator.HoverSpriteChangeParameter);
+			float normalTextPhase = m_HoverModificator.GetPhaseForParameter(_NewPhase, m_HoverModificator.NormalTextChangeParameter);
+			float hoverTextPhase = m_HoverModificator.GetPhaseForParameter(_NewPhase, m_HoverModificator.HoverTextChangeParameter);
 			if (ExtensionUINode.IsNotNULL(m_Image))
 			{
-				m_Image.Alpha = phaseForParameter;
+				m_Image.Alpha = normalImagePhase;
 			}
 			if (ExtensionUINode.IsNotNULL(m_HoverImage))
 			{
-				m_HoverImage.Alpha = phaseForParameter2;
+				m_HoverImage.Alpha = hoverImagePhase;
 			}
 			if (ExtensionUINode.IsNotNULL(m_Text))
 			{
-				m_Text.Alpha = phaseForParameter3;
+				m_Text.Alpha = normalTextPhase;
 			}
 			if (ExtensionUINode.IsNotNULL(m_HoverText))
 			{
-				m_HoverText.Alpha = phaseForParameter4;
+				m_HoverText.Alpha = hoverTextPhase;
 			}
 		}
 	}
@@ -630,13 +630,13 @@ public class UIButton : UILabel
 	{
 		// Name is button_frame plus optional _shadow and _hd, e.g. "button_frame_shadow_hd".
 		string _Name = string.Format("button_frame{0}{1}", _Shadow ? "_shadow" : string.Empty, AppConfig.IS_HD ? "_hd" : string.Empty);
-		UIStyle uIStyle = new UIStyle(UIRender.GetStyle(_Name));
+		UIStyle frameStyle = new UIStyle(UIRender.GetStyle(_Name));
 		// The source style's focused image, if any, replaces the frame's normal image on a copy,
 		// leaving the shared style untouched.
 		if (_OriginStyle != null && !string.IsNullOrEmpty(_OriginStyle.StateFocused.ImageName))
 		{
-			uIStyle.StateNormal.ImageName = _OriginStyle.StateFocused.ImageName;
+			frameStyle.StateNormal.ImageName = _OriginStyle.StateFocused.ImageName;
 		}
-		return uIStyle;
+		return frameStyle;
 	}
 }
