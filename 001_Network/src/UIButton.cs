@@ -423,7 +423,7 @@ public class UIButton : UILabel
 		// Long press fires after 0.5 s only if the finger is still held and still inside the
 		// enlarged area; ProcessTouchUp stops this coroutine by name, which works only because it
 		// was started by name.
-		yield return new WaitForSeconds(0.5f);
+		yield return new WaitForSeconds(DEFERRED_ACTION_TIME);
 		// The button may have been destroyed during the wait.
 		if (ExtensionUINode.IsNotNULL(this) && m_Deferred != null && m_Hovered && Pressed)
 		{
