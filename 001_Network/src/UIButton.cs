@@ -343,7 +343,7 @@ public class UIButton : UILabel
 				Vector2 localPosition = _Event.GetLocalPosition(base.transform);
 				// The release counts as a click anywhere within 35 units beyond the button rect on
 				// each side, so a finger drifting slightly off still triggers the action; the
-				// touch-down test at 313 uses the exact rect.
+				// touch-down test above uses the exact rect.
 				if (TOUCH_AREA_OFFSET.Add(RectInLCS).Contains(localPosition) && m_Condition)
 				{
 					PlaySound();
