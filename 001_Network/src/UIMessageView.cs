@@ -70,10 +70,10 @@ public class UIMessageView : UINode
         RemoveAllNodes();
         // Messages from other players count as incoming and sit on the left; own messages are
         // right-aligned.
-        bool flag = m_Message.PlayerID != Account.instance.ID;
-        UIStyle uIStyle = new UIStyle(UIRender.GetStyle((!flag) ? "messages_out_back" : "messages_in_back"));
-        RectOffset padding = uIStyle.Padding;
-        string[] array = null;
+        bool incoming = m_Message.PlayerID != Account.instance.ID;
+        UIStyle style = new UIStyle(UIRender.GetStyle((!incoming) ? "messages_out_back" : "messages_in_back"));
+        RectOffset padding = style.Padding;
+        string[] parts = null;
         m_ViewText = m_Message.Text;
         if (m_Message.PlayerID == PlayerInfo.SUPPORT_ID || m_Message.PlayerID == PlayerInfo.VIP_SUPPORT_ID)
         {
@@ -81,20 +81,20 @@ public class UIMessageView : UINode
             // rest; with no third part the URL itself is what gets shown.
             if (m_ViewText.StartsWith(Message.SUPPORT_INTERNAL_LINK))
             {
-                array = m_ViewText.Split(new char[1]
+                parts = m_ViewText.Split(new char[1]
                 {
                     ' '
                 }, 3);
                 // A bare marker with no URL shows as empty text.
-                if (array.Length < 2)
+                if (parts.Length < 2)
                 {
                     m_ViewText = string.Empty;
                 }
                 else
                 {
-                    m_URL = array[1];
-                    m_ViewText = array[Mathf.Max(array.Length - 1, 1)];
-                    uIStyle = new UIStyle(UIRender.GetStyle("messages_withlink_back"));
+                    m_URL = parts[1];
+                    m_ViewText = parts[Mathf.Max(parts.Length - 1, 1)];
+                    style = new UIStyle(UIRender.GetStyle("messages_withlink_back"));
                 }
             }
         }
@@ -103,19 +103,19 @@ public class UIMessageView : UINode
             m_ViewText = Language.Get("CHAT_MESSAGE_DELETED");
         }
         // Text width is capped so room stays for six star widths to the right of the bubble.
-        float num = Mathf.Min(uIStyle.CalcWidth(m_ViewText), RectInLCS.width - (float)padding.horizontal - (float)(m_starSize * 6));
-        UIStyle fitStyle = uIStyle.GetFitStyle(m_ViewText, num);
-        Vector2 vector = fitStyle.CalcSize(m_ViewText, num, false);
-        float num2 = vector.x + (float)padding.horizontal;
+        float textWidth = Mathf.Min(style.CalcWidth(m_ViewText), RectInLCS.width - (float)padding.horizontal - (float)(m_starSize * 6));
+        UIStyle fitStyle = style.GetFitStyle(m_ViewText, textWidth);
+        Vector2 textSize = fitStyle.CalcSize(m_ViewText, textWidth, false);
+        float bubbleWidth = textSize.x + (float)padding.horizontal;
         // A bubble is never lower than 60, even for one short line.
-        float num3 = Mathf.Max(60f, vector.y + (float)padding.vertical);
+        float bubbleHeight = Mathf.Max(60f, textSize.y + (float)padding.vertical);
         // The fitted font size is frozen into the style so the button does not refit the text
         // again.
-        uIStyle.FitText = false;
-        uIStyle.FontSize = fitStyle.FontSize;
-        RectInLCS = new Rect(RectInLCS.x, RectInLCS.y, RectInLCS.width, num3);
-        MessageRect = ((!flag) ? Rect.MinMaxRect(RectInLCS.xMax - num2, RectInLCS.yMin, RectInLCS.xMax, RectInLCS.yMax) : Rect.MinMaxRect(RectInLCS.xMin, RectInLCS.yMin, RectInLCS.xMin + num2, RectInLCS.yMax));
-        UIButton uIButton = UIButton.Create(this, "text", MessageRect, m_ViewText, uIStyle, delegate
+        style.FitText = false;
+        style.FontSize = fitStyle.FontSize;
+        RectInLCS = new Rect(RectInLCS.x, RectInLCS.y, RectInLCS.width, bubbleHeight);
+        MessageRect = ((!incoming) ? Rect.MinMaxRect(RectInLCS.xMax - bubbleWidth, RectInLCS.yMin, RectInLCS.xMax, RectInLCS.yMax) : Rect.MinMaxRect(RectInLCS.xMin, RectInLCS.yMin, RectInLCS.xMin + bubbleWidth, RectInLCS.yMax));
+        UIButton button = UIButton.Create(this, "text", MessageRect, m_ViewText, style, delegate
         {
             if (!string.IsNullOrEmpty(m_URL))
             {
@@ -123,7 +123,7 @@ public class UIMessageView : UINode
             }
         }, UIButtonHoverModificator.AppearingEffect);
         // A deferred press opens the copy/delete menu, while a normal tap opens the link.
-        uIButton.Deferred = OpenPopupMenu;
+        button.Deferred = OpenPopupMenu;
         CreateRating();
     }
 
@@ -149,13 +149,11 @@ public class UIMessageView : UINode
             m_StarsContainer = Create(this, "stars_container", RectInLCS, _IsMask: false);
             for (int i = 0; i < 5; i++)
             {
-                UINode parent = m_StarsContainer;
-                string name = "star";
                 // Five stars take the slots 6 to 2 star widths from the right edge, leaving one
                 // star width free at the end; stars below the rating are full.
                 Rect rect = new Rect(RectInLCS.xMax - (float)(6 - i) * (float)m_starSize, RectInLCS.center.y - (float)m_starSize / 2f, m_starSize, m_starSize);
                 rating = Rating;
-                UIImage.Create(parent, name, rect, (rating > i) ? m_smallstarFullSkin : m_smallstarEmptySkin);
+                UIImage.Create(m_StarsContainer, "star", rect, (rating > i) ? m_smallstarFullSkin : m_smallstarEmptySkin);
             }
         }
     }
