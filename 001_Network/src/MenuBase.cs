@@ -115,9 +115,9 @@ public abstract class MenuBase : MultiviewNode
 			// MultiviewButton and SettingsButton then stay null.
 			if (!Account.instance.EnableMultiview || this.MenuKind != UIMenuBar.MenuKind.Signals)
 			{
-				UIMenuBarSD uimenuBarSD = UIMenuBarSD.Create(this, this.MenuKind, this.Title);
-				this.MultiviewButton = uimenuBarSD.MultiviewButton;
-				this.SettingsButton = uimenuBarSD.SettingsButton;
+				UIMenuBarSD menuBar = UIMenuBarSD.Create(this, this.MenuKind, this.Title);
+				this.MultiviewButton = menuBar.MultiviewButton;
+				this.SettingsButton = menuBar.SettingsButton;
 			}
 		}
 		else
@@ -159,29 +159,29 @@ public abstract class MenuBase : MultiviewNode
 		RemovePanel();
 		if (AppConfig.IS_HD)
 		{
-			UIMenuBarHD uimenuBarHD = UIMenuBarHD.instance;
-			if (uimenuBarHD.IsNULL())
+			UIMenuBarHD menuBar = UIMenuBarHD.instance;
+			if (menuBar.IsNULL())
 			{
 				throw new System.NullReferenceException("UIMenuBarHD.menuBar[" + _MenuKind + "] shouldn't be null!");
 			}
-			UINode uinode = uimenuBarHD.Buttons[_MenuKind];
-			if (uinode.IsNULL())
+			UINode menuButton = menuBar.Buttons[_MenuKind];
+			if (menuButton.IsNULL())
 			{
 				throw new System.NullReferenceException("UIMenuBarHD.menuBar[" + _MenuKind + "] shouldn't be null!");
 			}
-			float num = 600f;
-			float num2 = 1000f;
+			float panelHeight = 600f;
+			float panelWidth = 1000f;
 			float scale = 0.75f;
-			float width = UICamera.width - num2 * scale;
-			float x = uinode.RectInWCS.center.x;
+			float width = UICamera.width - panelWidth * scale;
+			float x = menuButton.RectInWCS.center.x;
 			// Maps the button x into the visible width left by the scaled panel. With
 			// UICamera.width 2000: width = 2000 - 750 = 1250. A button at x 1000 gives 1000*0.625
 			// - 10 = 615.
-			float num3 = x * (width / UICamera.width) - 10f;
+			float panelX = x * (width / UICamera.width) - 10f;
 			UIStyle arrowStyle = UIRender.GetStyle("dialog_arrow");
 			UISize arrowSize = arrowStyle.SpriteSize;
 			// Divided by scale because localScale 0.75 is applied afterwards, so 615 becomes 820.
-			Rect rect = new Rect(num3 / scale, UIMenuBarHD.ViewHeight / scale + arrowSize.height, num2, num);
+			Rect rect = new Rect(panelX / scale, UIMenuBarHD.ViewHeight / scale + arrowSize.height, panelWidth, panelHeight);
 			m_DialogPanel = UIDialogModal.Instantiate("MENU_BAR_DIALOG", rect, delegate(Rect _DialogRect)
 			{
 				if (_CreateFrame)
@@ -189,9 +189,9 @@ public abstract class MenuBase : MultiviewNode
 					UINode node = UINode.Create(null, "data", new Rect(0f, 0f, 0f, 0f), false);
 					UIWindowFrame.Create(node, "window_dialog", new Rect(_DialogRect.x, _DialogRect.y, _DialogRect.width, _DialogRect.height + 15f), delegate(UINode _Frame, Rect _FrameRect)
 					{
-						UINode uinode2 = _CreateContent(_FrameRect);
-						_Frame.LinkChild(uinode2);
-						return uinode2.Rect;
+						UINode content = _CreateContent(_FrameRect);
+						_Frame.LinkChild(content);
+						return content.Rect;
 					}, null, new RectOffset(0, 0, 9, 0), true);
 					// The arrow is centred on the button x and fills the arrow-height band just
 					// before the dialog's yMin.
