@@ -27,10 +27,10 @@ public class GameManager : MonoBehaviour
 			{
 				return null;
 			}
-			string[] array = values["server"].Split(":".ToCharArray());
+			string[] hostAndPort = values["server"].Split(":".ToCharArray());
 			ServerInfoFromUri serverInfoFromUri = new ServerInfoFromUri();
-			serverInfoFromUri.ServerHost = array[0];
-			serverInfoFromUri.ServerPort = int.Parse(array[1]);
+			serverInfoFromUri.ServerHost = hostAndPort[0];
+			serverInfoFromUri.ServerPort = int.Parse(hostAndPort[1]);
 			Print.Log($"ServerInfoFromUri.Parse {serverInfoFromUri}");
 			return serverInfoFromUri;
 		}
@@ -683,13 +683,13 @@ public class GameManager : MonoBehaviour
 		// Every MonoBehaviour is walked from the end, and only root objects other than this
 		// controller are destroyed. DestroyImmediate takes children with their root, so entries
 		// later in the array may already be destroyed; the null check skips them.
-		MonoBehaviour[] array = (MonoBehaviour[])UnityEngine.Object.FindObjectsOfType(typeof(MonoBehaviour));
-		for (int num = array.Length - 1; num >= 0; num--)
+		MonoBehaviour[] behaviours = (MonoBehaviour[])UnityEngine.Object.FindObjectsOfType(typeof(MonoBehaviour));
+		for (int i = behaviours.Length - 1; i >= 0; i--)
 		{
-			MonoBehaviour monoBehaviour = array[num];
-			if (monoBehaviour != null && monoBehaviour.transform.parent == null && monoBehaviour != this)
+			MonoBehaviour behaviour = behaviours[i];
+			if (behaviour != null && behaviour.transform.parent == null && behaviour != this)
 			{
-				UnityEngine.Object.DestroyImmediate(monoBehaviour.gameObject);
+				UnityEngine.Object.DestroyImmediate(behaviour.gameObject);
 			}
 		}
 	}
@@ -833,13 +833,13 @@ public class GameManager : MonoBehaviour
 				string appLaunchUrl = HWUtils.getAppLaunchUrl();
 				if (!string.IsNullOrEmpty(appLaunchUrl))
 				{
-					int num = appLaunchUrl.IndexOf("://");
-					if (num > 0)
+					int schemeStart = appLaunchUrl.IndexOf("://");
+					if (schemeStart > 0)
 					{
 						// The scheme is swapped to "pil" so the queued notification URL is routed
 						// by OpenURL's in-app command switch rather than opened as an external
 						// link; everything from "://" onward is kept unchanged.
-						appLaunchUrl = "pil" + appLaunchUrl.Substring(num);
+						appLaunchUrl = "pil" + appLaunchUrl.Substring(schemeStart);
 					}
 					RemoteNotificationManager.AddEvent(new RemoteNotificationManager.EventDescr
 					{
@@ -962,9 +962,9 @@ public class GameManager : MonoBehaviour
 	{
 		// A missing key reads as 1, so a device with no stored value counts as a first run. The
 		// key is cleared to 0 only after the tracking calls have been started.
-		bool flag = PlayerPrefsController.GetInt(FirstLaunchKey, 1) == 1;
-		HWUtils.SetupApplicationWindow(flag);
-		if (!flag)
+		bool firstRun = PlayerPrefsController.GetInt(FirstLaunchKey, 1) == 1;
+		HWUtils.SetupApplicationWindow(firstRun);
+		if (!firstRun)
 		{
 			return;
 		}
@@ -1030,13 +1030,13 @@ public class GameManager : MonoBehaviour
 			// ignored.
 			if (!www.isDone || !string.IsNullOrEmpty(www.error) || !(www.text == "OK"))
 			{
-				string text = $"https://ads.{AppConfig.AUTOMATION_DOMAIN_NAME}/ad/?c=track&{Utility.GetRequestParams()}&vendor=";
-				foreach (KeyValuePair<string, string> item2 in form)
+				string retryUrl = $"https://ads.{AppConfig.AUTOMATION_DOMAIN_NAME}/ad/?c=track&{Utility.GetRequestParams()}&vendor=";
+				foreach (KeyValuePair<string, string> field in form)
 				{
-					text = text + "&" + item2.Key + "=" + item2.Value;
+					retryUrl = retryUrl + "&" + field.Key + "=" + field.Value;
 				}
-				Print.Log("Device info sending: \"" + text + "\"");
-				HttpManager.GET("Device info", text, null);
+				Print.Log("Device info sending: \"" + retryUrl + "\"");
+				HttpManager.GET("Device info", retryUrl, null);
 			}
 		});
 	}
@@ -1111,7 +1111,7 @@ public class GameManager : MonoBehaviour
 		// With no rate-me link configured the dialog never appears and none of the callbacks fire.
 		if (!string.IsNullOrEmpty(AppConfig.RATE_ME_LINK))
 		{
-			UIDialogModal uIDialogText = UIDialogText.Instantiate("UIDialogRateMe", Language.Get("DIALOG_RATEME_TITLE"), Language.Get("DIALOG_RATEME_MESSAGE"), new UIContentButton[2]
+			UIDialogModal dialog = UIDialogText.Instantiate("UIDialogRateMe", Language.Get("DIALOG_RATEME_TITLE"), Language.Get("DIALOG_RATEME_MESSAGE"), new UIContentButton[2]
 			{
 				new UIContentButton
 				{
@@ -1137,7 +1137,7 @@ public class GameManager : MonoBehaviour
 			}, true, UIPriority.Dialog, UIDialog.BehaviourType.HideIfInvisible, false);
 			// Return is combined with the existing handler, not replaced. It counts as "later"
 			// only when the dialog closes without either button.
-			uIDialogText.Return = (Action)Delegate.Combine(uIDialogText.Return, (Action)delegate
+			dialog.Return = (Action)Delegate.Combine(dialog.Return, (Action)delegate
 			{
 				if (!buttonPressed)
 				{
