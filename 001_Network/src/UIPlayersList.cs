@@ -64,13 +64,13 @@ public class UIPlayersList : UIObjectsList
 		else
 		{
 			_Query = _Query.ToLower();
-			ulong num = 0uL;
+			ulong playerId = 0uL;
 			if (Utility.StringIsPlayerID(_Query))
 			{
-				num = Utility.GenerateIDFromQuery(Utility.ConvertPlayerIdToSerachFormat(_Query));
+				playerId = Utility.GenerateIDFromQuery(Utility.ConvertPlayerIdToSerachFormat(_Query));
 			}
 			_Query = _Query.ToLower();
-			bool flag = Utility.IsEmailAddressValid(_Query);
+			bool isEmail = Utility.IsEmailAddressValid(_Query);
 			using (List<PlayerInfo>.Enumerator enumerator = FriendManager.instance.Friends.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
@@ -78,14 +78,14 @@ public class UIPlayersList : UIObjectsList
 					PlayerInfo current = enumerator.Current;
 					// A parsed player ID takes priority: only an exact ID match counts, and e-mail
 					// and nick are not checked.
-					if (num != 0uL)
+					if (playerId != 0uL)
 					{
-						if (current.ID == num)
+						if (current.ID == playerId)
 						{
 							list.Add(current);
 						}
 					}
-					else if (flag)
+					else if (isEmail)
 					{
 						// Matching is a case-insensitive prefix test; friends with no e-mail or
 						// nick never match in that mode.
@@ -124,17 +124,17 @@ public class UIPlayersList : UIObjectsList
 			DoResponse(null);
 			return;
 		}
-		bool flag = Utility.StringIsPlayerID(_Query);
+		bool isPlayerId = Utility.StringIsPlayerID(_Query);
 		// On a send error the caller still gets an empty list, so the UI is never left waiting.
 		Action<string> onError = delegate(string _Error)
 		{
 			DoResponse(null);
 			global::Print.LogWarning(_Error);
 		};
-		if (flag)
+		if (isPlayerId)
 		{
-			string text = Utility.ConvertPlayerIdToSerachFormat(_Query);
-			GameClient.instance.Send(new global::Network.Packets.FindUsers(Utility.GenerateIDFromQuery(text), DoResponse, onError));
+			string searchId = Utility.ConvertPlayerIdToSerachFormat(_Query);
+			GameClient.instance.Send(new global::Network.Packets.FindUsers(Utility.GenerateIDFromQuery(searchId), DoResponse, onError));
 			return;
 		}
 		GameClient.instance.Send(new global::Network.Packets.FindUsers(_Query, DoResponse, onError));
