@@ -31,9 +31,9 @@ namespace UIHtml
 
         public static UIHTMLList Create(UINode _Group, HtmlNode _TableNode, DOM _DOM)
         {
-            UIHTMLList list1 = Create<UIHTMLList>(_Group, _TableNode, _DOM);
-            list1.Init(_TableNode);
-            return list1;
+            UIHTMLList list = Create<UIHTMLList>(_Group, _TableNode, _DOM);
+            list.Init(_TableNode);
+            return list;
         }
 
         private void Init(HtmlNode _Node)
@@ -68,10 +68,10 @@ namespace UIHtml
                         // the same ParseTr path as a real table row.
                         string row = $"<tr>{GetPrefixNode(m_Numeric ? (++iterator).ToString() : null)}<td valign=\"top\">{child.InnerHtml}</td></tr>";
 
-                        var doc1 = new HtmlDocument();
-                        doc1.Load(new StringReader(row));
+                        var rowDocument = new HtmlDocument();
+                        rowDocument.Load(new StringReader(row));
 
-                        var item = doc1.DocumentNode.Descendants().FirstOrDefault(d => d.Name == "tr");
+                        var item = rowDocument.DocumentNode.Descendants().FirstOrDefault(d => d.Name == "tr");
                         AddRow(ParseTr(item));
 
                         // The gap row is skipped only when the li is the last child node; trailing
@@ -82,11 +82,11 @@ namespace UIHtml
                             // that MakeColumns reads from the first row.
                             string space = $"<tr><td height=\"{m_Space}\"></td><td height=\"{m_Space}\"></td><td height=\"{m_Space}\"></td></tr>";
 
-                            var doc2 = new HtmlDocument();
-                            doc2.Load(new StringReader(space));
+                            var gapDocument = new HtmlDocument();
+                            gapDocument.Load(new StringReader(space));
 
-                            var spaseItem = doc2.DocumentNode.Descendants().FirstOrDefault(d => d.Name == "tr");
-                            AddRow(ParseTr(spaseItem));
+                            var gapRow = gapDocument.DocumentNode.Descendants().FirstOrDefault(d => d.Name == "tr");
+                            AddRow(ParseTr(gapRow));
                         }
                         break;
                 }
