@@ -16,8 +16,8 @@ namespace UIHtml
             if (widthValue.Contains("%"))
             {
                 widthValue = widthValue.Replace("%", string.Empty);
-                float width1 = GetFloatValue(widthValue, 0f);
-                Width = (width1 / 100f) * _DOM.Rect.width;
+                float widthPercent = GetFloatValue(widthValue, 0f);
+                Width = (widthPercent / 100f) * _DOM.Rect.width;
             }
             else
             {
@@ -29,8 +29,8 @@ namespace UIHtml
             if (heightValue.Contains("%"))
             {
                 heightValue = heightValue.Replace("%", string.Empty);
-                float height2 = GetFloatValue(heightValue, 0f);
-                Height = (height2 / 100f) * _DOM.Rect.height;
+                float heightPercent = GetFloatValue(heightValue, 0f);
+                Height = (heightPercent / 100f) * _DOM.Rect.height;
             }
             else
             {
