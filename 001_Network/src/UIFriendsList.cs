@@ -627,10 +627,10 @@ internal class UIFriendsList : UINode
                 string query = (_Query ?? String.Empty).ToLower();
                 // Matches when any space-separated word of the name starts with the query; "ann"
                 // matches "Mary Anne" but not "Joanne".
-                IEnumerable<SocialFriend> query2 = m_SocialCache.Where(x => x.Name.ToLowerInvariant().Split(' ').Where(y => y.TrimStart().StartsWith(query)).Any());
-                if (query2 != null && query2.Count() > 0) {
+                IEnumerable<SocialFriend> matches = m_SocialCache.Where(x => x.Name.ToLowerInvariant().Split(' ').Where(y => y.TrimStart().StartsWith(query)).Any());
+                if (matches != null && matches.Count() > 0) {
                     Items.Add(SOCIAL_FRIENDS_BLOCK);
-                    foreach (SocialFriend item in query2) {
+                    foreach (SocialFriend item in matches) {
                         Items.Add(item);
                     }
                 }
