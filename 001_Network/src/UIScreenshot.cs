@@ -97,7 +97,7 @@ public class UIScreenshot : UINode
 
 		// Кнопки
 		float buttonHeight = (screenshotFrame.height - BUTTON_MARGIN * 4.0f) / 3.0f;
-		UIStyle style2 = UIRender.GetStyle("dialog_button_neutral");
+		UIStyle buttonStyle = UIRender.GetStyle("dialog_button_neutral");
 		Rect btnRect = Rect.MinMaxRect(screenshotFrame.xMax + 20, screenshotFrame.yMin + BUTTON_MARGIN, RectInLCS.xMax - 20, screenshotFrame.yMin + BUTTON_MARGIN + buttonHeight);
 
 		var screenshotPublisher = SocialManager.Instance as IScreenshotPublisher;
@@ -105,7 +105,7 @@ public class UIScreenshot : UINode
 		{
 			// Each button advances btnRect only when it is created, so absent options leave no
 			// gap.
-			UIButton.Create(this, "social_publisher", new Rect(btnRect.x + 15, btnRect.y + 13, btnRect.width - 30, btnRect.height - 31), true, false, false, screenshotPublisher.UploadScreenshotLabel, style2, () =>
+			UIButton.Create(this, "social_publisher", new Rect(btnRect.x + 15, btnRect.y + 13, btnRect.width - 30, btnRect.height - 31), true, false, false, screenshotPublisher.UploadScreenshotLabel, buttonStyle, () =>
 			{
 				UIProcessing.Instantiate(Language.Get("SCREENSHOT_DIALOG_SAVING_PHOTO"));
 
@@ -126,7 +126,7 @@ public class UIScreenshot : UINode
 		{
 			string caption = Utility.StringFormat(Language.Get("SCREENSHOT_DIALOG_MAIL_TEXT"), AppConfig.DOWNLOAD_APP_LINK, AppConfig.LOCALIZED_TITLE_NAME);
 
-			UIButton.Create(this, "email", new Rect(btnRect.x + 15, btnRect.y + 13, btnRect.width - 30, btnRect.height - 31), true, false, false, Language.Get("SCREENSHOT_DIALOG_EMAIL_BUTTON_TEXT"), style2, () =>
+			UIButton.Create(this, "email", new Rect(btnRect.x + 15, btnRect.y + 13, btnRect.width - 30, btnRect.height - 31), true, false, false, Language.Get("SCREENSHOT_DIALOG_EMAIL_BUTTON_TEXT"), buttonStyle, () =>
 			{
 
 				// The attachment goes to the temporary cache; the dialog action runs without
@@ -141,7 +141,7 @@ public class UIScreenshot : UINode
 
 		if (PushToAlbum)
 		{
-			UIButton.Create(this, "album", new Rect(btnRect.x + 15, btnRect.y + 13, btnRect.width - 30, btnRect.height - 31), true, false, false, Language.Get("SCREENSHOT_DIALOG_ADD_TO_ALBUM_BUTTON_TEXT"), style2, () =>
+			UIButton.Create(this, "album", new Rect(btnRect.x + 15, btnRect.y + 13, btnRect.width - 30, btnRect.height - 31), true, false, false, Language.Get("SCREENSHOT_DIALOG_ADD_TO_ALBUM_BUTTON_TEXT"), buttonStyle, () =>
 			{
 				AndroidPermissionManager.Instance.RequestPermissions(new string[] { "android.permission.WRITE_EXTERNAL_STORAGE", "android.permission.READ_EXTERNAL_STORAGE" },
 				_Ungranted =>
