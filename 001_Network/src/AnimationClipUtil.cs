@@ -117,7 +117,6 @@ public class AnimationClipUtil
         Keyframe startKeyFrame = new Keyframe(0, _Src, tangent, tangent);
         Keyframe endKeyFrame = new Keyframe(_Length, _Dst, tangent, tangent);
 
-        AnimationCurve result = new AnimationCurve(startKeyFrame, endKeyFrame);
-        return result;
+        return new AnimationCurve(startKeyFrame, endKeyFrame);
     }
 }

@@ -88,9 +88,8 @@ public class CharHunk {
 	public bool IsEmoji { get { return !string.IsNullOrEmpty(EmojiStyle); } }
 	public bool IsGlyph { 
 		get { 
-			var tmp = this;
-			return m_GlyphFilter.Contains(tmp.ToInt32()) &&
-				m_GlyphRanges.Any(r => r.Contains(tmp));
+			return m_GlyphFilter.Contains(ToInt32()) &&
+				m_GlyphRanges.Any(r => r.Contains(this));
 		} 
 	}
 	public bool IsVariationSelector { get { return m_VariationSelectors.Contains(this); } }

@@ -189,8 +189,7 @@ public class GUIPlayerChatView : GUIChatView
 
 		if (m_Table is PokerEventBased) {
 			var table = m_Table as PokerEventBased;
-			var style = table.PlayersAnimator.GetBaloonStyle(m_Player.PlaceIndex);
-			return style;
+			return table.PlayersAnimator.GetBaloonStyle(m_Player.PlaceIndex);
 		}
 
         return new BaloonStyle(BaloonAlign.CENTER, m_DefaultValign);

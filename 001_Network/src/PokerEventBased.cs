@@ -848,8 +848,7 @@ public abstract class PokerEventBased : PokerBase
 
 	public PlayerPoker GetPlayer(int _PlaceIndex)
 	{
-		PlayerPoker player = PokerPlayers.FirstOrDefault(item => item != null && item.PlaceIndex == _PlaceIndex);
-		return player;
+		return PokerPlayers.FirstOrDefault(item => item != null && item.PlaceIndex == _PlaceIndex);
 	}
 
 	protected void DealPocketCards(IEnumerable<int> _Places, bool _Animated)

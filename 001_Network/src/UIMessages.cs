@@ -633,8 +633,7 @@ internal class UIMessages : UINode
 	{
 		get
 		{
-			Rect t_R = new Rect(m_Content.RectInLCS.x + THREADS_WIDTH, m_Content.RectInLCS.y, m_Content.RectInLCS.width - THREADS_WIDTH - THREADS_SEPARATOR, m_Content.RectInLCS.height);
-			return t_R;
+			return new Rect(m_Content.RectInLCS.x + THREADS_WIDTH, m_Content.RectInLCS.y, m_Content.RectInLCS.width - THREADS_WIDTH - THREADS_SEPARATOR, m_Content.RectInLCS.height);
 		}
 	}
 
@@ -996,9 +995,7 @@ internal class UIMessages : UINode
 
 	private void UpdateRect(Rect _KbRect)
 	{
-		Rect t_Rect = _KbRect;
-
-		ChatNode.Rect = GetChatNodeRect(t_Rect);
+		ChatNode.Rect = GetChatNodeRect(_KbRect);
 		RepositionViews();
 	}
 
