@@ -6,7 +6,6 @@ namespace ExtensionMethods { }
 namespace TarjetasV2 { }
 namespace UI { }
 namespace UI.RichText { }
-namespace UIEffects { }
 namespace The31.Extensions { }
 namespace P31 { }
 namespace P31.ThemeDirector { }
