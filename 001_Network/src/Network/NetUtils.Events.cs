@@ -4,7 +4,7 @@ using System.Xml.Linq;
 
 namespace Network
 {
-    // NetUtils, part 2: the push events (server feed events and table events), kept apart from the parsers because
+    // NetUtils' push events (server feed events and table events), kept apart from NetUtils.cs's parsers because
     // they need EventSink and the event-args classes.
     public static partial class NetUtils
     {
