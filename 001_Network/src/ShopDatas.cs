@@ -85,7 +85,7 @@ public class ShopClass
 	{
 		get
 		{
-			// Any non-property class is treated as StaffClass.
+			// Any non-property class is treated as Gift.
 			return IsProperty ? ShopClassType.Property : ShopClassType.Gift;
 		}
 	}
